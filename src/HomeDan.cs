@@ -29,7 +29,7 @@ public class HomeDan : HomeSubBase {
 	private tips_CLDC1_work tCw = new tips_CLDC1_work();
 	private tips_CLDC1_240 tC2 = new tips_CLDC1_240();
 
-	SaveData sd;
+	global::NewDungeon.SaveData sd;
 	My.GameData mgd;
 	private bool on = true;
 

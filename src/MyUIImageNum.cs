@@ -154,7 +154,7 @@ public class MyUIImageNum : MonoBehaviour {
 		// Shifts by the missing digits only without zero padding, since a padded string already
 		// fills every slot.
 		if( !zero && rightAlignment ){
-			offsetWidth += (digit-xx.Length) * w;
+			offsetWidth += (digit-xx.Length) * w*1000 * baseImageRectTrans.localScale.x;
 		}
 		
 		for( int i=0; i<xx.Length; i++ ){

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
+using ShiroMini;
 
 public class ShiroMapChara
 {
-	public ShiroMapChara(Graphics g, GameData gd, NewDungeon.ShiroNewDungeon d, MapChara mc)
+	public ShiroMapChara(Graphics g, GameData gd, NewDungeon.VelneroNewDungeon d, ShiroMapChara mc)
 	{
 		this.g = g;
 		this.gd = gd;
@@ -454,7 +454,7 @@ public class ShiroMapChara
 		this.magicTime();
 		this.autoRecover();
 		this.actionGauge();
-		if (mc.type == MapChara.T_PLAYER && !NewDungeon.Map.IsAllStop() && mc.m_acSpeedTime > 0)
+		if (mc.type == ShiroMapChara.T_PLAYER && !NewDungeon.Map.IsAllStop() && mc.m_acSpeedTime > 0)
 		{
 			this.mc.m_acSpeedTime -= Etc.getFrameIncrement();
 		}
@@ -711,6 +711,7 @@ public class ShiroMapChara
 				num = 1.5f;
 			}
 		}
+		this.bosssize = num;
 		this.e_id = id;
 		this.e_ai = this.l.getEnemy(this.e_id, 18);
 		this.imgID = this.l.getEnemy(this.e_id, 24);
@@ -812,7 +813,7 @@ public class ShiroMapChara
 		this.g = g;
 	}
 
-	public void setD(NewDungeon.ShiroNewDungeon d)
+	public void setD(NewDungeon.VelneroNewDungeon d)
 	{
 		this.d = d;
 	}
@@ -1216,7 +1217,7 @@ public class ShiroMapChara
 					NewDungeon.Map.SetFaceThenReturn(NewDungeon.UI.PlayerPara.Face.HAPPY);
 					c.Balloon(NewDungeon.Chara.BalloonType.Note);
 					NewDungeon.Map.SE(NewDungeon.Map.PATH_SOUND_SE + "Get");
-					NewDungeon.ShiroNewDungeon.CheckWhenGetItem();
+					NewDungeon.VelneroNewDungeon.CheckWhenGetItem();
 					NewDungeon.Map.RemoveNaviObject(mapX, mapY);
 				}
 				else
@@ -1479,7 +1480,7 @@ public class ShiroMapChara
 		this.encount = false;
 	}
 
-	public MapChara mc;
+	public ShiroMapChara mc;
 
 	public NewDungeon.Chara chara;
 
@@ -1487,7 +1488,7 @@ public class ShiroMapChara
 
 	private GameData gd;
 
-	private NewDungeon.ShiroNewDungeon d;
+	private NewDungeon.VelneroNewDungeon d;
 
 	private Library l;
 
@@ -1540,7 +1541,7 @@ public class ShiroMapChara
 
 	private int on_blink;
 
-	public MapChara[] target;
+	public ShiroMapChara[] target;
 
 	public int[] skill;
 
@@ -1619,6 +1620,8 @@ public class ShiroMapChara
 	private int draw_c_shiftY;
 
 	public bool boss;
+
+	public float bosssize = 1f;
 
 	private int actionGauge_i;
 

@@ -141,7 +141,7 @@ namespace NewDungeon
             {
                 this.SetHPABGauge();
             }
-            if (this.cd != null && this.cd.shiroMapChara.mc.type == MapChara.T_ENEMY)
+            if (this.cd != null && this.cd.shiroMapChara.mc.type == ShiroMapChara.T_ENEMY)
             {
                 this.SetMoveSpeed(this.cd.shiroMapChara.mc.e_speed);
             }
@@ -214,7 +214,7 @@ namespace NewDungeon
             {
                 if (this.cd.shiroMapChara.mc.skillID == 2)
                 {
-                    ShiroNewDungeon.Steal(this.cd.shiroMapChara, Map.GetCharaData(tilePos.x, tilePos.y).chara);
+                    VelneroNewDungeon.Steal(this.cd.shiroMapChara, Map.GetCharaData(tilePos.x, tilePos.y).chara);
                 }
                 else
                 {
@@ -443,7 +443,7 @@ namespace NewDungeon
         {
             // A player cannot attack without a sword equipped. This check comes first so that no
             // AG or SP is spent.
-            if (this.cd.shiroMapChara.mc.type == MapChara.T_PLAYER && this.cd.shiroMapChara.mc.equipSword == null)
+            if (this.cd.shiroMapChara.mc.type == ShiroMapChara.T_PLAYER && this.cd.shiroMapChara.mc.equipSword == null)
             {
                 return false;
             }
@@ -537,10 +537,10 @@ namespace NewDungeon
         }
         public void Damage(int point)
         {
-            ShiroNewDungeon.DamageData dd = new ShiroNewDungeon.DamageData((float)point, Chara.EfPointMode.DAMAGE);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)point, Chara.EfPointMode.DAMAGE);
             this.Damage(dd);
         }
-        public void Damage(ShiroNewDungeon.DamageData dd)
+        public void Damage(VelneroNewDungeon.DamageData dd)
         {
             if (this.cd.group == CharaData.Group.PLAYER)
             {
@@ -627,7 +627,7 @@ namespace NewDungeon
                 if (gameData.addItem(item))
                 {
                     Map.SetFaceThenReturn(NewDungeon.UI.PlayerPara.Face.HAPPY);
-                    ShiroNewDungeon.CheckWhenGetItem();
+                    VelneroNewDungeon.CheckWhenGetItem();
                 }
                 else
                 {
@@ -646,7 +646,7 @@ namespace NewDungeon
             }
             if (cd.shiroMapChara.mc.boss)
             {
-                GameObject.Find("MainCtr").GetComponent<ShiroNewDungeon>().SetSteps(0);
+                GameObject.Find("MainCtr").GetComponent<VelneroNewDungeon>().SetSteps(0);
                 Map.AddMesWindow(Localize.GetLocalize("ボスを撃破！！"));
                 Map.AddMesWindow(Localize.GetLocalize("どこかに階段が出現したようだ。"));
                 Dangeon.killedBoss();
@@ -657,13 +657,13 @@ namespace NewDungeon
         public void Recover(int x)
         {
             this.cd.Recover(x);
-            ShiroNewDungeon.DamageData dd = new ShiroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVER);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVER);
             this.EfPoint(dd);
         }
         public void RecoverSP(int x)
         {
             this.cd.RecoverSP(x);
-            ShiroNewDungeon.DamageData dd = new ShiroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVERSP);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVERSP);
             this.EfPoint(dd);
         }
         public static void EnemyDead(Chara c, CharaData cd)
@@ -703,7 +703,7 @@ namespace NewDungeon
             }
             this.RemoveLoop(new Chara.Loop(this.PlayerDeadSub));
             Map.gameOver = true;
-            ShiroNewDungeon.End(Map.NextScene.HOME);
+            VelneroNewDungeon.End(Map.NextScene.HOME);
         }
         private void EfDeadForPlayer()
         {
@@ -734,12 +734,12 @@ namespace NewDungeon
             position.y += 1f;
             GameObject gameObject = MyWork.loadInstantiateStatic(Map.PATH_BATTLE + "BouncePoint", null, position);
             BouncePoint component = gameObject.GetComponent<BouncePoint>();
-            ShiroNewDungeon.DamageData damageData = new ShiroNewDungeon.DamageData((float)point, mode);
+            VelneroNewDungeon.DamageData damageData = new VelneroNewDungeon.DamageData((float)point, mode);
             // The mode indexes efPointColor, so the order of the EfPointMode enum must match the
             // order of the colors.
             component.Init((int)damageData.damage, this.efPointColor[(int)damageData.mode], 200f);
         }
-        public void EfPoint(ShiroNewDungeon.DamageData dd)
+        public void EfPoint(VelneroNewDungeon.DamageData dd)
         {
             this.EfPoint((int)dd.damage, dd.mode);
         }

@@ -135,14 +135,14 @@ public class CharaCtr : MonoBehaviour {
 	void KeyBoardAndGamePad(){
 		
 		// 選択でスキル発動
-		if( ShiroInput.Select() ){
+		if( VelneroInput.Select() ){
 			Select();
 			// Select consumes the frame: cancel, skill change and movement are not read after it.
 			return;
 		}
-		if( ShiroInput.Cancel() ){
+		if( VelneroInput.Cancel() ){
 			CancelButtonDown();
-		}else if( ShiroInput.CancelUp() ){
+		}else if( VelneroInput.CancelUp() ){
 			CancelButtonUp();
 		}
 		
@@ -461,9 +461,9 @@ public class CharaCtr : MonoBehaviour {
 		if( gd.p.skill == null ) return;
 		
 		gd.p.changeSkill();
-		sp = ShiroNewDungeon.getSkillSp (gd.p);
+		sp = VelneroNewDungeon.getSkillSp (gd.p);
 		
-		UI.SkillPlate.SkillType skillType = ShiroNewDungeon.GetSkillType( gd.p.skillID );
+		UI.SkillPlate.SkillType skillType = VelneroNewDungeon.GetSkillType( gd.p.skillID );
 		
 		Map.ChangeSkill(skillType,sp);
 	}

@@ -276,8 +276,8 @@ public class Enemy : MonoBehaviour {
 					if( c.cd.shiroMapChara.mc.isUseSp() && ! MyWork.kakurituStatic(50) ){
 						c.cd.shiroMapChara.mc.skillID = skillID;
 						
-						int[][] map = ShiroNewDungeon.makeActionMap( c.cd.shiroMapChara.mc );
-						if( ShiroNewDungeon.makeTarget(c.cd.shiroMapChara.mc,map) == null ){
+						int[][] map = VelneroNewDungeon.makeActionMap( c.cd.shiroMapChara.mc );
+						if( VelneroNewDungeon.makeTarget(c.cd.shiroMapChara.mc,map) == null ){
 							// Restores the previous skill when the chosen one has no target.
 							c.cd.shiroMapChara.mc.skillID = now_skillID;
 						}else{

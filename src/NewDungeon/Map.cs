@@ -192,7 +192,7 @@ namespace NewDungeon
                 {
                     GameMain.DefaultResolutionFlip();
                 }
-                Screen.orientation = sd.customize_rotatelock_orientation;
+                Screen.orientation = (ScreenOrientation)sd.customize_rotatelock_orientation;
                 VirtualPadPositioning.UpOrientation(sd.customize_rotatelock_orientation);
             }
             else
@@ -304,7 +304,7 @@ namespace NewDungeon
         static private bool allstop_on = false;
         /// <summary>
         /// Freezes or resumes enemies, player control and characters together.
-        /// ShiroInput.DisableTime is called only on resume.
+        /// VelneroInput.DisableTime is called only on resume.
         /// </summary>
         static public void AllStop(bool stop)
         {
@@ -314,7 +314,7 @@ namespace NewDungeon
             Chara.AllStop(stop);
             if (!stop)
             {
-                ShiroInput.DisableTime();
+                VelneroInput.DisableTime();
             }
         }
         static public bool IsAllStop()
@@ -1359,51 +1359,51 @@ namespace NewDungeon
         
         static private void MenuInput()
         {
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.SELECT))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.SELECT))
             {
                 vpadButtonDown(Display.KEY_SELECT);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.SELECT))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.SELECT))
             {
                 vpadButtonUp(Display.KEY_SELECT);
             }
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.CANCEL))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.CANCEL))
             {
                 vpadButtonDown(Display.KEY_1);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.CANCEL))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.CANCEL))
             {
                 vpadButtonUp(Display.KEY_1);
             }
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.UP))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.UP))
             {
                 vpadButtonDown(Display.KEY_UP);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.UP))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.UP))
             {
                 vpadButtonUp(Display.KEY_UP);
             }
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.DOWN))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.DOWN))
             {
                 vpadButtonDown(Display.KEY_DOWN);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.DOWN))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.DOWN))
             {
                 vpadButtonUp(Display.KEY_DOWN);
             }
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.LEFT))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.LEFT))
             {
                 vpadButtonDown(Display.KEY_LEFT);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.LEFT))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.LEFT))
             {
                 vpadButtonUp(Display.KEY_LEFT);
             }
-            if (ShiroVirtualPad.Down(ShiroVirtualPad.Key.RIGHT))
+            if (VelneroVirtualPad.Down(VelneroVirtualPad.Key.RIGHT))
             {
                 vpadButtonDown(Display.KEY_RIGHT);
             }
-            else if (ShiroVirtualPad.Up(ShiroVirtualPad.Key.RIGHT))
+            else if (VelneroVirtualPad.Up(VelneroVirtualPad.Key.RIGHT))
             {
                 vpadButtonUp(Display.KEY_RIGHT);
             }
@@ -1439,7 +1439,7 @@ namespace NewDungeon
         //選択範囲の表示をしてからバトル
         static public void StartBattleByTargetArea(CharaData attacker, Ctr.Mode barMode)
         {
-            if (attacker.shiroMapChara.mc.type == MapChara.T_PLAYER && attacker.shiroMapChara.mc.equipSword == null)
+            if (attacker.shiroMapChara.mc.type == ShiroMapChara.T_PLAYER && attacker.shiroMapChara.mc.equipSword == null)
             {
                 return;
             }
@@ -1461,14 +1461,14 @@ namespace NewDungeon
                 return;
             }
 
-            int[][] map = ShiroNewDungeon.makeActionMap(attacker.shiroMapChara.mc);
-            if (map == null && !ShiroNewDungeon.IsAllArea(attacker.shiroMapChara.mc.skillID))
+            int[][] map = VelneroNewDungeon.makeActionMap(attacker.shiroMapChara.mc);
+            if (map == null && !VelneroNewDungeon.IsAllArea(attacker.shiroMapChara.mc.skillID))
             {
                 return;
             }
             
             //マップのどこか1つでも攻撃可能対象がいるか？
-            CharaData[] targets = ShiroNewDungeon.makeTarget(attacker.shiroMapChara.mc, map);
+            CharaData[] targets = VelneroNewDungeon.makeTarget(attacker.shiroMapChara.mc, map);
             if (targets == null)
             {
                 return;
@@ -1512,7 +1512,7 @@ namespace NewDungeon
             {
                 // The bar battle is given MakeTargetsAndAddOldList's version of the target list,
                 // built with the limit 3, instead of the raw targets.
-                StartBattleBar(ShiroNewDungeon.MakeTargetsAndAddOldList(targets, targetarea_attacker, 3), barMode, targetarea_attacker);
+                StartBattleBar(VelneroNewDungeon.MakeTargetsAndAddOldList(targets, targetarea_attacker, 3), barMode, targetarea_attacker);
             }
             else
             {
@@ -1535,16 +1535,16 @@ namespace NewDungeon
             // when a kill takes more than 3 hits and the hit estimate is at most 1. Otherwise it
             // is 40% when a kill takes 7 or more hits. The 60% branch is tested first, so a case
             // that matches both gets 60%.
-            if (targetarea_attacker.shiroMapChara.mc.type == MapChara.T_PLAYER)
+            if (targetarea_attacker.shiroMapChara.mc.type == ShiroMapChara.T_PLAYER)
             {
-                if (ShiroNewDungeon.IsBattleSkip(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, targetarea_attacker.shiroMapChara.mc.skillID != 1))
+                if (VelneroNewDungeon.IsBattleSkip(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, targetarea_attacker.shiroMapChara.mc.skillID != 1))
                 {
                     barper = 0;
                 }
                 else
                 {
-                    int kill = ShiroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, false, Map.BATTLENOBAR_POINT);
-                    int hit = ShiroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, true, 85);
+                    int kill = VelneroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, false, Map.BATTLENOBAR_POINT);
+                    int hit = VelneroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, true, 85);
                     if (kill > 0 && kill > 3 && hit > 0 && hit <= 1)
                     {
                         barper = 60;
@@ -1560,13 +1560,13 @@ namespace NewDungeon
                 // For an enemy attack, a guard-skippable fight never shows the bar. An enemy that
                 // kills the player in one hit always shows the bar, and one that needs exactly two
                 // hits shows it 40% of the time. A count of 0 or below leaves the base chance.
-                if (ShiroNewDungeon.IsBattleSkipGuard(targets[0].shiroMapChara.mc, targetarea_attacker.shiroMapChara.mc))
+                if (VelneroNewDungeon.IsBattleSkipGuard(targets[0].shiroMapChara.mc, targetarea_attacker.shiroMapChara.mc))
                 {
                     barper = 0;
                 }
                 else
                 {
-                    int kill = ShiroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, false, Map.BATTLENOBAR_POINT);
+                    int kill = VelneroNewDungeon.calcAttackNumForKill(targetarea_attacker.shiroMapChara.mc, targets[0].shiroMapChara.mc, false, Map.BATTLENOBAR_POINT);
                     if (kill > 0 && kill <= 1)
                     {
                         barper = 100;
@@ -1592,7 +1592,7 @@ namespace NewDungeon
                 Ctr.AttackAndDamage(targetarea_attacker, targets, false);
 
                 //プチカウンター
-                if (targetarea_attacker.shiroMapChara.mc.type == MapChara.T_ENEMY
+                if (targetarea_attacker.shiroMapChara.mc.type == ShiroMapChara.T_ENEMY
                     && MyWork.kakurituStatic(BATTLE_PETITCOUNTER_PER))
                 {
                     petitcounter_attacker = targets[0];
@@ -1652,8 +1652,8 @@ namespace NewDungeon
         //攻撃範囲表示
         static public void ShowTargetArea(CharaData attacker)
         {
-            targetMap = ShiroNewDungeon.makeActionMap(attacker.shiroMapChara.mc);
-            if (targetMap == null && !ShiroNewDungeon.IsAllArea(attacker.shiroMapChara.mc.skillID))
+            targetMap = VelneroNewDungeon.makeActionMap(attacker.shiroMapChara.mc);
+            if (targetMap == null && !VelneroNewDungeon.IsAllArea(attacker.shiroMapChara.mc.skillID))
             {
                 TargetAreaEnd();
                 StopWhenBattle(false);
@@ -1662,7 +1662,7 @@ namespace NewDungeon
             //全体攻撃なら、対象が反応するようにする
             if (targetMap == null)
             {
-                targetMap = ShiroNewDungeon.MakeMagicMapOfAll();
+                targetMap = VelneroNewDungeon.MakeMagicMapOfAll();
             }
             MakeTargetMapEf(targetMap);
             battleLoop += KeyWaitOfTargetArea;
@@ -1680,7 +1680,7 @@ namespace NewDungeon
         /// </summary>
         static void KeyWaitOfTargetArea()
         {
-            if (ShiroInput.Select())
+            if (VelneroInput.Select())
             {
                 //次の画面へ行くか、戻るか
                 TargetAreaEnd();
@@ -1696,13 +1696,13 @@ namespace NewDungeon
                 else
                 {
                     CharaData[] targets = null;
-                    if (!ShiroNewDungeon.IsAllArea(targetarea_attacker.shiroMapChara.mc.skillID))
+                    if (!VelneroNewDungeon.IsAllArea(targetarea_attacker.shiroMapChara.mc.skillID))
                     {
-                        targets = ShiroNewDungeon.makeTarget(targetarea_attacker.shiroMapChara.mc, targetMap);
+                        targets = VelneroNewDungeon.makeTarget(targetarea_attacker.shiroMapChara.mc, targetMap);
                     }
                     else
                     {
-                        targets = ShiroNewDungeon.makeTarget(targetarea_attacker.shiroMapChara.mc, null);
+                        targets = VelneroNewDungeon.makeTarget(targetarea_attacker.shiroMapChara.mc, null);
                     }
 
                     if (targets != null)
@@ -1712,7 +1712,7 @@ namespace NewDungeon
                         targetarea_attacker.shiroMapChara.mc.useAG();
 
                         //シロ、なら
-                        if (targetarea_attacker.shiroMapChara.mc.type == MapChara.T_PLAYER)
+                        if (targetarea_attacker.shiroMapChara.mc.type == ShiroMapChara.T_PLAYER)
                         {
                             Map.UseAB(1);
                         }
@@ -1738,7 +1738,7 @@ namespace NewDungeon
                     }
                 }
             }
-            else if (ShiroInput.Cancel())
+            else if (VelneroInput.Cancel())
             {
                 TargetAreaEnd();
                 StopWhenBattle(false);
@@ -1761,7 +1761,7 @@ namespace NewDungeon
             //使用
             var mc = attacker.shiroMapChara.mc;
             Library l = tempQVGA3_Canvas.gdStatic.l;
-            if (ShiroNewDungeon.isUseSkillSp(mc) && mc.isUseAG())
+            if (VelneroNewDungeon.isUseSkillSp(mc) && mc.isUseAG())
             {
                 AddMesWindow(mc.name + Localize.GetLocalize("は") + l.getSkillS(mc.skillID, 1) + Localize.GetLocalize("を唱えた！"));
                 mc.useAG();
@@ -1947,8 +1947,8 @@ namespace NewDungeon
 
         static public void ChangeActiveSkill()
         {
-            ShiroNewDungeon.ChangeActiveSkill(skillPlateStatic);
-            SkillPlate.SkillType type = ShiroNewDungeon.GetSkillType(tempQVGA3_Canvas.gdStatic.p.skillID);
+            VelneroNewDungeon.ChangeActiveSkill(skillPlateStatic);
+            SkillPlate.SkillType type = VelneroNewDungeon.GetSkillType(tempQVGA3_Canvas.gdStatic.p.skillID);
             CharaCtr.ChangeOKButtonIcon(type, false);
         }
 

@@ -71,7 +71,7 @@ namespace NewDungeon
                 Map.SE(Map.PATH_SOUND_SE+"orbset");
                 // Passes stepsLv to the main controller's SetSteps; the message below tells the
                 // player stairs have appeared.
-                GameObject.Find("MainCtr").GetComponent<ShiroNewDungeon>().SetSteps(mapItem.stepsLv);
+                GameObject.Find("MainCtr").GetComponent<VelneroNewDungeon>().SetSteps(mapItem.stepsLv);
                 Map.AddMesWindow(Localize.GetLocalize("どこかに階段が出現したようだ。"));
             }
 

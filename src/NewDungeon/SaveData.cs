@@ -11,5 +11,10 @@ public class SaveData {
 	public QualitySettings.PostData post = new QualitySettings.PostData();
 	public int quality_level = 3;
 	public UnityEngine.Rendering.GraphicsTier tier = UnityEngine.Rendering.GraphicsTier.Tier2;
+	public KeyCode[] gamepad_keys = InputKey.GamePad.button_keycode;
+	public bool newDungeonModeUnLock;
+	public bool newDungeonMode;
+	public bool customize_rotatelock;
+	public DeviceOrientation customize_rotatelock_orientation;
 }
 }

@@ -32,7 +32,7 @@ namespace NewDungeon
             public bool Check(Chara c,int x,int y)
             {
                 if (searched) return false;
-                if(ShiroNewDungeon.Search(c.cd.shiroMapChara, serchPoint, x, y))
+                if(VelneroNewDungeon.Search(c.cd.shiroMapChara, serchPoint, x, y))
                 {
                     foreach (GameObject s in searchEf)
                     {

@@ -65,7 +65,7 @@ public class VelneroInput{
 	static void InitGamePadKeycode(){
 		if(gamepad != null)
 			return;
-		GameData gd = GameObject.Find("GameData").GetComponent<GameData>();
+		My.GameData gd = GameObject.Find("GameData").GetComponent<My.GameData>();
 		gamepad = gd.sd.gamepad_keys;
 	}
 	

@@ -4,6 +4,7 @@ using NewDungeon.UI;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using ShiroMini;
 
 namespace NewDungeon
 {
@@ -274,7 +275,7 @@ namespace NewDungeon
         public int[][] itemMap;
         public int cameraX;
         public int cameraY;
-        public VelneroMapChara[] mapChara;
+        public ShiroMapChara[] mapChara;
         public bool noMove;
 
         public bool scroll;
@@ -291,7 +292,7 @@ namespace NewDungeon
 
         public int boss;
         private static int bossStatic;
-        private VelneroMapChara playerVelneroMapChara;
+        private ShiroMapChara playerVelneroMapChara;
 
         private Vector vEnemy;
         private Vector vItem;
@@ -1082,7 +1083,7 @@ namespace NewDungeon
                 }
             }
             // Slot 0 is unused and slot 1 is the player, so enemies take slots 2 and up.
-            this.mapChara = new VelneroMapChara[num3 + 2];
+            this.mapChara = new ShiroMapChara[num3 + 2];
             this.mapChara[0] = null;
             this.vEnemy = vector4;
             // Three extra item slots leave room for the stairs, the orb and SetSteps.
@@ -1144,12 +1145,13 @@ namespace NewDungeon
 
         private void MakePlayer()
         {
-            VelneroMapChara playerChara;
+            ShiroMapChara playerChara;
             // A new run creates the player, while later floors reuse gd.p and rebind it to this
             // dungeon.
             if (gd.p == null)
             {
-                playerChara = new VelneroMapChara(null, gd, this, null);
+                playerChara = new ShiroMapChara(null, gd, this, null);
+                gd.p = playerChara;
                 playerChara.mc = playerChara;
                 playerChara.makeP();
                 playerChara.setIndex(1);
@@ -1172,22 +1174,24 @@ namespace NewDungeon
 
         private void MakeEnemy()
         {
-            VelneroMapChara velneroMapChara;
-            MapChara mapChara;
+            ShiroMapChara velneroMapChara;
+            ShiroMapChara mapChara;
             int num = 2;
             for (int i = 0; i < this.vEnemy.size(); i++)
             {
                 int[] entry = (int[])this.vEnemy.elementAt(i);
                 for (int j = 0; j < entry[1]; j++)
                 {
-                    MapChara mapChara2 = new MapChara(null, gd, null);
-                    VelneroMapChara velneroMapChara2 = new VelneroMapChara(null, gd, this, mapChara2);
+                    ShiroMapChara mapChara2 = new ShiroMapChara(null, gd, this, null);
+                    ShiroMapChara velneroMapChara2 = new ShiroMapChara(null, gd, this, mapChara2);
                     velneroMapChara2.mc = mapChara2;
                     velneroMapChara = velneroMapChara2;
                     mapChara = mapChara2;
-                    mapChara.makeE(entry[0], null, null, null, null, this.boss);
+                    mapChara.makeE(entry[0]);
                     velneroMapChara.setIndex(num);
                     velneroMapChara.setPos(makeMapPosC());
+                    mapChara.mapX = velneroMapChara.mapX;
+                    mapChara.mapY = velneroMapChara.mapY;
                     this.mapChara[num] = velneroMapChara;
                     mapCtr.FirstMakeEnemy(velneroMapChara2);
                     num = num + 1;
@@ -1203,7 +1207,7 @@ namespace NewDungeon
             {
                 if (this.mapItem[i] == null)
                 {
-                    mapItem = new VelneroMapItem(null, gd, null);
+                    mapItem = new ShiroMapItem(null, gd, null);
                     mapItem.makeSteps(null, lv);
                     mapItem.setIndex(i);
                     mapItem.setPos(makeMapPos(1));
@@ -1220,12 +1224,12 @@ namespace NewDungeon
             MapItem mapItem = this.MakeSteps(lv);
             // Stairs added during play must be registered on the map and navi as well; the tile is
             // drawn only when it is live.
-            Map.SetMapItem(((VelneroMapItem)mapItem), mapItem.mapX, mapItem.mapY);
+            Map.SetMapItem(((ShiroMapItem)mapItem), mapItem.mapX, mapItem.mapY);
             if (Map.IsMapAlive(mapItem.mapX, mapItem.mapY))
             {
-                this.mapCtr.PutMapItem(((VelneroMapItem)mapItem), mapItem.mapX, mapItem.mapY);
+                this.mapCtr.PutMapItem(((ShiroMapItem)mapItem), mapItem.mapX, mapItem.mapY);
             }
-            Map.AddNaviObject(NaviMap.TipType.Steps, (VelneroMapItem)mapItem, mapItem.mapX, mapItem.mapY);
+            Map.AddNaviObject(NaviMap.TipType.Steps, (ShiroMapItem)mapItem, mapItem.mapX, mapItem.mapY);
         }
 
         private void MakeOrb(int orbLv, int stepsLv)
@@ -1234,7 +1238,7 @@ namespace NewDungeon
             {
                 if (this.mapItem[i] == null)
                 {
-                    MapItem mapItem = new VelneroMapItem(null, gd, null);
+                    MapItem mapItem = new ShiroMapItem(null, gd, null);
                     mapItem.makeOrb(null, orbLv, stepsLv);
                     mapItem.setIndex(i);
                     mapItem.setPos(makeMapPos(1));
@@ -1251,7 +1255,7 @@ namespace NewDungeon
                 int[] entry = (int[])this.vItem.elementAt(i);
                 for (int j = 0; j < entry[1]; j++)
                 {
-                    MapItem mapItem = new VelneroMapItem(null, gd, null);
+                    MapItem mapItem = new ShiroMapItem(null, gd, null);
                     mapItem.makeItem(entry[0], (Image)null);
                     mapItem.setPos(makeMapPos(1));
                     for (int k = 0; k < this.mapItem.Length; k++)
@@ -1633,7 +1637,7 @@ namespace NewDungeon
             return this.makeMapPos(0);
         }
 
-        public static int calcAttackNumForKill(MapChara attacker, MapChara target, bool barOn, int bar_point)
+        public static int calcAttackNumForKill(ShiroMapChara attacker, ShiroMapChara target, bool barOn, int bar_point)
         {
             DamageData data = CalcBattleDamage(attacker, target, barOn, bar_point, bossStatic);
 
@@ -1657,12 +1661,12 @@ namespace NewDungeon
         /// <summary>
         /// ダメージを算出する。
         /// </summary>
-        public static DamageData CalcBattleDamage(MapChara attacker, MapChara target, bool battle_skip_on, int bar_point, int bossMonsterID)
+        public static DamageData CalcBattleDamage(ShiroMapChara attacker, ShiroMapChara target, bool battle_skip_on, int bar_point, int bossMonsterID)
         {
-            MapChara mc = attacker;
+            ShiroMapChara mc = attacker;
             int power = 0;
             DamageData damageData = new DamageData();
-            if (mc.type == MapChara.T_PLAYER)
+            if (mc.type == ShiroMapChara.T_PLAYER)
             {
                 if (mc.skillID == 1)
                 {
@@ -1716,7 +1720,7 @@ namespace NewDungeon
         }
         #region Damage Math Functions
 
-        public static DamageData calcDamagePlayerToEnemy(MapChara mc, MapChara target, bool barOn, int bar_point)
+        public static DamageData calcDamagePlayerToEnemy(ShiroMapChara mc, ShiroMapChara target, bool barOn, int bar_point)
         {
             DamageData damageData = new DamageData();
             int num = 100;
@@ -1804,7 +1808,7 @@ namespace NewDungeon
             return damageData;
         }
 
-        public static DamageData calcDamagePlayerToEnemyByMagic(MapChara mc, MapChara target, bool barOn, int bar_point, int bossMonsterID)
+        public static DamageData calcDamagePlayerToEnemyByMagic(ShiroMapChara mc, ShiroMapChara target, bool barOn, int bar_point, int bossMonsterID)
         {
             DamageData damageData = new DamageData();
 
@@ -1893,7 +1897,7 @@ namespace NewDungeon
         /// <summary>
         /// モンスターからプレイヤーへのダメージ算出
         /// </summary>
-        public static DamageData calcDamageEnemyToPlayer(MapChara mc, MapChara target, bool barOn, int bar_point)
+        public static DamageData calcDamageEnemyToPlayer(ShiroMapChara mc, ShiroMapChara target, bool barOn, int bar_point)
         {
             DamageData damageData = new DamageData();
 
@@ -1923,7 +1927,7 @@ namespace NewDungeon
             }
             // Guard is scaled by the bar only when the target is the player; against anything else
             // it is ignored.
-            if (target.type != MapChara.T_PLAYER)
+            if (target.type != ShiroMapChara.T_PLAYER)
             {
                 num = 0;
             }
@@ -1954,7 +1958,7 @@ namespace NewDungeon
             return damageData;
         }
 
-        public static DamageData calcDamageEnemyToPlayerByMagic(MapChara mc, MapChara target, bool barOn, int bar_point)
+        public static DamageData calcDamageEnemyToPlayerByMagic(ShiroMapChara mc, ShiroMapChara target, bool barOn, int bar_point)
         {
             DamageData damageData = new DamageData();
 
@@ -1982,7 +1986,7 @@ namespace NewDungeon
                     num = 100 - ((100 - (bar_point + 20)) / 2);
                 }
             }
-            if (target.type != MapChara.T_PLAYER)
+            if (target.type != ShiroMapChara.T_PLAYER)
             {
                 num = 0;
             }
@@ -2083,7 +2087,7 @@ namespace NewDungeon
                     Chara chr = GameObject.Find("PlayerChara").GetComponent<Chara>();
                     chr.Recover(num);
                     // SE
-                    Map.SE(Map.PATH_VELNERO_SOUND_SE + "recover");
+                    Map.SE(Map.PATH_SHIRO_SOUND_SE + "recover");
                 }
                 else if (item.group2 == 1)
                 {
@@ -2170,7 +2174,7 @@ namespace NewDungeon
         /// <summary>
         /// スキルの消費SPを取得
         /// </summary>
-        public static int getSkillSp(MapChara mc)
+        public static int getSkillSp(ShiroMapChara mc)
         {
             int num2 = 0;
             int skillID = mc.skillID;
@@ -2188,7 +2192,7 @@ namespace NewDungeon
             return num2;
         }
 
-        public static bool isUseSkillSp(MapChara mc)
+        public static bool isUseSkillSp(ShiroMapChara mc)
         {
             if (mc.sp >= getSkillSp(mc))
             {
@@ -2200,7 +2204,7 @@ namespace NewDungeon
         /// <summary>
         /// 探索
         /// </summary>
-        public static bool Search(MapChara mc, SerchPoint sp, int x, int y)
+        public static bool Search(ShiroMapChara mc, SerchPoint sp, int x, int y)
         {
             if (isUseSkillSp(mc) && mc.isUseAG())
             {
@@ -2227,7 +2231,7 @@ namespace NewDungeon
                                 isFace = true;
                             }
                             // SE
-                            Map.SE(Map.PATH_VELNERO_SOUND_SE + "get");
+                            Map.SE(Map.PATH_SHIRO_SOUND_SE + "get");
                             hasGetItem = true;
                         }
                         else
@@ -2256,11 +2260,11 @@ namespace NewDungeon
         /// <summary>
         /// 窃盗
         /// </summary>
-        public static void Steal(MapChara mc, Chara enemyChara)
+        public static void Steal(ShiroMapChara mc, Chara enemyChara)
         {
             if (isUseSkillSp(mc) && mc.isUseAG())
             {
-                MapChara targetMc = enemyChara.cd.velneroMapChara.mc;
+                ShiroMapChara targetMc = enemyChara.cd.shiroMapChara.mc;
 
                 int enemyID = targetMc.e_id;
                 int itemIDOfEnemy = l.getEnemy(enemyID, 14);
@@ -2306,13 +2310,13 @@ namespace NewDungeon
         /// <summary>
         /// 攻撃可能範囲を算出
         /// </summary>
-        public static int[][] makeActionMap(MapChara mc)
+        public static int[][] makeActionMap(ShiroMapChara mc)
         {
             int skillID = 0;
 
             if (mc.skillID == 1)
             {
-                if (mc.type == MapChara.T_PLAYER)
+                if (mc.type == ShiroMapChara.T_PLAYER)
                 {
                     // The player's normal attack shape comes from the sword; enemies always hit
                     // the tile in front.
@@ -2349,7 +2353,7 @@ namespace NewDungeon
             return isMapSize(numArray);
         }
 
-        private static int[][] makeAttackMap(MapChara mc, int id)
+        private static int[][] makeAttackMap(ShiroMapChara mc, int id)
         {
             int num4, num5;
             int[][] arrays = null;
@@ -2451,7 +2455,7 @@ namespace NewDungeon
             return arrays;
         }
 
-        private static int[][] makeMagicMap(MapChara mc, int id)
+        private static int[][] makeMagicMap(ShiroMapChara mc, int id)
         {
             int num3, num4;
             int[][] arrays = null;
@@ -2579,7 +2583,7 @@ namespace NewDungeon
         /// <summary>
         /// buttle_targetMap から target を作成
         /// </summary>
-        public static CharaData[] makeTarget(MapChara mc, int[][] buttle_targetMap)
+        public static CharaData[] makeTarget(ShiroMapChara mc, int[][] buttle_targetMap)
         {
             int i, j;
             int[][] num = buttle_targetMap;
@@ -2595,12 +2599,12 @@ namespace NewDungeon
                         {
                             continue;
                         }
-                        MapChara mapChara = Map.l_chara[j].velneroMapChara.mc;
+                        ShiroMapChara mapChara = Map.l_chara[j].shiroMapChara.mc;
                         if (mapChara != null)
                         {
-                            if (mc.type == MapChara.T_PLAYER)
+                            if (mc.type == ShiroMapChara.T_PLAYER)
                             {
-                                if (mapChara.type == MapChara.T_PLAYER)
+                                if (mapChara.type == ShiroMapChara.T_PLAYER)
                                 {
                                     continue;
                                 }
@@ -2614,7 +2618,7 @@ namespace NewDungeon
                             }
                             else
                             {
-                                if (mapChara.type != MapChara.T_PLAYER)
+                                if (mapChara.type != ShiroMapChara.T_PLAYER)
                                 {
                                     continue;
                                 }
@@ -2634,11 +2638,11 @@ namespace NewDungeon
             }
             else
             {
-                if (mc.type == MapChara.T_PLAYER)
+                if (mc.type == ShiroMapChara.T_PLAYER)
                 {
                     for (j = 0; j < Map.l_chara.Count; j++)
                     {
-                        if (Map.l_chara[j] != null && Map.l_chara[j].velneroMapChara.mc.type != MapChara.T_PLAYER)
+                        if (Map.l_chara[j] != null && Map.l_chara[j].shiroMapChara.mc.type != ShiroMapChara.T_PLAYER)
                         {
                             data.Add(Map.l_chara[j]);
                         }
@@ -2675,7 +2679,7 @@ namespace NewDungeon
             int range2 = range * range;
             foreach (CharaData c in Map.l_chara)
             {
-                if (c.velneroMapChara.mc.type == attacker.velneroMapChara.mc.type)
+                if (c.shiroMapChara.mc.type == attacker.shiroMapChara.mc.type)
                 {
                     continue;
                 }
@@ -2683,8 +2687,8 @@ namespace NewDungeon
                 {
                     continue;
                 }
-                int x = c.velneroMapChara.mc.mapX - attacker.velneroMapChara.mc.mapX;
-                int y = c.velneroMapChara.mc.mapY - attacker.velneroMapChara.mc.mapY;
+                int x = c.shiroMapChara.mc.mapX - attacker.shiroMapChara.mc.mapX;
+                int y = c.shiroMapChara.mc.mapY - attacker.shiroMapChara.mc.mapY;
                 // Uses a circle of squared distance, so range 2 reaches (1,1) but not (2,1).
                 if (x * x + y * y > range2)
                 {
@@ -2723,12 +2727,12 @@ namespace NewDungeon
         }
         #endregion Skill
 
-        public static bool IsBattleSkip(MapChara player, MapChara baseEnemy, bool magic)
+        public static bool IsBattleSkip(ShiroMapChara player, ShiroMapChara baseEnemy, bool magic)
         {
             return IsBattleSkip(player, baseEnemy, magic, bossStatic);
         }
 
-        public static bool IsBattleSkip(MapChara player, MapChara baseEnemy, bool magic, int bossid)
+        public static bool IsBattleSkip(ShiroMapChara player, ShiroMapChara baseEnemy, bool magic, int bossid)
         {
             DamageData data;
             if (!magic)
@@ -2755,7 +2759,7 @@ namespace NewDungeon
             return false;
         }
 
-        public static bool IsBattleSkipGuard(MapChara player, MapChara attackEnemy)
+        public static bool IsBattleSkipGuard(ShiroMapChara player, ShiroMapChara attackEnemy)
         {
             DamageData data;
             if (attackEnemy.skillID == 1)

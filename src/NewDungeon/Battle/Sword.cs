@@ -105,7 +105,7 @@ namespace NewDungeon.Battle
 					circle.gameObject.SetActive(false);
 				}
 				//------ 属性ごとのエフェクト
-				if(element!= VelneroNewDungeon.Element.None){
+				if(element!= VelneroNewDungeon.Element.NONE){
 					//属性のレベル　1攻撃/2攻撃後/3属性点残置
 					int[] elementLevelTable={	0,		1,	1,  2,  2,  3,  3,  3,  3,  3}; 
 					//--
@@ -114,7 +114,7 @@ namespace NewDungeon.Battle
 					ex.transform.SetParent(null);
 				}
 				//--
-				Map.SE (Map.PATH_VELNERO_SOUND_SE + "sword");
+				Map.SE (Map.PATH_SHIRO_SOUND_SE + "sword");
 			}
 			
 			// Update is called once per frame

@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using ShiroMini;
+using NewDungeon;
+
+/// <summary>
+/// Runs one home screen of the phone layer: makes what the screens take (sound with the three menu
+/// sounds, the game data, keys, the volume overlay), feeds the keys from VelneroInput's select,
+/// cancel and directions, calls the screen's exe once a frame until it ends, and then goes to the
+/// dungeon if the screen chose a floor.
+/// </summary>
+public class HomeCtr : MonoBehaviour {
+	public enum Sub {
+		DAN,
+		GATYA,
+		HELP
+	}
+	public Sub sub;
+
+	public static string DUNGEON_SCENE = "NewDungeon";
+
+	private MySound s;
+	private GameData gd;
+	private Keys k;
+	private commonVolumeDraw cv;
+	private HomeSubBase home;
+
+	void Start(){
+		commonCanvas.frame = new commonCanvas();
+		if(tempQVGA3_Canvas.gdStatic == null){
+			tempQVGA3_Canvas.gdStatic = new GameData();
+		}
+		gd = tempQVGA3_Canvas.gdStatic;
+
+		// Sound 0 is select, 1 cancel and 2 the cursor, as the screens play them.
+		s = gameObject.AddComponent<MySound>();
+		s.init();
+		string se = Map.PATH_SHIRO_SOUND_SE;
+		s.seLoad(new string[]{se + "select", se + "cancel", se + "carsol"});
+
+		k = new Keys();
+		cv = new commonVolumeDraw();
+		VelneroInput.Enable();
+
+		// The screens draw on commonCanvas's screen; the phone's Graphics is only handed on, null
+		// as the dungeon hands it.
+		if(sub == Sub.DAN){
+			home = new HomeDan(null, s, gd, k, cv);
+		}else if(sub == Sub.GATYA){
+			home = new HomeGatya(null, s, gd, k, cv);
+		}else{
+			home = new HomeHelp(null, s, gd, k, cv);
+		}
+	}
+
+	void Update(){
+		if(home.isEnd()) return;
+
+		VelneroInput.Loop();
+		key(VelneroInput.Select(), VelneroInput.SelectUp(), Display.KEY_SELECT);
+		key(VelneroInput.Cancel(), VelneroInput.CancelUp(), Display.KEY_1);
+		key(VelneroInput.Up(), VelneroInput.UpUp(), Display.KEY_UP);
+		key(VelneroInput.Down(), VelneroInput.DownUp(), Display.KEY_DOWN);
+		key(VelneroInput.Left(), VelneroInput.LeftUp(), Display.KEY_LEFT);
+		key(VelneroInput.Right(), VelneroInput.RightUp(), Display.KEY_RIGHT);
+
+		home.exe();
+
+		if(home.isEnd() && gd.homeToDangeon){
+			gd.homeToDangeon = false;
+			SceneManager.LoadScene(DUNGEON_SCENE);
+		}
+	}
+
+	private void key(bool down,bool up,int displayKey){
+		if(down) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_DOWN, displayKey);
+		if(up) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_UP, displayKey);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace NewDungeon.Battle
+{
+    public class TargetGroundEf : MonoBehaviour
+    {
+        public static bool on;
+    }
+}

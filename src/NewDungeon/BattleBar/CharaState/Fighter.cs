@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace NewDungeon.BattleBar.CharaState
+{
+    public class Fighter : MonoBehaviour
+    {
+    }
+}

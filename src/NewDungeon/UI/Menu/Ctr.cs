@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace NewDungeon.UI.Menu
+{
+    public class Ctr : MonoBehaviour
+    {
+        public void Show()
+        {
+        }
+    }
+}
