@@ -21,6 +21,7 @@ public static class DungeonScene
     {
         if (Resources.Load(Map.PATH_MAP + "Common/AppearPlate") == null) RegisterPrefabs();
         EngineHost.RegisterScene(HomeCtr.DUNGEON_SCENE, () => Build(tempQVGA3_Canvas.gdStatic.dangeonF));
+        EngineHost.RegisterScene(HomeCtr.HOME_SCENE, () => HomeScene.Build("dan"));
         if (GameObject.Find("GameData") == null) new GameObject("GameData").AddComponent<My.GameData>();
         if (tempQVGA3_Canvas.gdStatic == null) tempQVGA3_Canvas.gdStatic = new GameData();
         tempQVGA3_Canvas.gdStatic.dangeonF = floor;
@@ -63,8 +64,8 @@ public static class DungeonScene
         dark.dark = new Material((Shader)null);
         dark.lightMin = 0.5f;
         dark.lightMax = 2f;
-        dark.darkMin = 0.2f;
-        dark.darkMax = 0.9f;
+        dark.darkMin = 0.9f;
+        dark.darkMax = 0.5f;
         dark.gameObject.SetActive(false);
 
         VelneroNewDungeon vnd = new GameObject("MainCtr").AddComponent<VelneroNewDungeon>();
@@ -75,6 +76,7 @@ public static class DungeonScene
         PlayerPara para = UI(canvas, "PlayerPara").AddComponent<PlayerPara>();
         para.hp = HP(para.gameObject, "HP");
         para.sp = HP(para.gameObject, "SP");
+        para.ab = UI(para.gameObject, "AB", typeof(Image)).AddComponent<Gauge>();
         para.face = UI(para.gameObject, "Face", typeof(Image)).GetComponent<Image>();
         para.faces = Sprites(Enum.GetNames(typeof(PlayerPara.Face)).Length);
         map.playerPara = para;
@@ -92,7 +94,12 @@ public static class DungeonScene
         map.navi = MiniMap(canvas);
         map.qualitySettings = Quality(canvas);
         map.menu = UI(canvas, "Menu").AddComponent<NewDungeon.UI.Menu.Ctr>();
+        map.menu.entries = Enum.GetNames(typeof(Map.MenuType)).Skip(1).Select(t => UI(map.menu.gameObject, t, typeof(Text)).GetComponent<Text>()).ToArray();
         map.menu.gameObject.SetActive(false);
+        Supply supply = UI(canvas, "Supply").AddComponent<Supply>();
+        supply.window = UI(supply.gameObject, "Window", typeof(Image));
+        supply.text = UI(supply.window, "Text", typeof(Text)).GetComponent<Text>();
+        supply.window.SetActive(false);
         map.subButtons = UI(canvas, "SubButtons");
         map.subButtons.SetActive(false);
 
@@ -251,17 +258,53 @@ public static class DungeonScene
 
         NewDungeon.Battle.EnemyGauge gauge = new GameObject("EnemyGauge").AddComponent<NewDungeon.Battle.EnemyGauge>();
         gauge.ab = Child(gauge.gameObject, "AB", typeof(RectTransform), typeof(Image)).AddComponent<Gauge>();
+        gauge.hp = Child(gauge.gameObject, "HP", typeof(RectTransform), typeof(Image)).AddComponent<Gauge>();
+        gauge.lv = Child(gauge.gameObject, "Lv", typeof(RectTransform), typeof(Text)).GetComponent<Text>();
         Prefab(Map.PATH_BATTLE + "EnemyGauge", gauge.gameObject);
         Prefab(Map.PATH_BATTLE + "BossRing", new GameObject("BossRing"));
         foreach (string e in new[] { "EnemyIcon_ex", "EnemyIcon_Attack", "PetitCounter", "CounterEf", "ShiroDead" })
             Prefab(Map.PATH_BATTLE + e, Effect(e));
         for (int i = 1; i <= NewDungeon.VelneroNewDungeon.ATTACK_EF_LEVEL_MAX; i++) Prefab(Map.PATH_BATTLE + "SpecialEf" + i, Effect("SpecialEf" + i));
-        Prefab(Map.PATH_BATTLE + "BouncePoint", new GameObject("BouncePoint", typeof(BouncePoint)));
+        BouncePoint point = new GameObject("BouncePoint").AddComponent<BouncePoint>();
+        point.num = Child(point.gameObject, "Num").AddComponent<MySpriteNum>();
+        point.num.baseSprite = Child(Child(point.num.gameObject, "Digits"), "base", typeof(SpriteRenderer));
+        Prefab(Map.PATH_BATTLE + "BouncePoint", point.gameObject);
         Prefab(Map.PATH_BATTLE + "BoxBurst", new GameObject("BoxBurst", typeof(BoxBurst)));
         Prefab(Map.PATH_BATTLE + "TargetGroundEf", new GameObject("TargetGroundEf", typeof(NewDungeon.Battle.TargetGroundEf)));
-        Prefab(Map.PATH_BATTLE + "BattleBar", new GameObject("BattleBar", typeof(RectTransform), typeof(NewDungeon.BattleBar.Ctr)));
-        Prefab(Map.PATH_UI + "NextFloor", new GameObject("NextFloor", typeof(RectTransform)));
-        Prefab(Map.PATH_UI + "YesNo", new GameObject("YesNo", typeof(RectTransform), typeof(NewDungeon.UI.YesNo)));
+        NewDungeon.BattleBar.Ctr bar = new GameObject("BattleBar", typeof(RectTransform)).AddComponent<NewDungeon.BattleBar.Ctr>();
+        bar.cursor = UI(bar.gameObject, "Cursor", typeof(Image)).GetComponent<RectTransform>();
+        bar.score = UI(bar.gameObject, "Score", typeof(Text)).AddComponent<NewDungeon.BattleBar.ScoreEf>();
+        bar.score.text = bar.score.GetComponent<Text>();
+        bar.score.gameObject.SetActive(false);
+        bar.fighterBase = UI(UI(bar.gameObject, "Fighters"), "Fighter").AddComponent<NewDungeon.BattleBar.CharaState.Fighter>();
+        bar.fighterBase.nameText = UI(bar.fighterBase.gameObject, "Name", typeof(Text)).GetComponent<Text>();
+        bar.fighterBase.hp = HP(bar.fighterBase.gameObject, "HP");
+        bar.fighterBase.gameObject.SetActive(false);
+        Prefab(Map.PATH_BATTLE + "BattleBar", bar.gameObject);
+        NewDungeon.Battle.Ef.Sword sword = new GameObject("Sword").AddComponent<NewDungeon.Battle.Ef.Sword>();
+        sword.swordSpriteRen = Child(sword.gameObject, "Blade", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        sword.trail = Child(sword.gameObject, "Trail", typeof(TrailRenderer)).GetComponent<TrailRenderer>();
+        sword.particle = Child(sword.gameObject, "Hit", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        sword.smoke = Child(sword.gameObject, "Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        sword.circle = Child(sword.gameObject, "Circle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        Prefab(Map.PATH_BATTLE + "Sword", sword.gameObject);
+        foreach (string e in Enum.GetNames(typeof(VelneroNewDungeon.Element)).Skip(1))
+            for (int i = 0; i <= 3; i++) Prefab(Map.PATH_BATTLE + "SwordElement/" + e + i, Effect(e + i));
+        Prefab(Map.PATH_BATTLE + "Magic", Effect("Magic"));
+        GameObject next = YesNoBar("NextFloor");
+        next.AddComponent<NextFloor>();
+        Prefab(Map.PATH_UI + "NextFloor", next);
+        Prefab(Map.PATH_UI + "YesNo", YesNoBar("YesNo"));
+    }
+
+    // A question bar: its title and the answers はい and いいえ.
+    static GameObject YesNoBar(string name)
+    {
+        YesNo yn = new GameObject(name, typeof(RectTransform)).AddComponent<YesNo>();
+        yn.title = UI(yn.gameObject, "Title", typeof(Text)).GetComponent<Text>();
+        yn.answers = new[] { "はい", "いいえ" }.Select(a => UI(yn.gameObject, a, typeof(Text)).GetComponent<Text>()).ToArray();
+        foreach (Text t in yn.answers) t.text = t.name;
+        return yn.gameObject;
     }
 
     // A map tile: a unit box on the Ground layer whose top is at top + 0.5.
@@ -299,6 +342,11 @@ public static class DungeonScene
         GameObject p = GameObject.Find("PlayerChara");
         if (mainCtr == null || p == null || p.GetComponent<NewDungeon.Chara>().cd == null)
         {
+            if (GameObject.Find("HomeCtr") != null)
+            {
+                HomeScene.Show(o);
+                return;
+            }
             o.WriteLine("no floor");
             return;
         }
@@ -307,7 +355,7 @@ public static class DungeonScene
         SkillPlate plate = GameObject.Find("SkillPlate").GetComponent<SkillPlate>();
         o.WriteLine("floor " + GameObject.Find("FloorNum").GetComponent<MyUIImageNum>().num
             + "  HP " + para.hp.num.num + "/" + mc.hpMax + "  SP " + para.sp.num.num + "/" + mc.spMax
-            + "  face " + para.nowFace + "  skill " + plate.type + " " + plate.spText.text);
+            + "  AB " + para.ab.getNowNum() + "  face " + para.nowFace + "  skill " + plate.type + " " + plate.spText.text);
         AudioSource bgm = GameObject.Find("GameData").GetComponentsInChildren<AudioSource>()[0];
         o.WriteLine("music " + (bgm.clip == null ? "-" : bgm.clip.name) + "  lamp " + tempQVGA3_Canvas.gdStatic.lamp);
         NewDungeon.Gimic.Dark.Dark dark = mainCtr.GetComponent<VelneroNewDungeon>().darkSys;
@@ -329,9 +377,49 @@ public static class DungeonScene
         }
         foreach (CharaData cd in Map.l_chara)
             if (cd.group == CharaData.Group.ENEMY && Math.Abs(cd.x - x) <= 3 && Math.Abs(cd.y - y) <= 3)
-                o.WriteLine("enemy " + cd.shiroMapChara.mc.name + " Lv" + cd.shiroMapChara.mc.lv + " at " + cd.x + "," + cd.y + (cd.playerTracking ? " (has seen you)" : ""));
+                o.WriteLine("enemy " + cd.shiroMapChara.mc.name + " Lv" + cd.shiroMapChara.mc.lv + " at " + cd.x + "," + cd.y + (cd.playerTracking ? " (has seen you)" : "")
+                    + (cd.chara == null ? "" : Gauges(cd.chara.GetComponentsInChildren<NewDungeon.Battle.EnemyGauge>().FirstOrDefault())));
+        int area = UnityEngine.Object.FindObjectsOfType<NewDungeon.Battle.TargetGroundEf>().Length;
+        if (area > 0) o.WriteLine("target area " + area + " cells");
+        foreach (NewDungeon.BattleBar.Ctr bar in UnityEngine.Object.FindObjectsOfType<NewDungeon.BattleBar.Ctr>())
+        {
+            o.WriteLine("bar " + bar.mode + (bar.point < 0 ? " running, cursor at " + F(bar.cursor.localPosition.x / bar.width * 100f) : " stopped at " + bar.point + " " + bar.score.text.text));
+            foreach (NewDungeon.BattleBar.CharaState.Fighter f in bar.GetComponentsInChildren<NewDungeon.BattleBar.CharaState.Fighter>())
+                o.WriteLine("  fighter " + f.nameText.text + " HP " + f.hp.num.num);
+        }
+        string points = string.Join(", ", UnityEngine.Object.FindObjectsOfType<BouncePoint>().Select(b => string.Concat(b.GetComponentsInChildren<SpriteRenderer>()
+            .Where(r => r.enabled).Select(r => r.sprite.name)) + " " + ColorName(b.num.color)));
+        if (points.Length > 0) o.WriteLine("points " + points);
         foreach (string line in GameObject.Find("MesWindow").GetComponent<MesWindow>().text.text.Split('\n'))
             if (line.Length > 0) o.WriteLine("> " + line);
+        // the balloon over the player, the OK button, a question, the supply popup, the menu list and its phone screen
+        Transform balloon = Enumerable.Range(0, p.transform.childCount).Select(p.transform.GetChild).LastOrDefault(t => t.name.StartsWith("Balloon_"));
+        if (balloon != null) o.WriteLine("balloon " + balloon.name.Substring(8).Replace("(Clone)", ""));
+        CharaCtr ctr = p.GetComponent<CharaCtr>();
+        o.WriteLine("ok button " + (ctr.OKButtonImg.gameObject.activeSelf ? ctr.OKButtonText.text : "hidden"));
+        foreach (YesNo yn in UnityEngine.Object.FindObjectsOfType<YesNo>())
+            o.WriteLine("question " + yn.title.text + "  " + Choices(yn.answers));
+        Supply supply = GameObject.Find("Supply").GetComponent<Supply>();
+        if (supply.window.activeSelf) o.WriteLine("supply " + supply.text.text);
+        NewDungeon.UI.Menu.Ctr menu = GameObject.Find("Canvas").GetComponentsInChildren<NewDungeon.UI.Menu.Ctr>(true)[0];
+        if (menu.gameObject.activeSelf) o.WriteLine("menu " + Choices(menu.entries));
+        if (Map.IsSubMenu()) HomeScene.Phone(o);
+    }
+
+    // Choices with the chosen (white) one in brackets.
+    static string Choices(Text[] t)
+    {
+        return string.Join(" ", t.Select(x => x.color == Color.white ? "[" + x.text + "]" : x.text));
+    }
+
+    static string Gauges(NewDungeon.Battle.EnemyGauge g)
+    {
+        return g == null ? "" : "  HP " + g.hp.getNowNum() + " AB " + g.ab.getNowNum();
+    }
+
+    static string ColorName(Color c)
+    {
+        return c == Color.white ? "white" : c == Color.red ? "red" : c == Color.gray ? "gray" : c == Color.green ? "green" : "blue";
     }
 
     static char Cell(int x, int y, int px, int py)

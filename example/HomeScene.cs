@@ -26,6 +26,12 @@ public static class HomeScene
             DungeonScene.Show(w);
             return;
         }
+        Phone(w);
+    }
+
+    /// <summary>The phone screen: soft key labels, text runs and filled rectangles (the dungeon's menu screens too).</summary>
+    public static void Phone(TextWriter w)
+    {
         commonCanvas c = commonCanvas.frame;
         w.WriteLine("soft [" + c.softLabel[0] + "] [" + c.softLabel[1] + "]");
         foreach (commonCanvas.Drawn d in c.shown)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using ShiroMini;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// What stays of the phone game's dungeon screen: the phone context its menus draw with, the
@@ -23,6 +24,18 @@ public class Dangeon {
 		return killed;
 	}
 
+	/// <summary>
+	/// Loads the scene the floor ended for. There are no story screens, so a story goes on to
+	/// where it would lead: the dungeon when storyToDangeon is set, else home.
+	/// </summary>
 	public static void AfterEnd(int nextScene){
+		if(nextScene == (int)NewDungeon.Map.NextScene.STORY){
+			nextScene = (int)(tempQVGA3_Canvas.gdStatic.storyToDangeon ? NewDungeon.Map.NextScene.DUNGEON : NewDungeon.Map.NextScene.HOME);
+		}
+		if(nextScene == (int)NewDungeon.Map.NextScene.DUNGEON){
+			SceneManager.LoadScene(HomeCtr.DUNGEON_SCENE);
+		}else{
+			SceneManager.LoadScene(HomeCtr.HOME_SCENE);
+		}
 	}
 }

@@ -18,6 +18,7 @@ public class HomeCtr : MonoBehaviour {
 	public Sub sub;
 
 	public static string DUNGEON_SCENE = "NewDungeon";
+	public static string HOME_SCENE = "Home";
 
 	private MySound s;
 	private GameData gd;
@@ -32,12 +33,7 @@ public class HomeCtr : MonoBehaviour {
 		}
 		gd = tempQVGA3_Canvas.gdStatic;
 
-		// Sound 0 is select, 1 cancel and 2 the cursor, as the screens play them.
-		s = gameObject.AddComponent<MySound>();
-		s.init();
-		string se = Map.PATH_SHIRO_SOUND_SE;
-		s.seLoad(new string[]{se + "select", se + "cancel", se + "carsol"});
-
+		s = PhoneSound(gameObject);
 		k = new Keys();
 		cv = new commonVolumeDraw();
 		VelneroInput.Enable();
@@ -57,12 +53,7 @@ public class HomeCtr : MonoBehaviour {
 		if(home.isEnd()) return;
 
 		VelneroInput.Loop();
-		key(VelneroInput.Select(), VelneroInput.SelectUp(), Display.KEY_SELECT);
-		key(VelneroInput.Cancel(), VelneroInput.CancelUp(), Display.KEY_1);
-		key(VelneroInput.Up(), VelneroInput.UpUp(), Display.KEY_UP);
-		key(VelneroInput.Down(), VelneroInput.DownUp(), Display.KEY_DOWN);
-		key(VelneroInput.Left(), VelneroInput.LeftUp(), Display.KEY_LEFT);
-		key(VelneroInput.Right(), VelneroInput.RightUp(), Display.KEY_RIGHT);
+		PhoneKeys();
 
 		home.exe();
 
@@ -72,7 +63,32 @@ public class HomeCtr : MonoBehaviour {
 		}
 	}
 
-	private void key(bool down,bool up,int displayKey){
+	/// <summary>
+	/// The phone screens' sound on g: sound 0 is select, 1 cancel and 2 the cursor, as the screens
+	/// play them.
+	/// </summary>
+	public static MySound PhoneSound(GameObject g){
+		MySound s = g.AddComponent<MySound>();
+		s.init();
+		string se = Map.PATH_SHIRO_SOUND_SE;
+		s.seLoad(new string[]{se + "select", se + "cancel", se + "carsol"});
+		return s;
+	}
+
+	/// <summary>
+	/// Select, cancel and the directions of VelneroInput as phone key events (the dungeon's menu
+	/// screens take them too).
+	/// </summary>
+	public static void PhoneKeys(){
+		key(VelneroInput.Select(), VelneroInput.SelectUp(), Display.KEY_SELECT);
+		key(VelneroInput.Cancel(), VelneroInput.CancelUp(), Display.KEY_1);
+		key(VelneroInput.Up(), VelneroInput.UpUp(), Display.KEY_UP);
+		key(VelneroInput.Down(), VelneroInput.DownUp(), Display.KEY_DOWN);
+		key(VelneroInput.Left(), VelneroInput.LeftUp(), Display.KEY_LEFT);
+		key(VelneroInput.Right(), VelneroInput.RightUp(), Display.KEY_RIGHT);
+	}
+
+	private static void key(bool down,bool up,int displayKey){
 		if(down) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_DOWN, displayKey);
 		if(up) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_UP, displayKey);
 	}

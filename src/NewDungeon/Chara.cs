@@ -426,7 +426,7 @@ namespace NewDungeon
         }
         public bool Attack(CharaData cd)
         {
-            if (cd == null)
+            if (cd == null || cd.chara == null)
             {
                 return false;
             }

@@ -338,6 +338,7 @@ namespace NewDungeon
             cd.chara = chara;
             cd.shiroMapChara.chara = chara;
             Map.l_chara.Add(cd);
+            SetMapChara(cd, cd.x, cd.y);
             playerPara.Init(cd);
             cd.UpPos((int)player.localPosition.x, (int)-(player.localPosition.z));
             playerStatic = chara;
@@ -1500,6 +1501,11 @@ namespace NewDungeon
         }
         static private void StopWhenBattle(bool stop)
         {
+            // A fallen player keeps everything frozen (Chara.Damage) until the floor ends.
+            if (!stop && playerStatic.cd.IsDead())
+            {
+                return;
+            }
             AllStop(stop);
             MenuBan(stop);
             CharaCtr.SkillChangeOff(stop);

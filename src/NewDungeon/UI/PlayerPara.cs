@@ -17,12 +17,15 @@ namespace NewDungeon.UI
         }
         public HPNumAndGauge hp;
         public HPNumAndGauge sp;
+        [Tooltip("アクションゲージ 満タンで1回行動できる")]
+        public Gauge ab;
         public Image face;
         public Sprite[] faces;
         public Face nowFace;
         float faceReturn;
         CharaData cd;
         int hpOld, hpMaxOld, spOld, spMaxOld;
+        int abCount;
 
         public void Init(CharaData player)
         {
@@ -51,6 +54,12 @@ namespace NewDungeon.UI
         void UpPara(bool init)
         {
             ShiroMapChara mc = cd.shiroMapChara.mc;
+            if (init)
+            {
+                ab.setInit(100, mc.ac);
+            }
+            ab.setNum(mc.ac);
+            abCount = mc.acNum;
             if (init || mc.hpMax != hpMaxOld)
             {
                 hp.init(mc.hpMax, mc.hp);
@@ -87,12 +96,17 @@ namespace NewDungeon.UI
             faceReturn = time;
         }
 
+        /// <summary>
+        /// Whether the shown gauge holds num actions; using them empties it at once.
+        /// </summary>
         public bool IsUseAB(int num)
         {
-            return false;
+            return abCount >= num;
         }
         public void UseAB(int num)
         {
+            abCount -= num;
+            ab.SetNumInstant(cd.shiroMapChara.mc.ac);
         }
     }
 }
