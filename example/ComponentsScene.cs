@@ -24,7 +24,7 @@ public static class ComponentsScene
         EngineHost.RegisterShader("Hidden/Post FX/Uber Shader");
         EngineHost.RegisterShader("Hidden/Post FX/Bloom");
 
-        // issue 2 job 1: scale and fade
+        // scale and fade
         Add<GOEffectBigSmall>("BigSmall");
         GameObject bigLost = Make("BigLost", typeof(RectTransform), typeof(Image));
         bigLost.AddComponent<GOEffectBigLost>().image = bigLost.GetComponent<Image>();
@@ -38,7 +38,7 @@ public static class ComponentsScene
         Add<GOEffectFadeOutNormalToThin>("FadeOutThin");
         Add<GOEffectSmallLost>("SmallLost");
 
-        // job 2: motion
+        // motion
         Add<GOEffectInScroll>("InScroll").transform.position = new Vector3(0, 1, 0);
         GOEffectScrollOut scrollOut = Add<GOEffectScrollOut>("ScrollOut");
         scrollOut.speed = 6.4f;
@@ -53,7 +53,7 @@ public static class ComponentsScene
         shake.time = 1;
         shake.koteX = false;
 
-        // job 3: rotation
+        // rotation
         Add<GOEffectRotate>("Rotate").speed = 90;
         GOEffectRotateRe rotateRe = Add<GOEffectRotateRe>("RotateRe");
         rotateRe.speed = 30;
@@ -61,17 +61,17 @@ public static class ComponentsScene
         rotateRe.speedRandomPer = 2;
         rotateRe.transform.rotation = Quaternion.Euler(0, 180, 0);
 
-        // job 4: texture animation
+        // texture animation
         Make("TexAnime", typeof(MeshRenderer)).AddComponent<GOEffectTexAnime>().tex = Resources.LoadAll<Texture2D>("img/anime");
 
-        // job 5: sprite fades
+        // sprite fades
         Make("AlphaLost", typeof(SpriteRenderer)).AddComponent<SpriteAlphaLost>().lifetime = 0.5f;
         SpriteAlphaLostThick thick = Make("AlphaLostThick", typeof(SpriteRenderer)).AddComponent<SpriteAlphaLostThick>();
         thick.lifetime = 0.5f;
         thick.thickness = 2;
         thick.color = new Color(1, 0.5f, 0.5f);
 
-        // job 6: particles
+        // particles
         Make("ParticleTimed", typeof(ParticleSystem)).AddComponent<MyParticleAutoDestroy>().time = 1;
         GameObject once = Make("ParticleOnce", typeof(ParticleSystem));
         ParticleSystem.MainModule main = once.GetComponent<ParticleSystem>().main;
@@ -81,18 +81,18 @@ public static class ComponentsScene
         Add<GOEffectSmallLost>("Spark").transform.SetParent(once.transform, false);
         Make("ParticleScale", typeof(ParticleSystem)).AddComponent<MyParticleScale>().scale = 2;
 
-        // job 7: billboard, seen by the main camera (which also takes partial screen captures, issue 3 job 7)
+        // billboard, seen by the main camera (which also takes partial screen captures, below)
         GameObject cam = Make("Main Camera", typeof(Camera));
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 1, -5);
         Make("Billboard", typeof(SpriteRenderer)).AddComponent<Billboard>().transform.position = new Vector3(3, 0, 0);
 
-        // job 8: wheel
+        // wheel
         ExampleWheelController wheel = Make("Wheel", typeof(Rigidbody), typeof(MeshRenderer)).AddComponent<ExampleWheelController>();
         wheel.acceleration = 10;
         wheel.motionVectorRenderer = wheel.GetComponent<Renderer>();
 
-        // job 10: platform tweaks
+        // platform tweaks
         GameObject canvas = Make("Canvas", typeof(RectTransform), typeof(CanvasScaler));
         canvas.AddComponent<MySettingUI>().canvas = canvas.GetComponent<CanvasScaler>();
         GameObject label = Make("FlipLabel", typeof(RectTransform), typeof(Text));
@@ -100,7 +100,7 @@ public static class ComponentsScene
         Add<MyAndroid.XFlip>("FlipText").text = label.GetComponent<Text>();
         Add<MyAndroid.XFlip>("Flip");
 
-        // job 11: numbers and gauges
+        // numbers and gauges
         MySpriteNum spriteNum = Add<MySpriteNum>("SpriteNum");
         spriteNum.baseSprite = Child(spriteNum.gameObject, "base", typeof(SpriteRenderer));
         spriteNum.zero = true;
@@ -114,10 +114,10 @@ public static class ComponentsScene
         hp.num = UINum("HPNum", 3);
         hp.gauge = Make("HPGauge", typeof(RectTransform), typeof(Image)).AddComponent<Gauge>();
 
-        // jobs 9, 12-14 and issue 3 job 4: the plain classes
+        // the plain classes
         Add<ComponentsLibrary>("Library");
 
-        // issue 3
+        // vibration, the digit strip drawn through MyDraw, sound, screen captures
         GOEffectVibration vib = Add<GOEffectVibration>("Vibration");
         vib.directionVertical = true;
         vib.range = 0.1f;

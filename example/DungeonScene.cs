@@ -401,6 +401,9 @@ public static class DungeonScene
             o.WriteLine("question " + yn.title.text + "  " + Choices(yn.answers));
         Supply supply = GameObject.Find("Supply").GetComponent<Supply>();
         if (supply.window.activeSelf) o.WriteLine("supply " + supply.text.text);
+        NewDungeon.QualitySettings q = GameObject.Find("Canvas").GetComponentsInChildren<NewDungeon.QualitySettings>(true)[0];
+        if (q.gameObject.activeSelf) o.WriteLine("quality post " + q.post.value + " resolution " + q.resolution.value + " framerate " + q.framerate.value + " level " + q.level.value + " tier " + q.tier.value
+            + " (screen " + Screen.width + "x" + Screen.height + ", " + Application.targetFrameRate + " fps, post effects " + (Map.postEffectStatic.enabled ? "on" : "off") + ")");
         NewDungeon.UI.Menu.Ctr menu = GameObject.Find("Canvas").GetComponentsInChildren<NewDungeon.UI.Menu.Ctr>(true)[0];
         if (menu.gameObject.activeSelf) o.WriteLine("menu " + Choices(menu.entries));
         if (Map.IsSubMenu()) HomeScene.Phone(o);

@@ -17,16 +17,18 @@ public static class HomeScene
         new GameObject("HomeCtr").AddComponent<HomeCtr>().sub = (HomeCtr.Sub)Enum.Parse(typeof(HomeCtr.Sub), screen, true);
     }
 
-    /// <summary>The phone screen as shown: soft key labels, then text runs (y is the baseline) and filled rectangles in drawing order;
-    /// the dungeon once a floor was chosen.</summary>
+    /// <summary>The phone screen as shown: soft key labels, then text runs (y is the baseline) and filled rectangles in drawing order,
+    /// "screen ended" once the screen was left; the dungeon once a floor was chosen.</summary>
     public static void Show(TextWriter w)
     {
-        if (GameObject.Find("HomeCtr") == null)
+        GameObject home = GameObject.Find("HomeCtr");
+        if (home == null)
         {
             DungeonScene.Show(w);
             return;
         }
         Phone(w);
+        if (home.GetComponent<HomeCtr>().home?.isEnd() == true) w.WriteLine("screen ended");
     }
 
     /// <summary>The phone screen: soft key labels, text runs and filled rectangles (the dungeon's menu screens too).</summary>

@@ -10,7 +10,7 @@ using UnityEngine;
 /// Runs the player loop at 1/60 s a frame on input lines:
 ///   wait N | press KEY [N] | hold KEY | release KEY | axis H V [N] | mouse X Y | click [N] | show [NAME...] | # comment
 ///   call TARGET METHOD [ARGS...]   (a public method, as a UI button's event would; TARGET is an object name, then
-///                                  optionally .Member steps into a field/property, or a type name for a static method)
+///                                  optionally .Member steps into a field/property, or a type name for a static method or field)
 /// Keys are KeyCode names (any case). A key, axis or button held for N frames (default 1) is released after them;
 /// the release is seen on the next frame.
 /// </summary>
@@ -121,9 +121,9 @@ public class Runner
 
     static object Member(object o, string name)
     {
-        Type t = o.GetType();
+        Type t = o as Type ?? o.GetType();
         if (o is GameObject g) return Components(g).FirstOrDefault(c => c.GetType().Name == name);
-        FieldInfo fi = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        FieldInfo fi = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
         if (fi != null) return fi.GetValue(o);
         PropertyInfo pi = t.GetProperty(name);
         if (pi != null) return pi.GetValue(o);

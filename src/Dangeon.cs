@@ -26,11 +26,17 @@ public class Dangeon {
 
 	/// <summary>
 	/// Loads the scene the floor ended for. There are no story screens, so a story goes on to
-	/// where it would lead: the dungeon when storyToDangeon is set, else home.
+	/// where it would lead: the dungeon when storyToDangeon is set, else home. A fall ends the run:
+	/// the next one makes a new player.
 	/// </summary>
 	public static void AfterEnd(int nextScene){
+		GameData gd = tempQVGA3_Canvas.gdStatic;
+		if(gd.gameover){
+			gd.gameover = false;
+			gd.p = null;
+		}
 		if(nextScene == (int)NewDungeon.Map.NextScene.STORY){
-			nextScene = (int)(tempQVGA3_Canvas.gdStatic.storyToDangeon ? NewDungeon.Map.NextScene.DUNGEON : NewDungeon.Map.NextScene.HOME);
+			nextScene = (int)(gd.storyToDangeon ? NewDungeon.Map.NextScene.DUNGEON : NewDungeon.Map.NextScene.HOME);
 		}
 		if(nextScene == (int)NewDungeon.Map.NextScene.DUNGEON){
 			SceneManager.LoadScene(HomeCtr.DUNGEON_SCENE);

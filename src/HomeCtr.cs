@@ -24,7 +24,7 @@ public class HomeCtr : MonoBehaviour {
 	private GameData gd;
 	private Keys k;
 	private commonVolumeDraw cv;
-	private HomeSubBase home;
+	public HomeSubBase home;
 
 	void Start(){
 		commonCanvas.frame = new commonCanvas();
@@ -80,16 +80,15 @@ public class HomeCtr : MonoBehaviour {
 	/// screens take them too).
 	/// </summary>
 	public static void PhoneKeys(){
-		key(VelneroInput.Select(), VelneroInput.SelectUp(), Display.KEY_SELECT);
-		key(VelneroInput.Cancel(), VelneroInput.CancelUp(), Display.KEY_1);
-		key(VelneroInput.Up(), VelneroInput.UpUp(), Display.KEY_UP);
-		key(VelneroInput.Down(), VelneroInput.DownUp(), Display.KEY_DOWN);
-		key(VelneroInput.Left(), VelneroInput.LeftUp(), Display.KEY_LEFT);
-		key(VelneroInput.Right(), VelneroInput.RightUp(), Display.KEY_RIGHT);
+		key(VelneroInput.Select(), Display.KEY_SELECT);
+		key(VelneroInput.Cancel(), Display.KEY_1);
+		key(VelneroInput.Up(), Display.KEY_UP);
+		key(VelneroInput.Down(), Display.KEY_DOWN);
+		key(VelneroInput.Left(), Display.KEY_LEFT);
+		key(VelneroInput.Right(), Display.KEY_RIGHT);
 	}
 
-	private static void key(bool down,bool up,int displayKey){
+	private static void key(bool down,int displayKey){
 		if(down) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_DOWN, displayKey);
-		if(up) commonCanvas.processEvent(commonCanvas.EVENT_TYPE_UP, displayKey);
 	}
 }

@@ -46,10 +46,7 @@ public class tips_CLDC1_work {
 		return s.Split(new string[]{sep}, System.StringSplitOptions.None);
 	}
 
-	/// <summary>
-	/// The phone loop slept here after each frame; the engine paces the frames now, so nothing
-	/// waits.
-	/// </summary>
+	// The phone loop slept here after each frame; the engine paces the frames now.
 	public void sleepWait(int ms){
 	}
 }

@@ -8,7 +8,7 @@ namespace GoogleMobileAds.Api
 		public static readonly AdSize Banner = new AdSize();
 	}
 
-	public enum AdPosition { Top = 0, Bottom = 1 }
+	public enum AdPosition { Top = 0 }
 
 	public class AdRequest
 	{
@@ -16,11 +16,6 @@ namespace GoogleMobileAds.Api
 		{
 			public AdRequest Build() { return new AdRequest(); }
 		}
-	}
-
-	public class AdFailedToLoadEventArgs : EventArgs
-	{
-		public string Message { get; set; }
 	}
 
 	/// <summary>
@@ -38,7 +33,7 @@ namespace GoogleMobileAds.Api
 		public bool IsShown { get; private set; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
@@ -54,9 +49,9 @@ namespace GoogleMobileAds.Api
 		{
 			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 		}
-		public void RaiseFailedToLoad(string message)
+		public void RaiseFailedToLoad()
 		{
-			if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
+			if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, EventArgs.Empty);
 		}
 		public void RaiseClosed()
 		{

@@ -289,10 +289,9 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		Vector3 m_Center, m_Size;
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Size = size; }
+		Vector3 m_Size;
+		internal Bounds(Vector3 size) { m_Size = size; }
 
-		public Vector3 center { get { return m_Center; } }
 		public Vector3 size { get { return m_Size; } }
 	}
 

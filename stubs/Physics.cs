@@ -7,7 +7,7 @@ namespace UnityEngine
     public static class Physics
     {
         // Hits enabled BoxColliders (triggers too, as Unity's default) on the layers of the mask; the nearest wins.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
             foreach (BoxCollider b in EngineHost.Live<BoxCollider>())
@@ -22,10 +22,6 @@ namespace UnityEngine
                 }
             }
             return hitInfo.collider != null;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
 
         internal static HashSet<(CharacterController, BoxCollider)> touching = new HashSet<(CharacterController, BoxCollider)>();
@@ -84,11 +80,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-
-        public Bounds bounds
-        {
-            get { Vector3 min, max; WorldBox(out min, out max); return new Bounds((min + max) * 0.5f, max - min); }
-        }
 
         // World-space axis-aligned box around the rotated, scaled box.
         internal void WorldBox(out Vector3 min, out Vector3 max)
@@ -164,7 +155,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Acceleration = 5 }
 
     public class Rigidbody : Component
     {
@@ -172,7 +163,6 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         Vector3 torque;
 
-        // Every mode is taken as Acceleration, the only one the scripts use.
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { this.torque += transform.rotation * torque; }
 
         // Unity's default angular drag 0.05, then the clamp, then the turn of the transform.
@@ -188,8 +178,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-
         public static Camera main
         {
             get
@@ -199,10 +187,10 @@ namespace UnityEngine
             }
         }
 
-        // A perspective ray through the screen point, starting on the near plane (0.3).
+        // A perspective ray through the screen point, starting on the near plane (0.3), with Unity's default field of view (60).
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+            float h = (float)Math.Tan(60f * Mathf.Deg2Rad / 2f);
             Vector3 v = new Vector3((2f * pos.x / Screen.width - 1f) * h * Screen.width / Screen.height, (2f * pos.y / Screen.height - 1f) * h, 1f);
             return new Ray(transform.position + transform.rotation * (v * 0.3f), transform.rotation * v);
         }

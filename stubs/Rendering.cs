@@ -48,12 +48,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Draws nothing. Play starts it, as does becoming active with playOnAwake (Unity's default); it
+	/// Draws nothing. Play starts it, as does becoming active (Unity's default play on awake); it
 	/// stays playing for main.duration seconds of Time.time, or until Stop when main.loop is set.
 	/// </summary>
 	public class ParticleSystem : Component
 	{
-		public bool playOnAwake = true;
 		public float startSize = 1f, startSpeed = 5f, startRotation;
 
 		float m_Duration = 5f, m_StartTime;
@@ -65,7 +64,7 @@ namespace UnityEngine
 		// Called by the host when the object becomes active in the scene.
 		internal void Awake()
 		{
-			if (playOnAwake && !isPlaying) Play();
+			if (!isPlaying) Play();
 		}
 
 		public void Play()
@@ -95,7 +94,6 @@ namespace UnityEngine
 		{
 			ParticleSystem m_System;
 			internal EmissionModule(ParticleSystem system) { m_System = system; }
-			public int burstCount { get { return m_System.m_Bursts.Length; } }
 			public void SetBursts(Burst[] bursts) { m_System.m_Bursts = (Burst[])bursts.Clone(); }
 		}
 
@@ -132,7 +130,6 @@ namespace UnityEngine
 	{
 		static int s_Level;
 		public static void SetQualityLevel(int index) { s_Level = index; }
-		public static int GetQualityLevel() { return s_Level; }
 	}
 
 	/// <summary>

@@ -18,11 +18,10 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>
-	/// value stays within minValue..maxValue (0..1 unless set) and is rounded when wholeNumbers is set, as in Unity.
+	/// value stays within 0..maxValue (1 unless set) and is rounded when wholeNumbers is set, as in Unity.
 	/// </summary>
 	public class Slider : MonoBehaviour
 	{
-		public float minValue = 0f;
 		public float maxValue = 1f;
 		public bool wholeNumbers;
 		float m_Value;
@@ -32,7 +31,7 @@ namespace UnityEngine.UI
 			get { return m_Value; }
 			set
 			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
+				float v = Mathf.Clamp(value, 0f, maxValue);
 				m_Value = wholeNumbers ? Mathf.Round(v) : v;
 			}
 		}

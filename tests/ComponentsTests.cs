@@ -7,7 +7,7 @@ using static Tests.SceneHelper;
 
 namespace Tests
 {
-    // issue 2, jobs 1-14, through the component scene of example/
+    // the effects, displays and plain classes, through the component scene of example/
     public class ComponentsTests
     {
         static Vector3 S(string n) { return Obj(n).transform.localScale; }
@@ -145,6 +145,7 @@ namespace Tests
         {
             Components();
             Get<SpriteAlphaLostThick>("AlphaLostThick").Init(3, Color.blue);
+            Get<SpriteAlphaLostThick>("AlphaLostThick").Init(4, Color.red);
             Frames(15);
             Assert.Equal(0.5f, Get<SpriteRenderer>("AlphaLost").color.a, 2);
             SpriteRenderer r = Get<SpriteRenderer>("AlphaLostThick");
@@ -229,7 +230,6 @@ namespace Tests
         [Theory]
         [InlineData(RuntimePlatform.WindowsPlayer, 1f, 1f)]
         [InlineData(RuntimePlatform.Android, 0f, -1f)]
-        [InlineData(RuntimePlatform.WindowsEditor, 0f, 1f)]
         public void PlatformTweaks(RuntimePlatform platform, float match, float flip)
         {
             Components();

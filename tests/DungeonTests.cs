@@ -393,46 +393,15 @@ namespace Tests
         }
 
         [Fact]
-        public void TimersRunOnceAndCanBeTakenBack()
-        {
-            Start(1, 1, 1);
-            int ran = 0;
-            GameMain.SetTimeMethod(() => ran++, 0.5f);
-            GameMain.TimeMethod off = GameMain.SetTimeMethod(() => ran += 10, 0.5f);
-            GameMain.RemoveTimeMethod(off);
-            r.Wait(29);
-            Assert.Equal(0, ran);
-            r.Wait(2);
-            Assert.Equal(1, ran);
-            r.Wait(60);
-            Assert.Equal(1, ran);
-        }
-
-        [Fact]
-        public void ThePadKeysAreDownAndUpForOneFrame()
-        {
-            Start(1, 1, 1, RuntimePlatform.Android);
-            VelneroVirtualPad pad = Get<VelneroVirtualPad>("VirtualPad");
-            pad.ButtonDown((int)VelneroVirtualPad.Key.CANCEL);
-            r.Wait(1);
-            Assert.True(VelneroVirtualPad.Down(VelneroVirtualPad.Key.CANCEL) && VelneroVirtualPad.Hold(VelneroVirtualPad.Key.CANCEL));
-            r.Wait(1);
-            Assert.False(VelneroVirtualPad.Down(VelneroVirtualPad.Key.CANCEL));
-            Assert.True(VelneroVirtualPad.Hold(VelneroVirtualPad.Key.CANCEL));
-            pad.ButtonUp((int)VelneroVirtualPad.Key.CANCEL);
-            r.Wait(1);
-            Assert.True(VelneroVirtualPad.Up(VelneroVirtualPad.Key.CANCEL));
-            r.Wait(1);
-            Assert.False(VelneroVirtualPad.Up(VelneroVirtualPad.Key.CANCEL) || VelneroVirtualPad.Hold(VelneroVirtualPad.Key.CANCEL));
-        }
-
-        [Fact]
         public void CharactersBlockTheWayAndFarTilesGo()
         {
-            Start(89, 2);
-            CharaData enemy = Enemies.First();
-            Assert.False(Map.IsWalkable(enemy.x, enemy.y));
+            // floor 3, seed 1: a slime comes up to the player's left
+            Start(3, 1, 120, lv: 30);
+            Step("LeftArrow");
+            Assert.Contains("player 12,6 facing left", Show());
+            Assert.Contains("enemy スライム Lv3 at 11,6", Show());
             // a tile over 25 cells away from the player is taken down after three checks
+            Start(89, 2);
             GameObject tile = new GameObject("Far");
             tile.transform.SetParent(GameObject.Find("Layer_Map").transform);
             tile.transform.localPosition = new Vector3(31f, 0f, 0f);

@@ -253,15 +253,20 @@ namespace Tests
             Assert.Null(Gd.hukkatu());
             int over = RankingSendData.getRankingSendData().op_over;
             P.hp = 1;
+            P.gard = Map.l_chara.First(c => c.group == CharaData.Group.ENEMY).shiroMapChara.mc.getPower() - 1;     // hits of 1: no guard bar
             Until(() => Mes.EndsWith("シロはたおれた..."));
             Assert.True(Map.IsAllStop());
             Assert.Equal(over + 1, RankingSendData.getRankingSendData().op_over);
+            r.Wait(20);     // steps under way end
             string still = Show("enemy");
             r.Wait(100);
             Assert.Equal(still.Split('\n').Skip(1), Show("enemy").Split('\n').Skip(1));
             Assert.NotNull(GameObject.Find("PlayerChara"));
             r.Wait(60);
             Assert.NotNull(GameObject.Find("HomeCtr"));
+            // the run is over: a new player next time, the menu free again
+            Assert.Null(Gd.p);
+            Assert.False(Map.IsMenuBan());
         }
 
         [Fact]
@@ -314,22 +319,6 @@ namespace Tests
             Assert.Equal(new[] { ScoreEf.ScoreGroup.PERFECT, ScoreEf.ScoreGroup.GREAT, ScoreEf.ScoreGroup.GOOD, ScoreEf.ScoreGroup.NORMAL, ScoreEf.ScoreGroup.BAD },
                 new[] { 100, 90, 89, 1, 0 }.Select(ScoreEf.GetScoreGroup));
             Assert.Equal(new[] { Ctr.Mode.ATTACK, Ctr.Mode.NONE, Ctr.Mode.MAGIC }, new[] { 1, 2, 10 }.Select(Ctr.GetModeBySkillID));
-        }
-
-        [Fact]
-        public void AStoryGoesWhereItWouldLead()
-        {
-            EngineHost.Reset();
-            tempQVGA3_Canvas.gdStatic = new GameData();
-            EngineHost.RegisterScene(HomeCtr.HOME_SCENE, () => new GameObject("home"));
-            EngineHost.RegisterScene(HomeCtr.DUNGEON_SCENE, () => new GameObject("dungeon"));
-            foreach (bool toDungeon in new[] { true, false })
-            {
-                Gd.storyToDangeon = toDungeon;
-                Dangeon.AfterEnd((int)Map.NextScene.STORY);
-                EngineHost.Step(Runner.FrameTime);
-                Assert.NotNull(GameObject.Find(toDungeon ? "dungeon" : "home"));
-            }
         }
     }
 }

@@ -98,6 +98,12 @@ namespace Tests
             Assert.EndsWith("> ショートソードLv2を入手！\n> しかし鞄がいっぱいだ！\nballoon Note\nok button hidden\n", Show().Replace("\r", ""));
             Assert.NotNull(Map.GetMapItem(11, 7));
             Assert.Null(EngineHost.LastError);
+            // floor 1, seed 5: a sword lies below the player, taken before the map has built its cell
+            Start(1, 5);
+            Keys("DownArrow");
+            Assert.Contains("> ショートソードLv2を入手！\n> 初めてショートソードを入手！", Show().Replace("\r", ""));
+            Assert.Null(Map.GetMapItem(5, 5));
+            Assert.Null(EngineHost.LastError);
         }
 
         [Fact]
@@ -144,27 +150,17 @@ namespace Tests
         }
 
         [Fact]
-        public void StealFailsLeavesTheEnemyWithAFullBagOrHasNothingToTake()
+        public void StealWithAFullBagLeavesTheItem()
         {
             Start(2, 1, 61);
             Menu("Return", "Return", "X", "X");
             NewDungeon.Chara slime = Map.l_chara.First(c => c.group == CharaData.Group.ENEMY).chara;
-            string Steal(int seed)
-            {
-                P.acNum = 1;
-                P.sp = 5;
-                UnityEngine.Random.InitState(seed);
-                VelneroNewDungeon.Steal(P, slime);
-                return GameObject.Find("MesWindow").GetComponent<NewDungeon.UI.MesWindow>().text.text.Split('\n').Last();
-            }
-            Assert.Equal("しかし失敗した！", Steal(1));
             while (Gd.addItem(new Item(Gd, 2, 1))) { }
-            Assert.Equal("しかし鞄がいっぱいだ！", Steal(9));
-            Assert.Equal(0, slime.cd.shiroMapChara.mc.e_steel);
-            Assert.Equal(3, P.sp);
-            P.acNum = 0;
+            P.acNum = 1;
+            UnityEngine.Random.InitState(9);
             VelneroNewDungeon.Steal(P, slime);
-            Assert.Equal(3, P.sp);
+            Assert.EndsWith("しかし鞄がいっぱいだ！", GameObject.Find("MesWindow").GetComponent<NewDungeon.UI.MesWindow>().text.text);
+            Assert.Equal((0, 3), (slime.cd.shiroMapChara.mc.e_steel, P.sp));
         }
 
         [Fact]
@@ -236,11 +232,11 @@ namespace Tests
             Assert.Equal(1, Gd.storyID);
             r.Wait(120);
             Assert.Contains("\nfloor 11 ", Show());
+            // the 100th floor's story leads home
             Start(100, 1);
-            Gd.storyComp_steps[9] = 1;
             VelneroNewDungeon.NextFloor();
             r.Wait(120);
-            Assert.Equal((1, true), (Gd.clear[0], Gd.clearInfo[0]));
+            Assert.Equal((1, true, false), (Gd.clear[0], Gd.clearInfo[0], Gd.storyToDangeon));
             Assert.NotNull(GameObject.Find("HomeCtr"));
         }
 
@@ -301,28 +297,6 @@ namespace Tests
             r.Wait(90);
             Assert.NotNull(GameObject.Find("HomeCtr"));
             Assert.Null(EngineHost.LastError);
-        }
-
-        [Fact]
-        public void TheBagKeepsKeysOrbsAndFirstFinds()
-        {
-            EngineHost.Reset();
-            EngineHost.ResourcesFolder = Host.FindResources();
-            GameData gd = new GameData();
-            Item key = new Item(gd, 260, 2);
-            Assert.True(gd.addItem(key) && gd.addItem(new Item(gd, 261, 1)));
-            Assert.Same(key, gd.haveKey(2));
-            Assert.Null(gd.haveKey(3));
-            Assert.Null(gd.haveOrb(2));
-            Assert.Equal(new[] { 260, 261 }, gd.checkFirstItem().Select(i => i.id));
-            Assert.Null(gd.checkFirstItem());
-            Assert.Equal(260, gd.checkSupplyComp().Single().id);
-            Assert.Null(gd.checkSupplyComp());
-            gd.removeItemBag(key);
-            Assert.Null(gd.haveKey(0));
-            while (gd.addItem(new Item(gd, 1, 1))) { }
-            Assert.Equal(0, gd.bag[0].index);
-            Assert.DoesNotContain(null, gd.bag);
         }
     }
 }

@@ -162,8 +162,8 @@ namespace Tests
             Assert.Contains("決定はEnterキー", Screen(r));
             Keys(r, "X");
             Assert.Contains("text 8,35 #FFFFFF 操作方法", Screen(r));
-            Keys(r, "X", "DownArrow");
-            Assert.Contains("text 8,35 #FFFFFF 操作方法", Screen(r));
+            Keys(r, "X");
+            Assert.Contains("screen ended", Screen(r));
         }
     }
 }

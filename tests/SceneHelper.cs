@@ -7,13 +7,12 @@ namespace Tests
     /// <summary>The component scene as example/ builds it, on a fresh engine with Random seeded 0.</summary>
     public static class SceneHelper
     {
-        public static Runner Components()
+        public static void Components()
         {
             EngineHost.Reset();
             MyDraw.screen = null;
             MyAdmob.adLoadStart = MyAdmob.adLoaded = MyAdmob.adError = MyAdmob.adClose = false;
             Host.Start("components", 0);
-            return new Runner(ComponentsScene.Show);
         }
 
         public static GameObject Obj(string name)

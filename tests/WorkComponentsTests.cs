@@ -7,7 +7,7 @@ using static Tests.SceneHelper;
 
 namespace Tests
 {
-    // issue 3, jobs 1-7 (the scripts that need MyWork), through the component scene of example/
+    // the scripts that need MyWork, through the component scene of example/
     public class WorkComponentsTests
     {
         [Fact]
@@ -53,7 +53,8 @@ namespace Tests
             Frames(1);
             MySound s = Get<MySound>("Sound");
             s.bgm2("bgm1");
-            Frames(1);
+            Frames(30);
+            // a 0.25 s clip, still playing: it loops
             Assert.Contains("bgm bgm1 playing", Line("Sound"));
             s.setOff();
             s.se(Resources.Load<AudioClip>("sound/se/se1"));
@@ -178,7 +179,7 @@ namespace Tests
             Assert.False(MyAdmob.adLoaded);
             EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             b.RaiseLoaded();
-            b.RaiseFailedToLoad("no fill");
+            b.RaiseFailedToLoad();
             b.RaiseClosed();
             Assert.EndsWith("Admob start True loaded True error True closed True shown False", Line("Admob"));
             MyAdmob.adLoadStart = MyAdmob.adLoaded = false;

@@ -1501,12 +1501,11 @@ namespace NewDungeon
         }
         static private void StopWhenBattle(bool stop)
         {
-            // A fallen player keeps everything frozen (Chara.Damage) until the floor ends.
-            if (!stop && playerStatic.cd.IsDead())
+            // A fallen player keeps the map frozen (Chara.Damage) until the floor ends.
+            if (stop || !playerStatic.cd.IsDead())
             {
-                return;
+                AllStop(stop);
             }
-            AllStop(stop);
             MenuBan(stop);
             CharaCtr.SkillChangeOff(stop);
         }

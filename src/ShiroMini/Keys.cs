@@ -2,9 +2,8 @@ using UnityEngine;
 
 namespace ShiroMini {
 /// <summary>
-/// The phone keys as the screens read them: true in the frame after a key went down. The presses
-/// that commonCanvas.processEvent collected are taken once a frame, so one key may be asked for
-/// several times in the same frame.
+/// The phone keys as the screens read them: the presses that commonCanvas.processEvent collected
+/// are taken at the first read of a frame, so one key may be asked for several times in that frame.
 /// </summary>
 public class Keys {
 	private int frame = -1;
