@@ -37,10 +37,12 @@ public static class Host
         return 0;
     }
 
-    /// <summary>Points Resources at src/Resources, seeds Random and builds the scene (tests call it after EngineHost.Reset()).</summary>
+    /// <summary>Points Resources at src/Resources, registers the project's layers, seeds Random and builds the scene
+    /// (tests call it after EngineHost.Reset()).</summary>
     public static void Start(string scene, int seed)
     {
         EngineHost.ResourcesFolder = FindResources();
+        EngineHost.SetLayerName(8, "Ground");
         UnityEngine.Random.InitState(seed);
         Scenes[scene].Build();
     }

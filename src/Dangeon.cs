@@ -27,7 +27,7 @@ public class Dangeon {
 	/// <summary>
 	/// Loads the scene the floor ended for. There are no story screens, so a story goes on to
 	/// where it would lead: the dungeon when storyToDangeon is set, else home. A fall ends the run:
-	/// the next one makes a new player.
+	/// the next one makes a new player. The game data is saved first.
 	/// </summary>
 	public static void AfterEnd(int nextScene){
 		GameData gd = tempQVGA3_Canvas.gdStatic;
@@ -38,6 +38,7 @@ public class Dangeon {
 		if(nextScene == (int)NewDungeon.Map.NextScene.STORY){
 			nextScene = (int)(gd.storyToDangeon ? NewDungeon.Map.NextScene.DUNGEON : NewDungeon.Map.NextScene.HOME);
 		}
+		gd.save();
 		if(nextScene == (int)NewDungeon.Map.NextScene.DUNGEON){
 			SceneManager.LoadScene(HomeCtr.DUNGEON_SCENE);
 		}else{

@@ -6,8 +6,8 @@ using NewDungeon;
 /// <summary>
 /// Runs one home screen of the phone layer: makes what the screens take (sound with the three menu
 /// sounds, the game data, keys, the volume overlay), feeds the keys from VelneroInput's select,
-/// cancel and directions, calls the screen's exe once a frame until it ends, and then goes to the
-/// dungeon if the screen chose a floor.
+/// cancel and directions, calls the screen's exe once a frame until it ends, and then saves both
+/// game data and goes to the dungeon if the screen chose a floor.
 /// </summary>
 public class HomeCtr : MonoBehaviour {
 	public enum Sub {
@@ -57,6 +57,10 @@ public class HomeCtr : MonoBehaviour {
 
 		home.exe();
 
+		if(home.isEnd()){
+			GameObject.Find("GameData").GetComponent<My.GameData>().save();
+			gd.save();
+		}
 		if(home.isEnd() && gd.homeToDangeon){
 			gd.homeToDangeon = false;
 			SceneManager.LoadScene(DUNGEON_SCENE);

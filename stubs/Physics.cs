@@ -66,8 +66,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground" };
-        public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
+        public static int NameToLayer(string layerName) { return Array.IndexOf(EngineHost.layers, layerName); }
     }
 
     public class Collider : Component

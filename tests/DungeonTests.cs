@@ -122,7 +122,8 @@ namespace Tests
                 (5, "1,2,2", "121", 1, false, "dangeon1"),
                 (10, "1,1,2,501", null, -1, false, "dangeon1"),
                 (17, null, null, 1, true, "dangeon1"),
-                (150, null, null, 0, false, "dangeon2"),
+                (150, null, null, -1, false, "dangeon2"),
+                (300, null, null, -1, false, "dangeon4"),
             };
             foreach (var (floor, enemies, items, steps, dark, music) in floors)
             {
@@ -135,13 +136,14 @@ namespace Tests
                 int[] ids = Enemies.Select(c => c.shiroMapChara.mc.e_id).OrderBy(i => i).ToArray();
                 if (enemies != null) Assert.Equal(enemies, string.Join(",", ids));
                 if (floor == 17) Assert.All(ids, id => Assert.Contains(id, new[] { 2, 3, 4 }));
+                Assert.Equal(floor % 10 == 0, Enemies.Any(c => c.shiroMapChara.mc.boss));
                 MapItem[] mapItems = Floor.mapItem.Where(m => m != null).ToArray();
                 if (items != null) Assert.Equal(items, string.Join(",", mapItems.Where(m => m.type == MapItem.T_ITEM).Select(m => m.item.id).OrderBy(i => i)));
                 MapItem stairs = mapItems.FirstOrDefault(m => m.type == MapItem.T_STEPS);
                 Assert.Equal(steps, stairs == null ? -1 : stairs.stepsLv);
                 Assert.Equal(dark, Floor.darkSys.gameObject.activeSelf);
-                // a boss is made bigger
-                Assert.All(Enemies, c => Assert.Equal(c.shiroMapChara.mc.boss ? 1.5f : 1f, c.shiroMapChara.mc.bosssize));
+                // a boss is made bigger, the last one most
+                Assert.All(Enemies, c => Assert.Equal(c.shiroMapChara.mc.boss ? (floor == 300 ? 3f : 1.5f) : 1f, c.shiroMapChara.mc.bosssize));
                 Assert.NotNull(VelneroNewDungeon.sd);
                 Assert.Null(EngineHost.LastError);
             }
@@ -163,6 +165,10 @@ namespace Tests
                 Assert.Null(EngineHost.LastError);
                 Assert.NotEmpty(Enemies);
                 Assert.Equal(floor % 10 == 0, Enemies.Any(c => c.shiroMapChara.mc.boss));
+                // nothing placed lands on another thing
+                MapItem[] mapItems = Floor.mapItem.Where(m => m != null).ToArray();
+                Assert.Equal(mapItems.Length, mapItems.Select(m => (m.mapX, m.mapY)).Distinct().Count());
+                Assert.Null(Map.GetMapItem(P.mapX, P.mapY));
             }
         }
 

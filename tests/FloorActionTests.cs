@@ -179,6 +179,7 @@ namespace Tests
             Assert.Contains("\nfloor 2 ", Show());
             Assert.Equal((2, 2), (Gd.dangeonF, Gd.fMax));
             Assert.True(File.Exists(Path.Combine(EngineHost.PersistentDataPath, "save", "save10")));
+            Assert.Equal(2, new GameData().fMax);     // the game data too, for the next start
             Assert.Null(EngineHost.LastError);
         }
 
@@ -296,6 +297,8 @@ namespace Tests
             Keys("X", "DownArrow", "Return");
             r.Wait(90);
             Assert.NotNull(GameObject.Find("HomeCtr"));
+            GameData saved = new GameData();
+            Assert.Equal((2, Gd.bag.Count(b => b != null)), (saved.fMax, saved.bag.Count(b => b != null)));
             Assert.Null(EngineHost.LastError);
         }
     }

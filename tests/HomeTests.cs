@@ -88,6 +88,8 @@ namespace Tests
             Assert.Equal(0, Gd.medal);
             Keys(r, "Return", "LeftArrow");
             Assert.True(GameObject.Find("GameData").GetComponent<My.GameData>().sd.newDungeonMode);
+            Keys(r, "X", "X");     // kept once the screen is left
+            Assert.Contains("\"newDungeonMode\":true", File.ReadAllText(Path.Combine(EngineHost.PersistentDataPath, "save", "save00")));
 
             r = Home("dan", gd => { gd.fMax = 50; gd.medal = 1; });
             Assert.Contains("3Dモードが解放されました！", Screen(r));

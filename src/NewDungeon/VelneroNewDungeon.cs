@@ -325,6 +325,7 @@ namespace NewDungeon
             if (ns == Map.NextScene.DUNGEON)
             {
                 Save();
+                tempQVGA3_Canvas.gdStatic.save();
                 mapCtrStatic.NextFloor();
                 GameMain.NewDungeonUnloadAndLoad(0.5f);
             }
@@ -1211,6 +1212,7 @@ namespace NewDungeon
                     mapItem.makeSteps(null, lv);
                     mapItem.setIndex(i);
                     mapItem.setPos(makeMapPos(1));
+                    Map.SetMapItem((ShiroMapItem)mapItem, mapItem.mapX, mapItem.mapY);
                     this.mapItem[i] = mapItem;
                     break;
                 }
@@ -1242,6 +1244,7 @@ namespace NewDungeon
                     mapItem.makeOrb(null, orbLv, stepsLv);
                     mapItem.setIndex(i);
                     mapItem.setPos(makeMapPos(1));
+                    Map.SetMapItem((ShiroMapItem)mapItem, mapItem.mapX, mapItem.mapY);
                     this.mapItem[i] = mapItem;
                     break;
                 }
@@ -1258,6 +1261,7 @@ namespace NewDungeon
                     MapItem mapItem = new ShiroMapItem(null, gd, null);
                     mapItem.makeItem(entry[0], (Image)null);
                     mapItem.setPos(makeMapPos(1));
+                    Map.SetMapItem((ShiroMapItem)mapItem, mapItem.mapX, mapItem.mapY);
                     for (int k = 0; k < this.mapItem.Length; k++)
                     {
                         if (this.mapItem[k] == null)
