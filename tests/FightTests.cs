@@ -136,6 +136,7 @@ namespace Tests
         public void AnEnemyWithAFullGaugeAttacksAndThePlayerGuardsInTheBar()
         {
             Start(3, 1, 20, 121);
+            Press("X", 3);     // the menu list open: it takes no keys in the fight
             Until(() => Show("bar").Contains("bar GUARD running"));
             Assert.EndsWith("スライムの攻撃！", Mes);
             ShiroMapChara slime = Map.l_chara.First(c => c.shiroMapChara.mc.name == "スライム").shiroMapChara.mc;
@@ -146,6 +147,7 @@ namespace Tests
             // the guard counts at 100 - (100 - (33 + 20)) / 2 = 77%
             Assert.Equal(10 - (int)VelneroNewDungeon.calcDamageEnemyToPlayer(slime, P, true, 33).damage, P.hp);
             Assert.Contains("face OUCH", Show("floor"));
+            Assert.False(Map.IsSubMenu());
         }
 
         [Fact]
@@ -192,6 +194,14 @@ namespace Tests
             Assert.Equal(enemies, Map.l_chara.Count(c => c.group == CharaData.Group.ENEMY));     // not yet: the spell's effect plays
             r.Wait(40);
             Assert.Equal(enemies - 2, Map.l_chara.Count(c => c.group == CharaData.Group.ENEMY));     // the two slimes in the diamond fell
+            // one that falls while it steps: no cell keeps it, the one it steps into neither
+            CharaData e = Map.l_chara.First(c => c.group == CharaData.Group.ENEMY && c.chara != null && !c.chara.IsMoveMasu());
+            int d = new[] { (0, 1), (-1, 0), (0, -1), (1, 0) }.ToList().FindIndex(v => Map.IsWalkable(e.x + v.Item1, e.y + v.Item2) && !Map.IsMapChara(e.x + v.Item1, e.y + v.Item2));
+            e.chara.MoveMasu((MyWork.Direction)d);
+            Assert.True(e.chara.IsMoveMasu());
+            e.chara.Damage(e.shiroMapChara.mc.hp);
+            Assert.All(Enumerable.Range(0, Map.map.Length).SelectMany(x => Enumerable.Range(0, Map.map[0].Length).Select(y => Map.GetCharaData(x, y))),
+                cd => Assert.True(cd == null || Map.l_chara.Contains(cd)));
             P.sp = 1;
             r.Wait(100);
             Press("Z", 2);

@@ -959,10 +959,13 @@ namespace NewDungeon
         //Enemyが死亡時の処理
         static public void DeathEnemy(CharaData cd)
         {
-            // Clears the cell the enemy is currently in and drops the enemy from navigation, so it
-            // no longer blocks movement.
+            // Clears every cell that holds the enemy (a step books the cell it goes into too) and
+            // drops the enemy from navigation, so it no longer blocks movement.
             Map.l_chara.Remove(cd);
-            map_chara[cd.x][cd.y] = null;
+            foreach (CharaData[] column in map_chara)
+            {
+                for (int y = 0; y < column.Length; y++) if (column[y] == cd) column[y] = null;
+            }
             naviStatic.RemoveEnemy(cd);
         }
         
