@@ -60,10 +60,10 @@ public class HomeCtr : MonoBehaviour {
 		if(home.isEnd()){
 			GameObject.Find("GameData").GetComponent<My.GameData>().save();
 			gd.save();
-		}
-		if(home.isEnd() && gd.homeToDangeon){
-			gd.homeToDangeon = false;
-			SceneManager.LoadScene(DUNGEON_SCENE);
+			if(gd.homeToDangeon){
+				gd.homeToDangeon = false;
+				SceneManager.LoadScene(DUNGEON_SCENE);
+			}
 		}
 	}
 

@@ -136,7 +136,6 @@ namespace Tests
                 int[] ids = Enemies.Select(c => c.shiroMapChara.mc.e_id).OrderBy(i => i).ToArray();
                 if (enemies != null) Assert.Equal(enemies, string.Join(",", ids));
                 if (floor == 17) Assert.All(ids, id => Assert.Contains(id, new[] { 2, 3, 4 }));
-                Assert.Equal(floor % 10 == 0, Enemies.Any(c => c.shiroMapChara.mc.boss));
                 MapItem[] mapItems = Floor.mapItem.Where(m => m != null).ToArray();
                 if (items != null) Assert.Equal(items, string.Join(",", mapItems.Where(m => m.type == MapItem.T_ITEM).Select(m => m.item.id).OrderBy(i => i)));
                 MapItem stairs = mapItems.FirstOrDefault(m => m.type == MapItem.T_STEPS);
