@@ -136,13 +136,15 @@ namespace Tests
         public void AnEnemyWithAFullGaugeAttacksAndThePlayerGuardsInTheBar()
         {
             Start(3, 1, 20, 121);
-            Press("X", 3);     // the menu list open: it takes no keys in the fight
+            Press("X", 3);     // the menu list open: the fight closes it, so the bar takes select
+            Assert.Contains("menu [", Show("menu"));
             Until(() => Show("bar").Contains("bar GUARD running"));
             Assert.EndsWith("スライムの攻撃！", Mes);
             ShiroMapChara slime = Map.l_chara.First(c => c.shiroMapChara.mc.name == "スライム").shiroMapChara.mc;
             P.gard = 4;
             r.Wait(20);
             Assert.Contains("bar GUARD running, cursor at 33.00", Show("bar"));
+            Assert.DoesNotContain("menu [", Show("menu"));
             Press("Z", 2);
             // the guard counts at 100 - (100 - (33 + 20)) / 2 = 77%
             Assert.Equal(10 - (int)VelneroNewDungeon.calcDamageEnemyToPlayer(slime, P, true, 33).damage, P.hp);
@@ -200,6 +202,15 @@ namespace Tests
             e.chara.MoveMasu((MyWork.Direction)d);
             Assert.True(e.chara.IsMoveMasu());
             e.chara.Damage(e.shiroMapChara.mc.hp);
+            // the others fall one a frame as they track the player, one in the frame before its
+            // next step: none steps after its fall
+            r.Wait(18);
+            foreach (CharaData f in Map.l_chara.Where(c => c.group == CharaData.Group.ENEMY && c.chara != null).ToList())
+            {
+                f.chara.Damage(f.shiroMapChara.mc.hp);
+                r.Wait(1);
+            }
+            r.Wait(3);
             Assert.All(Enumerable.Range(0, Map.map.Length).SelectMany(x => Enumerable.Range(0, Map.map[0].Length).Select(y => Map.GetCharaData(x, y))),
                 cd => Assert.True(cd == null || Map.l_chara.Contains(cd)));
             P.sp = 1;

@@ -681,6 +681,9 @@ namespace NewDungeon
             if (c != null)
             {
                 UnityEngine.Object.Destroy(c.gameObject);
+                // Destroy waits for the end of the frame: until then the fallen enemy takes no step.
+                c.enabled = false;
+                c.GetComponent<Enemy>().enabled = false;
             }
             if (cd.group == CharaData.Group.ENEMY)
             {

@@ -6,7 +6,7 @@ namespace NewDungeon.UI.Menu
     /// <summary>
     /// The menu list over the map: one entry a MenuType after NONE, named by Map.GetMenuTypeName.
     /// Up and down choose, select opens the entry's phone screen (escape leaves the floor for home),
-    /// cancel closes the list; in a fight (Map.IsMenuBan) it takes no input. While a phone screen
+    /// cancel closes the list, and so does a fight (Map.IsMenuBan). While a phone screen
     /// runs, the keys go to it; when it ends, the map goes on and an item chosen there is used.
     /// </summary>
     public class Ctr : MonoBehaviour
@@ -48,9 +48,13 @@ namespace NewDungeon.UI.Menu
                 VelneroNewDungeon.useItem();
                 return;
             }
-            // As the quick cancel, the list honours the fight's ban.
-            if (Map.IsMenuBan()) return;
-            if (VelneroInput.Up())
+            // The fight's ban closes the list as its cancel does, so the guard bar takes select.
+            if (Map.IsMenuBan())
+            {
+                Close();
+                CharaCtr.AllOff(false);
+            }
+            else if (VelneroInput.Up())
             {
                 Map.SE_Carsol();
                 Carsol((select + entries.Length - 1) % entries.Length);
