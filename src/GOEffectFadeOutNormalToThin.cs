@@ -27,15 +27,15 @@ public class GOEffectFadeOutNormalToThin : MonoBehaviour {
         //大きさを変化させていく
         timeC += Time.deltaTime;
         Vector3 v = tra.localScale;
-        // Y shrinks linearly from the original height to 0 over time seconds.
-        v.y = (1 - ((float)timeC / time)) * baseScale.y;
+        // Y shrinks linearly from the original height to 0.1 over time seconds.
+        v.y = baseScale.y - ((float)timeC / time) * (baseScale.y - 0.1f);
         tra.localScale = v;
 
         //時間経過で終了
         if (timeC >= time)
         {
-            // The end sets every axis to 0.1, whatever the original scale.
-            tra.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+            // The end sets Y to 0.1 and keeps X and Z.
+            tra.localScale = new Vector3(v.x, 0.1f, v.z);
             Destroy(this);
         }
     }

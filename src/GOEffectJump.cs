@@ -12,6 +12,7 @@ public class GOEffectJump : MonoBehaviour {
     float power;
     int boundNum;
     bool endflag;
+    bool started;
 
     // Use this for initialization
     void Start()
@@ -20,8 +21,8 @@ public class GOEffectJump : MonoBehaviour {
         basePos = transform.position;
         power = jumpSpeed * 10;
 
-        // Stays disabled until start() is called.
-        this.enabled = false;
+        // Stays disabled until start() is called, unless it was called before Start.
+        this.enabled = started;
     }
 
     // Update is called once per frame
@@ -72,6 +73,7 @@ public class GOEffectJump : MonoBehaviour {
     {
         power = jumpSpeed * 10;
         this.enabled = true;
+        started = true;
 
         boundNum = 0;
     }

@@ -42,9 +42,8 @@ public class GOEffectRotateRe : MonoBehaviour
 
         tra.rotation = Quaternion.RotateTowards(tra.rotation, Quaternion.Euler(targetRotation), speed2 * Time.deltaTime);
 
-        // Exact comparison of Euler angles; the next target is picked only when the rotation
-        // matches the current one exactly.
-        if (tra.rotation.eulerAngles == targetRotation)
+        // The next target is picked once the rotation has reached the current one.
+        if (tra.rotation == Quaternion.Euler(targetRotation))
         {
             makeTarget();
         }

@@ -21,6 +21,10 @@ public class GOEffectTexAnime : MonoBehaviour
         // and tex needs at least one entry.
         mat.mainTexture = tex[0];
         animeC++;
+        if (animeC >= tex.GetLength(0))
+        {
+            animeC = 0;
+        }
     }
 
     // Update is called once per frame

@@ -29,7 +29,7 @@ public class GOEffectUpDown : MonoBehaviour
     {
         // Offset grows with time within each loop and is held to ±range, scaled by the object's x
         // scale.
-        float yy = Mathf.Clamp(speed * dir * Time.deltaTime * time, -range, range) * trans.localScale.x;
+        float yy = Mathf.Clamp(speed * dir * time, -range, range) * trans.localScale.x;
 
         trans.localPosition = new Vector3(basePos.x, basePos.y + yy, basePos.z);
 

@@ -123,5 +123,7 @@ public class GOEffectVibration : MonoBehaviour
     {
         directionHorizontal = hori;
         directionVertical = vert;
+        onX = hori;
+        onY = vert;
     }
 }

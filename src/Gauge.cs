@@ -145,6 +145,7 @@ public class Gauge : MonoBehaviour
         setNum(x);
         nowDisp = getNowNum();
         SetGauge();
+        image.enabled = nowDisp >= 1;
     }
 
 

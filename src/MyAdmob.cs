@@ -13,8 +13,9 @@ public class MyAdmob
     public static void setBanner(string android_id, string iphone_id)
     {
         string add = "unexpected_platform";
-
-        // The unit id arguments are not used here.
+        // The unit id of the platform the game runs on.
+        if (Application.platform == RuntimePlatform.Android) { add = android_id; }
+        if (Application.platform == RuntimePlatform.IPhonePlayer) { add = iphone_id; }
         bannerView = new BannerView(add, AdSize.Banner, AdPosition.Top);
         // Create an empty ad request.
      AdRequest request = new AdRequest.Builder().Build();

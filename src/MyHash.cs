@@ -191,12 +191,13 @@ public class MyHash
 	}
 
 	/// <summary>
-	/// Drops all current entries first. The input must split into an even number of ';' parts.
+	/// Drops all current entries first. The input splits into ';' parts taken two by two; an empty
+	/// string gives an empty store.
 	/// </summary>
 	public void setSavesData( string dd ){
 		data.Clear();
 		string[] d = dd.Split( new char[] { ';' } );
-		for( int i=0; i<d.GetLength(0); i+=2 ){
+		for( int i=0; i+1<d.GetLength(0); i+=2 ){
 			string[] a = { d[i], d[i+1] };
 			data.Add( a );
 		}

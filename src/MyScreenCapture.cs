@@ -103,10 +103,11 @@ public class MyScreenCapture : MonoBehaviour {
 		// Bottom-left corner is the center offset plus half the screen minus half the size; on a
 		// 1920-wide screen with width 400 and center 0, x is 760.
 		texture.ReadPixels(
-			new Rect( (int)pos_center.x+Screen.width/2-width/2, (int)pos_center.y+Screen.height/2-height/2, Screen.width, Screen.height ), 0, 0
+			new Rect( (int)pos_center.x+Screen.width/2-width/2, (int)pos_center.y+Screen.height/2-height/2, width, height ), 0, 0
 		);
 		texture.Apply();
 		w.saveDbyte( getPathFilename(), texture.EncodeToPNG() );
+		Destroy( texture );
 	}
 
 	string getPathFilename(){

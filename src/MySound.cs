@@ -62,10 +62,10 @@ public class MySound : MonoBehaviour {
 	}
 
 	public void setOff( bool offf ){
-		soundOff = offf;
 		if( offf ){
 			bgmPause();
 		}
+		soundOff = offf;
 	}
 	public void setOff(){
 		// The pause must come before the flag, because bgmPause does nothing while soundOff is

@@ -40,7 +40,7 @@ public class MySpriteNum : MonoBehaviour {
 		firstsetting_ok = true;
 		// Inspector sprites win; otherwise every sprite under spritename is loaded. Entries 0-9
 		// must be the digits in order.
-		if( spritesByManualSetting != null ){
+		if( spritesByManualSetting != null && spritesByManualSetting.Length > 0 ){
 			sprites = spritesByManualSetting;
 		}
 		if( sprites == null ){

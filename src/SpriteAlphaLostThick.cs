@@ -37,4 +37,10 @@ public class SpriteAlphaLostThick : SpriteAlphaLost
 	{
 		base.Update ();
 	}
+
+	// The renderer's own material instance goes with the sprite.
+	void  OnDestroy ()
+	{
+		Destroy (m);
+	}
 }

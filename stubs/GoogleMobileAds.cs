@@ -29,6 +29,7 @@ namespace GoogleMobileAds.Api
 		/// </summary>
 		public static BannerView Last;
 
+		public string AdUnitId { get; private set; }
 		public bool LoadRequested { get; private set; }
 		public bool IsShown { get; private set; }
 
@@ -38,6 +39,7 @@ namespace GoogleMobileAds.Api
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
+			AdUnitId = adUnitId;
 			Last = this;
 		}
 

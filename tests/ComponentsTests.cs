@@ -28,7 +28,7 @@ namespace Tests
             Assert.Equal(0.45f, S("FadeInSmall").x, 3);
             Assert.Equal(1f, S("FadeInSmallTimed").x, 1);
             Assert.Equal(0.5f, S("FadeInThin").y, 2);
-            Assert.Equal(0.5f, S("FadeOutThin").y, 2);
+            Assert.Equal(0.55f, S("FadeOutThin").y, 2);
             Assert.Equal(0.75f, S("SmallLost").x, 3);
             float min = 9, max = 0;
             for (int i = 0; i < 105; i++)
@@ -43,7 +43,7 @@ namespace Tests
             Assert.Equal(Vector3.one, S("FadeInSmall"));
             Assert.Equal(Vector3.one * 2, S("FadeInSmallTimed"));
             Assert.Equal(Vector3.one, S("FadeInThin"));
-            Assert.Equal(Vector3.one * 0.1f, S("FadeOutThin"));
+            Assert.Equal(new Vector3(1, 0.1f, 1), S("FadeOutThin"));
             foreach (string n in new[] { "FadeInBig", "FadeInSmall", "FadeInSmallTimed", "FadeInThin", "FadeOutThin" })
                 Assert.EndsWith("[]", Line(n));
             Assert.True(Obj("SmallLost") == null);
@@ -70,6 +70,7 @@ namespace Tests
                 vibMin = Mathf.Min(vibMin, P("UpDownVibrate").y);
                 vibMax = Mathf.Max(vibMax, P("UpDownVibrate").y);
                 shake = Mathf.Max(shake, Mathf.Abs(P("Shake").y));
+                if (i == 1) Assert.Equal(0.5f, P("UpDown").y, 3);
                 if (i == 6) Assert.Equal(new Vector3(0, 1, 0), P("InScroll"));
                 if (i == 29) Assert.Equal(3.2f, P("ScrollOut").x, 2);
                 if (i == 30) Obj("Shake").transform.position += new Vector3(2, 0, 0);
@@ -78,6 +79,11 @@ namespace Tests
             Assert.InRange(top, 0.5f, 1f);
             Assert.Equal(4, landings);
             Assert.False(Get<GOEffectJump>("Jump").enabled);
+            // started before its own Start: it jumps
+            GOEffectJump early = new GameObject("Jump2").AddComponent<GOEffectJump>();
+            early.start();
+            Frames(2);
+            Assert.True(early.enabled && early.transform.position.y > 0);
             Assert.Equal(0f, upMin);
             Assert.Equal(0.5f, upMax, 3);
             Assert.Equal(-0.5f, vibMin, 3);
@@ -105,8 +111,10 @@ namespace Tests
         {
             Components();
             float lo = 999, hi = 0;
-            int turns = 0;
-            float last = 180, step = 0, minStep = 99, maxStep = 0;
+            int turns = 0, moved0 = 0;
+            float last = 180, step = 0, minStep = 99, maxStep = 0, last0 = 0;
+            GOEffectRotateRe re0 = new GameObject("RotateRe0").AddComponent<GOEffectRotateRe>();
+            re0.speed = 30;
             for (int i = 0; i < 600; i++)
             {
                 Frames(1);
@@ -118,7 +126,10 @@ namespace Tests
                 last = y;
                 lo = Mathf.Min(lo, y);
                 hi = Mathf.Max(hi, y);
+                if (re0.transform.rotation.eulerAngles.y != last0) moved0++;
+                last0 = re0.transform.rotation.eulerAngles.y;
             }
+            Assert.True(moved0 > 500);
             Assert.Equal(0f, FromZero(RotY("Rotate")), 3);
             Get<GOEffectRotate>("Rotate").restart();
             Frames(10);
@@ -138,6 +149,13 @@ namespace Tests
                 Frames(frames);
                 Assert.EndsWith("tex " + tex, Line("TexAnime"));
             }
+            // a single texture stays
+            Components();
+            GOEffectTexAnime one = Get<GOEffectTexAnime>("TexAnime");
+            one.tex = new[] { one.tex[0] };
+            Frames(12);
+            Assert.EndsWith("tex 0", Line("TexAnime"));
+            Assert.Null(EngineHost.LastError);
         }
 
         [Fact]
@@ -245,6 +263,8 @@ namespace Tests
         public void NumberDisplaysPadAlignCountAndOverflowToNines()
         {
             Components();
+            // no sprites set in the inspector: an empty array
+            Get<MySpriteNum>("SpriteNum").spritesByManualSetting = new Sprite[0];
             Frames(1);
             // 123 in 5 slots of 15.4 (14 px and 10%), right aligned: two empty slots first
             Assert.Contains("shows \"123\" from x 30.8", Line("UINum"));
@@ -319,6 +339,8 @@ namespace Tests
             Assert.Equal(new[] { true, false, true }, back.getBA("flags"));
             Assert.False(back.isName("none"));
             Assert.Null(back.getsS("none"));
+            back.setSavesData(new MyHash().getSavesData());
+            Assert.Equal("", back.getSavesData());
         }
 
         [Fact]

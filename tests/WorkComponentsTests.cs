@@ -28,6 +28,16 @@ namespace Tests
             Get<GOEffectVibration>("Vibration").enabled = true;
             Frames(3);
             Assert.NotEqual(Vector3.zero, Obj("Vibration").transform.position);
+            // a switched direction takes at once: the other axis stays
+            Transform t = Obj("Vibration").transform;
+            Get<GOEffectVibration>("Vibration").changeDirection(false, true);
+            float x = t.position.x;
+            Frames(10);
+            Assert.Equal(x, t.position.x);
+            Get<GOEffectVibration>("Vibration").changeDirection(true, false);
+            float y = t.position.y;
+            Frames(10);
+            Assert.Equal(y, t.position.y);
         }
 
         [Fact]
@@ -56,6 +66,10 @@ namespace Tests
             Frames(30);
             // a 0.25 s clip, still playing: it loops
             Assert.Contains("bgm bgm1 playing", Line("Sound"));
+            s.setOff(true);
+            Frames(1);
+            Assert.Contains("bgm bgm1 silent", Line("Sound"));
+            s.setOn();
             s.setOff();
             s.se(Resources.Load<AudioClip>("sound/se/se1"));
             Frames(1);
@@ -168,8 +182,10 @@ namespace Tests
         public void AdmobFlagsFollowTheBannerOnlyAfterALoadBeganAndOnline()
         {
             Components();
+            EngineHost.Platform = RuntimePlatform.Android;
             MyAdmob.setBanner("android", "iphone");
             BannerView b = BannerView.Last;
+            Assert.Equal("android", b.AdUnitId);
             Assert.True(b.LoadRequested);
             MyAdmob.Show(true);
             Assert.True(b.IsShown);
