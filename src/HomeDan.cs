@@ -104,9 +104,9 @@ public class HomeDan : HomeSubBase {
 	}
 	private void key(){
 		// While the unlock prompt is open, soft key 1 and key 1 do not leave the screen; there,
-		// key 1 only cancels the prompt.
+		// key 1 only cancels the prompt. In the floor picker key 1 only goes back to the menu.
 		if (scene != 5) {
-			if (k.SOFT1() || k.num1()) {
+			if (k.SOFT1() || (k.num1() && scene != 1)) {
 				end ();
 			}
 		}
@@ -277,6 +277,7 @@ public class HomeDan : HomeSubBase {
 			gd.save();
 		}
 		sd.newDungeonModeUnLock = true;
+		d3_des = "右左でon off 切り替え";
 		mgd.save();
 	}
 

@@ -349,8 +349,8 @@ public class HomeGatya : HomeSubBase {
 							// With the extra dungeon, items at or above fMax2 qualify while fMax2
 							// is under 270. Once fMax2 reaches 270, any item with a floor of 250
 							// or more qualifies.
-							if( tf >= gd.fMax2){
-								if(gd.fMax2 < 270){
+							if(gd.fMax2 < 270){
+								if( tf >= gd.fMax2){
 									item = new Item(gd,tCw.parse(l.item[ran][0]),1);
 								}
 							}else if(gd.fMax2 >= 270 && tf >= 250 ){

@@ -259,7 +259,7 @@ public class ShiroMapChara
 
 	public Item equip(Item it)
 	{
-		return this.equip(it, 3);
+		return this.equip(it, 0);
 	}
 
 	public Item equip(Item it, int gardmm)
@@ -1388,7 +1388,7 @@ public class ShiroMapChara
 				int num = 0;
 				int num2 = 0;
 				int num3 = 0;
-				if (this.equipSword != null)
+				if (this.mc.equipSword != null)
 				{
 					if (this.l.getItem(this.mc.equipSword, 25) > 0)
 					{

@@ -256,6 +256,9 @@ namespace Tests
                 seen.Add(s.Split('\n').First(l => l.StartsWith("floor")).Split("skill ")[1].Trim() + "/" + s.Split('\n').First(l => l.StartsWith("ok button")).Substring(10).Trim());
             }
             Assert.Equal(new[] { "Steal SP2/Steal", "Magic SP3/Magic", "Attack SP0/Attack" }, seen);
+            // a book equipped with no slot named takes the first
+            Assert.Equal(71, P.equip(new Item(Gd, 73, 1)).id);
+            Assert.Equal(new[] { 1, 2, 12 }, P.skill);
         }
 
         [Fact]

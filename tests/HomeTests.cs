@@ -64,7 +64,7 @@ namespace Tests
             Assert.Equal(1, Gd.selectF);
             Keys(r, "LeftArrow", "LeftArrow", "LeftArrow", "LeftArrow", "UpArrow");
             Assert.Equal(30, Gd.selectF);
-            // soft key 2 is not on the keyboard: cancel leaves the whole screen, so start again for the extra dungeon
+            // start again for the extra dungeon
             r = Home("dan", gd => { gd.fMax = 30; gd.addDangeon = 1; gd.fMax2 = 215; });
             Keys(r, "DownArrow", "DownArrow", "DownArrow", "Return", "RightArrow", "DownArrow");
             Assert.Equal(201, Gd.selectF2);
@@ -110,6 +110,10 @@ namespace Tests
             GameData saved = new GameData();
             Assert.Equal(250, saved.gold);
             Assert.Equal(prize.id, saved.soko[0].id);
+            // from extra floor 270 on, the deepest prizes come too
+            r = Home("gatya", gd => { gd.gold = 2000; gd.addDangeon = 1; gd.fMax2 = 270; });
+            for (int i = 0; i < 10; i++) { Keys(r, "Return"); r.Wait(22); Keys(r, "Return"); }
+            Assert.Contains(Gd.soko, it => it != null && Gd.l.getItem(it, 5) > 270);
         }
 
         [Fact]
