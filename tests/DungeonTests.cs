@@ -369,7 +369,9 @@ namespace Tests
             q.post.value = 2;
             q.resolution.value = 1;
             q.framerate.value = 0;
+            q.tier.value = 0;
             q.ButtonOK();
+            Assert.Equal(UnityEngine.Rendering.GraphicsTier.Tier1, UnityEngine.Graphics.activeTier);
             Assert.False(q.gameObject.activeSelf);
             Assert.True(VelneroNewDungeon.sd.post.bloom && VelneroNewDungeon.sd.framerate_down && !VelneroNewDungeon.sd.resolution_down);
             Assert.True(Map.postEffectStatic.enabled && Map.postEffectStatic.profile.depthOfField.enabled);
@@ -413,6 +415,15 @@ namespace Tests
             tile.AddComponent<MapTip>().Init(GameObject.Find("PlayerChara").transform);
             r.Wait(250);
             Assert.True(tile == null);
+            // an orb socket (floor 89) or stairs (95) put on a cell that is not live go within a second, free to be put again
+            foreach (int floor in new[] { 89, 95 })
+            {
+                if (floor == 95) Start(95, 2);
+                ShiroMapItem far = (ShiroMapItem)Floor.mapItem.First(m => m != null && m.type != MapItem.T_ITEM);
+                GameObject obj = Floor.mapCtr.PutMapItem(far, far.mapX, far.mapY);
+                r.Wait(61);
+                Assert.True(!Map.IsMapAlive(far.mapX, far.mapY) && obj == null && !far.IsAlive());
+            }
         }
     }
 }

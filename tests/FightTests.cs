@@ -79,7 +79,7 @@ namespace Tests
             P.sp = 0;
             Press("LeftArrow", 1);
             Assert.EndsWith("SPが足りない！", Mes);              // fire needs 3 SP
-            Assert.Equal(0, P.acNum);
+            Assert.Equal(1, P.acNum);                             // and the refused attack keeps the AG
             Press("C", 1);
             P.acNum = 1;
             Press("LeftArrow", 5);
@@ -142,12 +142,13 @@ namespace Tests
             Assert.EndsWith("スライムの攻撃！", Mes);
             ShiroMapChara slime = Map.l_chara.First(c => c.shiroMapChara.mc.name == "スライム").shiroMapChara.mc;
             P.gard = 4;
+            int hp = P.hp;
             r.Wait(20);
             Assert.Contains("bar GUARD running, cursor at 33.00", Show("bar"));
             Assert.DoesNotContain("menu [", Show("menu"));
             Press("Z", 2);
             // the guard counts at 100 - (100 - (33 + 20)) / 2 = 77%
-            Assert.Equal(10 - (int)VelneroNewDungeon.calcDamageEnemyToPlayer(slime, P, true, 33).damage, P.hp);
+            Assert.Equal(hp - (int)VelneroNewDungeon.calcDamageEnemyToPlayer(slime, P, true, 33).damage, P.hp);
             Assert.Contains("face OUCH", Show("floor"));
             Assert.False(Map.IsSubMenu());
         }
@@ -309,6 +310,10 @@ namespace Tests
             Assert.Equal((Chara.EfPointMode.CRITICAL, pow * 2 - MakeEnemy(2).getGard()), (bat.mode, (int)bat.damage));
             Assert.Equal((Chara.EfPointMode.RESIST, pow / 2 - MakeEnemy(1).getGard()), (slime.mode, (int)slime.damage));
             Assert.Equal((Chara.EfPointMode.RECOVER, pow), (fire.mode, (int)fire.damage));
+            // hits to fell it: none for an absorber, and a remainder takes one more
+            Assert.Equal(-1, VelneroNewDungeon.calcAttackNumForKill(P, MakeEnemy(4), true, 0));
+            goblin.hp = pow * 2 + 1;
+            Assert.Equal(3, VelneroNewDungeon.calcAttackNumForKill(P, goblin, true, 0));
             // an enemy's hit: the guard bar multiplies the player's guard the same way
             P.gard = 1;
             ShiroMapChara hitter = MakeEnemy(3);

@@ -237,8 +237,13 @@ namespace Tests
             Start(100, 1);
             VelneroNewDungeon.NextFloor();
             r.Wait(120);
-            Assert.Equal((1, true, false), (Gd.clear[0], Gd.clearInfo[0], Gd.storyToDangeon));
+            Assert.Equal((1, true, false, 101), (Gd.clear[0], Gd.clearInfo[0], Gd.storyToDangeon, Gd.dangeonF));
             Assert.NotNull(GameObject.Find("HomeCtr"));
+            // cleared again, its story seen: home, and on to floor 101
+            Start(100, 1);
+            Gd.storyComp_steps[9] = 1;
+            VelneroNewDungeon.NextFloor();
+            Assert.Equal(101, Gd.dangeonF);
         }
 
         [Fact]

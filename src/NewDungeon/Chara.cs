@@ -447,8 +447,8 @@ namespace NewDungeon
             {
                 return false;
             }
-            // useAG runs before the SP check. If SP is short, AG has already been taken.
-            if (!this.cd.shiroMapChara.mc.useAG())
+            // AG is taken only after the SP check, so an attack refused for SP keeps it.
+            if (!this.cd.shiroMapChara.mc.isUseAG())
             {
                 return false;
             }
@@ -457,6 +457,7 @@ namespace NewDungeon
                 Map.AddMesWindow(Localize.GetLocalize("SPが足りない！"));
                 return false;
             }
+            this.cd.shiroMapChara.mc.useAG();
             if (this.cd.group == CharaData.Group.PLAYER)
             {
                 Map.UseAB(1);

@@ -306,8 +306,11 @@ public class CharaCtr : MonoBehaviour {
 		if( virtualpadmove_mouseOn ){
 			now = Input.mousePosition;
 		}else{
-			// virtualpadmove_touch is a struct copy taken at start, so its position does not
-			// follow the finger afterwards.
+			// virtualpadmove_touch is a struct copy taken at start: it is found again by its
+			// finger each frame, so its position follows the finger.
+			foreach( Touch t in Input.touches ){
+				if( t.fingerId == virtualpadmove_touch.fingerId ) virtualpadmove_touch = t;
+			}
 			now = virtualpadmove_touch.position;
 		}
 

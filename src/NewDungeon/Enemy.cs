@@ -169,8 +169,9 @@ public class Enemy : MonoBehaviour {
 		}
 		
 		Direction dir;
-		// Moves along x or y with equal chance, stepping toward the player's grid position.
-		if( MyWork.kakurituStatic(50) ){
+		// Moves along x or y with equal chance, stepping toward the player's grid position; on the
+		// player's column or row it takes the other axis.
+		if( (MyWork.kakurituStatic(50) && player.cd.x != c.cd.x) || player.cd.y == c.cd.y ){
 			if( player.cd.x < c.cd.x ){
 				dir = Direction.LEFT;
 			}else{

@@ -21,7 +21,7 @@ namespace NewDungeon
             // Update is called once per frame
             void Update()
             {
-
+                AutoDie();
             }
 
             public void Check()

@@ -19,7 +19,7 @@ namespace NewDungeon
             // Update is called once per frame
             void Update()
             {
-
+                AutoDie();
             }
 
             /// <summary>

@@ -196,8 +196,8 @@ namespace NewDungeon
                         // Poison is drawn the same as ground.
                         if (mt == Map.MapType.Poison) mt = Map.MapType.Ground;
                         // Row is flipped so map y grows downwards on the texture: with mapH 20 and
-                        // y 0, the row is 20.
-                        int n = (mapH - y) * (map.Length) + x;
+                        // y 0, the row is 19.
+                        int n = (mapH - 1 - y) * (map.Length) + x;
                         Color co = Color.clear;
                         switch (mt)
                         {
@@ -258,9 +258,9 @@ namespace NewDungeon
                 Texture2D tex = this.tex;
                 // Uses the same flipped row as MapAllDraw, and skips the upload when the pixel
                 // already has this colour.
-                Color c = tex.GetPixel(startX + x, startY + mapH - y);
+                Color c = tex.GetPixel(startX + x, startY + mapH - 1 - y);
                 if (c == tips[(int)t]) return;
-                tex.SetPixel(startX + x, startY + mapH - y, tips[(int)t]);
+                tex.SetPixel(startX + x, startY + mapH - 1 - y, tips[(int)t]);
                 tex.Apply();
 
             }
@@ -344,6 +344,7 @@ namespace NewDungeon
             }
 
             DisplayMode displayMode;
+            IEnumerator toFull;
             public void ChangeDisplay()
             {
                 int n = (int)displayMode + 1;
@@ -351,14 +352,15 @@ namespace NewDungeon
                 if (n >= 3) n = 0;
                 displayMode = (DisplayMode)n;
                 Map.SE(Map.PATH_SHIRO_SOUND_SE + "select");
-                StopCoroutine(ToFull());
+                if (toFull != null) StopCoroutine(toFull);
                 switch (displayMode)
                 {
                     case DisplayMode.NORMAL:
                         ToNormal();
                         break;
                     case DisplayMode.FULL:
-                        StartCoroutine(ToFull());
+                        toFull = ToFull();
+                        StartCoroutine(toFull);
                         break;
                     case DisplayMode.HIDE:
                         ToHide();

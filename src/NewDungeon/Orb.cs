@@ -29,7 +29,7 @@ namespace NewDungeon
             // Update is called once per frame
             void Update()
             {
-
+                AutoDie();
             }
 
             /// <summary>

@@ -142,8 +142,8 @@ public class QualitySettings : MonoBehaviour
 			MyWork.changeFramerateStatic(60);
 		}
 		
-		UnityEngine.QualitySettings.SetQualityLevel(3);
-		Graphics.activeTier = GraphicsTier.Tier2;
+		UnityEngine.QualitySettings.SetQualityLevel(sd.quality_level);
+		Graphics.activeTier = sd.tier;
 	}
 	
 	/// <summary>

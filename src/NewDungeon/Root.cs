@@ -39,7 +39,7 @@ namespace NewDungeon
             /// Checks at most once a second. When the cell is gone, the item is told first and the
             /// object is then destroyed.
             /// </summary>
-            void AutoDie()
+            protected void AutoDie()
             {
                 autodie_skip += Time.deltaTime;
                 if (autodie_skip < 1)

@@ -18,7 +18,7 @@ namespace NewDungeon
             // Update is called once per frame
             void Update()
             {
-
+                AutoDie();
             }
 
             public new void Check()

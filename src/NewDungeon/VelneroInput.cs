@@ -75,7 +75,6 @@ public class VelneroInput{
 			return false;
 
 		InitGamePadKeycode();
-		// Z is checked here but not in SelectUp.
 		if(Input.GetKeyDown(KeyCode.Return) || 
 		Input.GetKeyDown(KeyCode.Space) ||
 		Input.GetKeyDown(KeyCode.Z) ||
@@ -93,6 +92,7 @@ public class VelneroInput{
 		InitGamePadKeycode();
 		if(Input.GetKeyUp(KeyCode.Return) || 
 		Input.GetKeyUp(KeyCode.Space) ||
+		Input.GetKeyUp(KeyCode.Z) ||
 		Input.GetKeyUp(KeyCode.KeypadEnter) ||
 		Input.GetKeyUp(gamepad[(int)Key.SELECT]) ||
 		VelneroVirtualPad.Up(VelneroVirtualPad.Key.SELECT)

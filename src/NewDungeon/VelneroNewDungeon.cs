@@ -391,8 +391,8 @@ namespace NewDungeon
                 }
             }
 
-            // The floor counter moves forward here whichever scene comes next.
-            gd.nextF();
+            // The floor counter moves forward here; going home, End moves it forward instead.
+            if (ns != Map.NextScene.HOME) gd.nextF();
 
             return ns;
         }
@@ -1645,15 +1645,14 @@ namespace NewDungeon
         {
             DamageData data = CalcBattleDamage(attacker, target, barOn, bar_point, bossStatic);
 
-            // Returns -1 when damage is 0 or less, to show the target cannot be killed.
-            if ((int)data.damage <= 0)
+            // Returns -1 when damage is 0 or less, or heals the target, to show it cannot be killed.
+            if ((int)data.damage <= 0 || data.mode == Chara.EfPointMode.RECOVER)
             {
                 return -1;
             }
 
-            // Integer division leaves out the remainder, so the count can be one hit short; it is
-            // never under 1.
-            int needAttack = target.hp / (int)data.damage;
+            // Rounds up, so a remainder takes one more hit; it is never under 1.
+            int needAttack = (target.hp + (int)data.damage - 1) / (int)data.damage;
             if (needAttack == 0)
             {
                 needAttack = 1;
@@ -2683,7 +2682,7 @@ namespace NewDungeon
             int range2 = range * range;
             foreach (CharaData c in Map.l_chara)
             {
-                if (c.shiroMapChara.mc.type == attacker.shiroMapChara.mc.type)
+                if (c == null || c.shiroMapChara.mc.type == attacker.shiroMapChara.mc.type)
                 {
                     continue;
                 }
