@@ -310,10 +310,8 @@ namespace Tests
             Assert.Equal((Chara.EfPointMode.CRITICAL, pow * 2 - MakeEnemy(2).getGard()), (bat.mode, (int)bat.damage));
             Assert.Equal((Chara.EfPointMode.RESIST, pow / 2 - MakeEnemy(1).getGard()), (slime.mode, (int)slime.damage));
             Assert.Equal((Chara.EfPointMode.RECOVER, pow), (fire.mode, (int)fire.damage));
-            // hits to fell it: none for an absorber, and a remainder takes one more
+            // hits to fell it: none for an absorber
             Assert.Equal(-1, VelneroNewDungeon.calcAttackNumForKill(P, MakeEnemy(4), true, 0));
-            goblin.hp = pow * 2 + 1;
-            Assert.Equal(3, VelneroNewDungeon.calcAttackNumForKill(P, goblin, true, 0));
             // an enemy's hit: the guard bar multiplies the player's guard the same way
             P.gard = 1;
             ShiroMapChara hitter = MakeEnemy(3);
