@@ -408,43 +408,43 @@ namespace NewDungeon
             int num8;
             string str;
 
-            // Defaults are 15x15 with tileset 1; num15 is the search spot percentage and num2 the
-            // percentage of tiles set to 4, both taken of the floor tiles.
-            int num6 = 15;
-            int num7 = 15;
-            int num11 = 40;
+            // Defaults are 15x15 with tileset 1; the search spot and poison tile percentages are both
+            // taken of the floor tiles.
+            int mapW = 15;
+            int mapH = 15;
+            int room = 40;
 
-            int id = 1;
-            int num14 = 5;
-            int num15 = 0;
-            int num16 = 4;
+            int mapID = 1;
+            int itemNum = 5;
+            int searchPercent = 0;
+            int searchNum = 4;
 
-            int num2 = 0;
-            int num3 = 2;
+            int poisonPercent = 0;
+            int enemyNum = 2;
 
-            Vector vector4 = new Vector();
-            int num17 = 0;
-            Vector vector5 = new Vector();
-            int num18 = 0;
-            Vector vector6 = new Vector();
-            int num4 = 0;
+            Vector enemyList = new Vector();
+            int enemyTotal = 0;
+            Vector itemList = new Vector();
+            int itemTotal = 0;
+            Vector searchList = new Vector();
+            int searchTotal = 0;
 
             // Every 10th floor is a fixed 15x15 map (20x20 on every 100th) with a different
-            // generator setting of 80.
+            // room percent of 80.
             if (gd.dangeonF % 10 == 0)
             {
-                num6 = 15;
-                num7 = 15;
-                num11 = 80;
-                num15 = 1;
+                mapW = 15;
+                mapH = 15;
+                room = 80;
+                searchPercent = 1;
                 if (gd.dangeonF % 100 == 0)
                 {
-                    num6 = 20;
-                    num7 = 20;
+                    mapW = 20;
+                    mapH = 20;
                 }
                 if (gd.dangeonF >= 30)
                 {
-                    num2 = 70;
+                    poisonPercent = 70;
                 }
             }
             else if (gd.dangeonF <= 100)
@@ -452,102 +452,102 @@ namespace NewDungeon
                 num5 = tCw.random2(5);
                 // On floors up to 100 the side grows by one tile every 5 floors, e.g. floor 47
                 // gives 15+9 = 24.
-                num6 = 15 + (int)(0.2f * gd.dangeonF);
-                num7 = 15 + (int)(0.2f * gd.dangeonF);
+                mapW = 15 + (int)(0.2f * gd.dangeonF);
+                mapH = 15 + (int)(0.2f * gd.dangeonF);
             }
             else if (gd.dangeonF <= 200)
             {
                 num5 = tCw.random2(5);
-                num6 = 35 + (int)(0.1f * (gd.dangeonF - 100)) + num5;
-                num7 = 35 + (int)(0.1f * (gd.dangeonF - 100)) + num5;
+                mapW = 35 + (int)(0.1f * (gd.dangeonF - 100)) + num5;
+                mapH = 35 + (int)(0.1f * (gd.dangeonF - 100)) + num5;
             }
             else if (gd.dangeonF <= 220)
             {
                 num5 = tCw.random2(5);
                 // Floors 201 to 220 start small again and grow one tile a floor, plus 0 to 4 at
                 // random.
-                num6 = 15 + (int)(1f * (gd.dangeonF - 200)) + num5;
-                num7 = 15 + (int)(1f * (gd.dangeonF - 200)) + num5;
+                mapW = 15 + (int)(1f * (gd.dangeonF - 200)) + num5;
+                mapH = 15 + (int)(1f * (gd.dangeonF - 200)) + num5;
             }
             else if (gd.dangeonF <= 230)
             {
                 num5 = tCw.random2(5);
-                num6 = 35 + (int)(0.1f * (gd.dangeonF - 220)) + num5;
-                num7 = 35 + (int)(0.1f * (gd.dangeonF - 220)) + num5;
+                mapW = 35 + (int)(0.1f * (gd.dangeonF - 220)) + num5;
+                mapH = 35 + (int)(0.1f * (gd.dangeonF - 220)) + num5;
             }
             else
             {
                 num5 = tCw.random2(10);
                 // Past floor 230 the side grows by one tile about every 14 floors, plus a random
                 // extra.
-                num6 = 45 + (int)(0.07142857f * (gd.dangeonF - 230)) + num5;
-                num7 = 45 + (int)(0.07142857f * (gd.dangeonF - 230)) + num5;
+                mapW = 45 + (int)(0.07142857f * (gd.dangeonF - 230)) + num5;
+                mapH = 45 + (int)(0.07142857f * (gd.dangeonF - 230)) + num5;
             }
 
             // Floors 1 to 5 use hand-set enemy, item and search lists; each addV adds an {id,
             // count} pair and returns the count.
             if (gd.dangeonF == 1)
             {
-                num3 = 0;
-                num14 = 2;
-                num18 += this.addV(vector5, 1, 1);
-                num18 += this.addV(vector5, 0x79, 1);
+                enemyNum = 0;
+                itemNum = 2;
+                itemTotal += this.addV(itemList, 1, 1);
+                itemTotal += this.addV(itemList, 121, 1);
             }
             else if (gd.dangeonF == 2)
             {
-                num3 = 2;
-                num17 += this.addV(vector4, 1, 2);
+                enemyNum = 2;
+                enemyTotal += this.addV(enemyList, 1, 2);
             }
             else if (gd.dangeonF == 3)
             {
-                num3 = 4;
-                num17 += this.addV(vector4, 1, 3);
-                num17 += this.addV(vector4, 2, 1);
-                num14 = 1;
-                num18 += this.addV(vector5, 0x1f, 1);
+                enemyNum = 4;
+                enemyTotal += this.addV(enemyList, 1, 3);
+                enemyTotal += this.addV(enemyList, 2, 1);
+                itemNum = 1;
+                itemTotal += this.addV(itemList, 31, 1);
             }
             else if (gd.dangeonF == 4)
             {
-                num3 = 2;
-                num17 += this.addV(vector4, 1, 2);
-                num14 = 1;
-                num18 += this.addV(vector5, 0x3d, 1);
-                num15 = 2;
-                // Each search item is 250 or 251, or 0xfe on a 40% roll.
+                enemyNum = 2;
+                enemyTotal += this.addV(enemyList, 1, 2);
+                itemNum = 1;
+                itemTotal += this.addV(itemList, 61, 1);
+                searchPercent = 2;
+                // Each search item is 250 or 251, or 254 on a 40% roll.
                 num5 = 250 + MyWork.randomStatic(2);
                 if (tCw.kakuritu(40))
                 {
-                    num5 = 0xfe;
+                    num5 = 254;
                 }
-                num4 += this.addV(vector6, num5, 1);
+                searchTotal += this.addV(searchList, num5, 1);
                 num5 = 250 + MyWork.randomStatic(2);
                 if (tCw.kakuritu(40))
                 {
-                    num5 = 0xfe;
+                    num5 = 254;
                 }
-                num4 += this.addV(vector6, num5, 1);
+                searchTotal += this.addV(searchList, num5, 1);
             }
             else if (gd.dangeonF == 5)
             {
-                num3 = 3;
-                num17 += this.addV(vector4, 1, 1);
-                num17 += this.addV(vector4, 2, 2);
-                num14 = 1;
-                num18 += this.addV(vector5, 0x79, 1);
-                num15 = 2;
+                enemyNum = 3;
+                enemyTotal += this.addV(enemyList, 1, 1);
+                enemyTotal += this.addV(enemyList, 2, 2);
+                itemNum = 1;
+                itemTotal += this.addV(itemList, 121, 1);
+                searchPercent = 2;
                 num5 = 250 + MyWork.randomStatic(2);
                 if (tCw.kakuritu(40))
                 {
-                    num5 = 0xfe;
+                    num5 = 254;
                 }
-                num4 += this.addV(vector6, num5, 1);
+                searchTotal += this.addV(searchList, num5, 1);
                 num5 = 250 + MyWork.randomStatic(2);
                 if (tCw.kakuritu(40))
                 {
-                    num5 = 0xfe;
+                    num5 = 254;
                 }
-                num4 += this.addV(vector6, num5, 1);
-                num4 += this.addV(vector6, 260, 1);
+                searchTotal += this.addV(searchList, num5, 1);
+                searchTotal += this.addV(searchList, 260, 1);
                 this.stepsLv = 1;
             }
             else if (gd.dangeonF <= 100)
@@ -592,15 +592,15 @@ namespace NewDungeon
                 {
                     num29 = 10;
                 }
-                num3 = (1 + (gd.dangeonF / 10 + 1)) + ((gd.dangeonF / 10) * 2)
+                enemyNum = (1 + (gd.dangeonF / 10 + 1)) + ((gd.dangeonF / 10) * 2)
                     + tCw.random2(gd.dangeonF / 10 + 1);
-                num14 = 2 + (gd.dangeonF / 10 + 1) + tCw.random2(gd.dangeonF / 10 + 1);
+                itemNum = 2 + (gd.dangeonF / 10 + 1) + tCw.random2(gd.dangeonF / 10 + 1);
                 numArray3 = this.split(array[num24]);
-                id = numArray3[0];
-                num15 = numArray3[1];
+                mapID = numArray3[0];
+                searchPercent = numArray3[1];
                 // Values run linearly from the row's min column to its max column over the ten
                 // floors, e.g. min 10 and max 30 on the 5th floor give 10 + 2*5 = 20.
-                num2 = numArray3[2] + (int)(((numArray3[3] - numArray3[2]) / 10f) * num29);
+                poisonPercent = numArray3[2] + (int)(((numArray3[3] - numArray3[2]) / 10f) * num29);
                 if ((numArray3[4] == 0) && (numArray3[5] == 0))
                 {
                     darkMax = 0;
@@ -639,32 +639,32 @@ namespace NewDungeon
                 {
                     numArray3 = this.split(array[num24]);
                     boss = numArray3[0];
-                    num2 = numArray3[1];
-                    num15 = 2;
-                    num14 = 3;
+                    poisonPercent = numArray3[1];
+                    searchPercent = 2;
+                    itemNum = 3;
                     // On boss floors the enemy count is 1 for the boss plus the counts of the up
                     // to five escorts in the row.
-                    num3 = ((((1 + numArray3[3]) + numArray3[5]) + numArray3[7]) + numArray3[11]) + numArray3[9];
-                    num17 += this.addV(vector4, numArray3[0], 1);
+                    enemyNum = ((((1 + numArray3[3]) + numArray3[5]) + numArray3[7]) + numArray3[11]) + numArray3[9];
+                    enemyTotal += this.addV(enemyList, numArray3[0], 1);
                     if (numArray3[2] > 0)
                     {
-                        num17 += this.addV(vector4, numArray3[2], numArray3[3]);
+                        enemyTotal += this.addV(enemyList, numArray3[2], numArray3[3]);
                     }
                     if (numArray3[4] > 0)
                     {
-                        num17 += this.addV(vector4, numArray3[4], numArray3[5]);
+                        enemyTotal += this.addV(enemyList, numArray3[4], numArray3[5]);
                     }
                     if (numArray3[6] > 0)
                     {
-                        num17 += this.addV(vector4, numArray3[6], numArray3[7]);
+                        enemyTotal += this.addV(enemyList, numArray3[6], numArray3[7]);
                     }
                     if (numArray3[8] > 0)
                     {
-                        num17 += this.addV(vector4, numArray3[8], numArray3[9]);
+                        enemyTotal += this.addV(enemyList, numArray3[8], numArray3[9]);
                     }
                     if (numArray3[10] > 0)
                     {
-                        num17 += this.addV(vector4, numArray3[10], numArray3[11]);
+                        enemyTotal += this.addV(enemyList, numArray3[10], numArray3[11]);
                     }
                     num24 += 2;
                     // Skips the rest of the boss section up to the next "//" line.
@@ -684,14 +684,14 @@ namespace NewDungeon
                         {
                             // A row only applies once the floor reaches its start column; its
                             // count then rises linearly from the start column to 10.
-                            this.addV(vector4, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                            this.addV(enemyList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
                         }
                         num24++;
                     }
                     // Enemy, item and search lists are cut down to a random total near the target;
                     // the counts these calls return become the real sizes.
-                    num17 = this.makeEnemyA(vector4, num3 - tCw.random(2), (num3 + tCw.random(3)) + 1);
-                    num3 = num17;
+                    enemyTotal = this.makeEnemyA(enemyList, enemyNum - tCw.random(2), (enemyNum + tCw.random(3)) + 1);
+                    enemyNum = enemyTotal;
                     num24++;
                 }
                 while (array[num24].indexOf("//") != 0)
@@ -699,33 +699,33 @@ namespace NewDungeon
                     numArray3 = this.split(array[num24]);
                     if (numArray3[2] <= gd.dangeonF)
                     {
-                        this.addV(vector5, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                        this.addV(itemList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
                     }
                     num24++;
                 }
-                num18 = this.makeEnemyA(vector5, num14 - tCw.random(2), (num14 + tCw.random(3)) + 1);
-                num14 = num18;
+                itemTotal = this.makeEnemyA(itemList, itemNum - tCw.random(2), (itemNum + tCw.random(3)) + 1);
+                itemNum = itemTotal;
                 num24++;
                 while (array[num24].indexOf("//") != 0)
                 {
                     numArray3 = this.split(array[num24]);
                     if (numArray3[2] <= gd.dangeonF)
                     {
-                        this.addV(vector6, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                        this.addV(searchList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
                     }
                     num24++;
                 }
-                num4 = this.makeEnemyA(vector6, num16 - tCw.random(2), (num16 + tCw.random(2)) + 1);
+                searchTotal = this.makeEnemyA(searchList, searchNum - tCw.random(2), (searchNum + tCw.random(2)) + 1);
                 num24++;
             }
             else if (gd.dangeonF <= 200)
             {
                 // Floors 101 to 200 cycle through tilesets 5 to 9, one per 20 floors.
-                id = 4 + ((gd.dangeonF - 100) / 20) + 1;
+                mapID = 4 + ((gd.dangeonF - 100) / 20) + 1;
                 if ((gd.dangeonF % 10) == 0)
                 {
-                    num15 = 2;
-                    num3 = 5;
+                    searchPercent = 2;
+                    enemyNum = 5;
                     num5 = 0;
                     while (num5 < l.enemy.Length)
                     {
@@ -734,25 +734,25 @@ namespace NewDungeon
                         if (tCw.parse(l.enemy[num5][5]) == gd.dangeonF)
                         {
                             boss = tCw.parse(l.enemy[num5][0]);
-                            this.addV(vector4, tCw.parse(l.enemy[num5][0]), 1);
+                            this.addV(enemyList, tCw.parse(l.enemy[num5][0]), 1);
                             break;
                         }
                         num5++;
                     }
-                    this.setEnemyRandom(vector4, 4f);
+                    this.setEnemyRandom(enemyList, 4f);
                 }
                 else
                 {
-                    num15 = 3;
+                    searchPercent = 3;
                     // Usually 3% of floor tiles get search spots, with 10% chances for extra ones
                     // or for only 1%.
                     if (tCw.kakuritu(10))
                     {
-                        num15 += tCw.random(7);
+                        searchPercent += tCw.random(7);
                     }
                     else if (tCw.kakuritu(10))
                     {
-                        num15 = 1;
+                        searchPercent = 1;
                     }
                     darkMax = (int)(0.05f * (gd.dangeonF - 100));
                     num5 = gd.dangeonF - 100;
@@ -766,7 +766,7 @@ namespace NewDungeon
                     {
                         orbLv = (int)((3f / 29f) * (num5 - 40)) + 1;
                     }
-                    else if (num5 >= 0x47)
+                    else if (num5 >= 71)
                     {
                         if ((((num5 % 10) == 3) || ((num5 % 10) == 5)) || ((num5 % 10) == 9))
                         {
@@ -784,68 +784,68 @@ namespace NewDungeon
                     }
                     // The enemy count grows by 2 every 10 floors plus 0 to 9 at random; under
                     // relative floor 60 70% come from one element.
-                    num3 = (15 + ((num5 / 10) + 1) * 2) + tCw.random2(10);
+                    enemyNum = (15 + ((num5 / 10) + 1) * 2) + tCw.random2(10);
                     if (num5 < 60)
                     {
                         int num31 = (num5 / 10) + 1;
-                        setEnemyElement(vector4, num3 * 0.7f, num31);
-                        setEnemyRandom(vector4, num3 * 0.3f);
+                        setEnemyElement(enemyList, enemyNum * 0.7f, num31);
+                        setEnemyRandom(enemyList, enemyNum * 0.3f);
                     }
                     else if (num5 < 90)
                     {
-                        setEnemyElement(vector4, ((num3 * 0.7f) * 0.5f), tCw.random(6));
-                        setEnemyElement(vector4, ((num3 * 0.7f) * 0.5f), tCw.random(6));
-                        setEnemyRandom(vector4, num3 * 0.3f);
+                        setEnemyElement(enemyList, ((enemyNum * 0.7f) * 0.5f), tCw.random(6));
+                        setEnemyElement(enemyList, ((enemyNum * 0.7f) * 0.5f), tCw.random(6));
+                        setEnemyRandom(enemyList, enemyNum * 0.3f);
                     }
                     else
                     {
-                        setEnemyRandom(vector4, num3);
+                        setEnemyRandom(enemyList, enemyNum);
                     }
                 }
             }
             else if (gd.dangeonF <= 300)
             {
-                id = tCw.random(9) + 1;
+                mapID = tCw.random(9) + 1;
                 if (gd.dangeonF >= 270)
                 {
                     if ((gd.dangeonF % 10) == 0)
                     {
                         // From floor 270 the tileset is fixed to 9 and up, changing every 10
                         // floors.
-                        id = 9 + ((gd.dangeonF - 270) / 10);
+                        mapID = 9 + ((gd.dangeonF - 270) / 10);
                     }
                     else
                     {
-                        id = 9 + ((gd.dangeonF - 270) / 10) + 1;
+                        mapID = 9 + ((gd.dangeonF - 270) / 10) + 1;
                     }
                 }
                 if (gd.dangeonF % 10 == 0)
                 {
-                    num15 = 2;
-                    num3 = 5;
+                    searchPercent = 2;
+                    enemyNum = 5;
                     num5 = 0;
                     while (num5 < l.enemy.Length)
                     {
                         if (tCw.parse(l.enemy[num5][5]) == gd.dangeonF)
                         {
                             boss = tCw.parse(l.enemy[num5][0]);
-                            this.addV(vector4, tCw.parse(l.enemy[num5][0]), 1);
+                            this.addV(enemyList, tCw.parse(l.enemy[num5][0]), 1);
                             break;
                         }
                         num5++;
                     }
-                    setEnemyRandom(vector4, 4f);
+                    setEnemyRandom(enemyList, 4f);
                 }
                 else
                 {
-                    num15 = 3;
+                    searchPercent = 3;
                     if (tCw.kakuritu(10))
                     {
-                        num15 += tCw.random(7);
+                        searchPercent += tCw.random(7);
                     }
                     else if (tCw.kakuritu(10))
                     {
-                        num15 = 1;
+                        searchPercent = 1;
                     }
                     darkMax = (int)(0.05f * (gd.dangeonF - 100));
                     // Darkness starts only from floor 221, even though the formula gives a value
@@ -870,7 +870,7 @@ namespace NewDungeon
                             orbLv = (int)((4f / 29f) * (num5 - 40)) + 1;
                         }
                     }
-                    else if (num5 >= 0x47)
+                    else if (num5 >= 71)
                     {
                         if ((num5 % 10 == 3) || (num5 % 10 == 5) || (num5 % 10 == 9))
                         {
@@ -899,24 +899,24 @@ namespace NewDungeon
                         }
                     }
 
-                    num3 = (15 + ((num5 / 10) + 1) * 2) + tCw.random2(10);
+                    enemyNum = (15 + ((num5 / 10) + 1) * 2) + tCw.random2(10);
 
                     if (num5 < 21)
                     {
                         // The first 20 floors after 200 have far fewer enemies.
-                        num3 = (1 + ((num5 / 10) + 1) * 2) + tCw.random(5);
+                        enemyNum = (1 + ((num5 / 10) + 1) * 2) + tCw.random(5);
                     }
 
-                    setEnemyRandom(vector4, num3);
+                    setEnemyRandom(enemyList, enemyNum);
                 }
             }
             if (gd.dangeonF > 100)
             {
                 // Past floor 100 floor items and search items are drawn from the item table and
                 // not from the CSV.
-                num14 = 7 + (((gd.dangeonF % 100) / 10) + tCw.random(5));
-                num18 = setItemRandom(vector5, num14);
-                num4 = setSerchRandom(vector6);
+                itemNum = 7 + (((gd.dangeonF % 100) / 10) + tCw.random(5));
+                itemTotal = setItemRandom(itemList, itemNum);
+                searchTotal = setSerchRandom(searchList);
             }
             this.dark = 0;
             this.dark2 = this.darkMax;
@@ -928,14 +928,14 @@ namespace NewDungeon
                 GameData gdStatic = tempQVGA3_Canvas.gdStatic;
                 gdStatic.lamp = 100;
             }
-            this.mapID = id;
-            this.map = this.ta.make2(num6, num7, 40, num11, 90);
-            this.mapTips = Etc.newInt(num6, num7);
-            VelneroNewDungeon.mapW = num6;
-            VelneroNewDungeon.mapH = num7;
-            this.mapC = Etc.newInt(num6, num7);
-            this.mapWalk = Etc.newBool(num6, num7);
-            this.itemMap = Etc.newInt(num6, num7);
+            this.mapID = mapID;
+            this.map = this.ta.make2(mapW, mapH, 40, room, 90);
+            this.mapTips = Etc.newInt(mapW, mapH);
+            VelneroNewDungeon.mapW = mapW;
+            VelneroNewDungeon.mapH = mapH;
+            this.mapC = Etc.newInt(mapW, mapH);
+            this.mapWalk = Etc.newBool(mapW, mapH);
+            this.itemMap = Etc.newInt(mapW, mapH);
             int num25 = 0;
             // Floor tiles (1) become 2, and a wall (0) with floor just below it becomes 1, so
             // three tile kinds exist before gimmicks are added. The check reads the next cell,
@@ -969,7 +969,7 @@ namespace NewDungeon
             }
             int num27 = 10;
             int num28 = 15;
-            if (gd.dangeonF >= 0x65)
+            if (gd.dangeonF >= 101)
             {
                 num27 = 20;
                 num28 = 20;
@@ -1041,17 +1041,17 @@ namespace NewDungeon
                 items[num26] = (Item)itemV.elementAt(num26);
                 num26++;
             }
-            // itemArray4 has exactly num4 slots, so the counts in vector6 must add up to num4.
-            Item[] itemArray4 = new Item[num4];
+            // searchItems has exactly searchTotal slots, so the counts in searchList must add up to it.
+            Item[] searchItems = new Item[searchTotal];
             num8 = 0;
             num26 = 0;
             num = 0;
-            while (num26 < vector6.size())
+            while (num26 < searchList.size())
             {
-                int[] numArray8 = (int[])vector6.elementAt(num26);
+                int[] numArray8 = (int[])searchList.elementAt(num26);
                 for (num = 0; num < numArray8[1]; num++)
                 {
-                    itemArray4[num8] = new Item(gd, numArray8[0], 1);
+                    searchItems[num8] = new Item(gd, numArray8[0], 1);
                     num8++;
                 }
                 num26++;
@@ -1059,24 +1059,24 @@ namespace NewDungeon
             // Spot positions avoid the border; the loop keeps drawing until each spot lands on a
             // floor tile, so it needs enough free floor.
             searchPointStatic = serchPoint
-                = new SerchPoint[(num25 * num15) / 100];
+                = new SerchPoint[(num25 * searchPercent) / 100];
             num26 = 0;
-            while (num26 < ((num25 * num15) / 100))
+            while (num26 < ((num25 * searchPercent) / 100))
             {
-                int posX = tCw.random(num6 - 2) + 1;
-                int posY = tCw.random(num7 - 2) + 1;
+                int posX = tCw.random(mapW - 2) + 1;
+                int posY = tCw.random(mapH - 2) + 1;
                 if (this.map[posX][posY] == 2)
                 {
                     this.map[posX][posY] = 3;
-                    this.serchPoint[num26] = new SerchPoint(gd, itemArray4, posX, posY);
+                    this.serchPoint[num26] = new SerchPoint(gd, searchItems, posX, posY);
                     num26++;
                 }
             }
             num26 = 0;
-            while (num26 < ((num25 * num2) / 100))
+            while (num26 < ((num25 * poisonPercent) / 100))
             {
-                int posX = tCw.random(num6 - 2) + 1;
-                int posY = tCw.random(num7 - 2) + 1;
+                int posX = tCw.random(mapW - 2) + 1;
+                int posY = tCw.random(mapH - 2) + 1;
                 if (this.map[posX][posY] == 2)
                 {
                     this.map[posX][posY] = 4;
@@ -1084,12 +1084,12 @@ namespace NewDungeon
                 }
             }
             // Slot 0 is unused and slot 1 is the player, so enemies take slots 2 and up.
-            this.mapChara = new ShiroMapChara[num3 + 2];
+            this.mapChara = new ShiroMapChara[enemyNum + 2];
             this.mapChara[0] = null;
-            this.vEnemy = vector4;
+            this.vEnemy = enemyList;
             // Three extra item slots leave room for the stairs, the orb and SetSteps.
-            this.mapItem = new MapItem[num14 + 3];
-            this.vItem = vector5;
+            this.mapItem = new MapItem[itemNum + 3];
+            this.vItem = itemList;
             stepsPos[0] = 0;
             stepsPos[1] = 0;
             boss_killed = false;
