@@ -229,32 +229,32 @@ public class ShiroMapChara
 
 	public void useSp()
 	{
-		int num = 0;
+		int cost = 0;
 		// Skill 2 takes its cost from the glove, skills 10 and up from the skill table, and
 		// anything else, such as the sword, is free. isUseSp must use the same rules.
 		if (this.skillID == 2)
 		{
-			num = this.l.getItem(this.equipGrove, 22);
+			cost = this.l.getItem(this.equipGrove, 22);
 		}
 		else if (this.skillID >= 10)
 		{
-			num = this.l.getSkill(this.skillID, 4);
+			cost = this.l.getSkill(this.skillID, 4);
 		}
-		this.useSp(num);
+		this.useSp(cost);
 	}
 
 	public bool isUseSp()
 	{
-		int num = 0;
+		int cost = 0;
 		if (this.skillID == 2)
 		{
-			num = this.l.getItem(this.equipGrove, 22);
+			cost = this.l.getItem(this.equipGrove, 22);
 		}
 		else if (this.skillID >= 10)
 		{
-			num = this.l.getSkill(this.skillID, 4);
+			cost = this.l.getSkill(this.skillID, 4);
 		}
-		return this.sp >= num;
+		return this.sp >= cost;
 	}
 
 	public Item equip(Item it)
@@ -264,7 +264,7 @@ public class ShiroMapChara
 
 	public Item equip(Item it, int gardmm)
 	{
-		Item item = null;
+		Item oldItem = null;
 		// Magic slots add to or subtract from a shared w_gardm, so bonuses from all slots
 		// accumulate. Other equipment replaces its single bonus.
 		if (it.group2 == Item.GE_GARDM)
@@ -274,80 +274,80 @@ public class ShiroMapChara
 				this.w_gardm -= this.equipMagic[gardmm].getP();
 			}
 			this.w_gardm += it.getP();
-			item = this.equipMagic[gardmm];
+			oldItem = this.equipMagic[gardmm];
 			this.equipMagic[gardmm] = new Item(this.gd, it);
 		}
 		else if (it.group2 == Item.GE_POWER)
 		{
 			this.w_power = it.getP();
-			item = this.equipSword;
+			oldItem = this.equipSword;
 			this.equipSword = new Item(this.gd, it);
 		}
 		else if (it.group2 == Item.GE_GARD)
 		{
 			this.w_gard = it.getP();
-			item = this.equipShield;
+			oldItem = this.equipShield;
 			this.equipShield = new Item(this.gd, it);
 		}
 		else if (it.group2 == Item.GE_SERCH)
 		{
 			this.w_serch = it.getP();
-			item = this.equipGrove;
+			oldItem = this.equipGrove;
 			this.equipGrove = new Item(this.gd, it);
 		}
 		// The displaced item is returned as a copy carrying the incoming item's index, so the
 		// caller can put it back in that inventory slot.
-		if (item != null)
+		if (oldItem != null)
 		{
-			item = new Item(this.gd, item);
-			item.setIndex(it.index);
+			oldItem = new Item(this.gd, oldItem);
+			oldItem.setIndex(it.index);
 		}
 		this.skillUp();
-		return item;
+		return oldItem;
 	}
 
 	private void skillUp()
 	{
 		// There are 11 entries: sword, glove, and up to 3 skills from each of the 3 magic slots.
-		// Magic skills are deduplicated through array2.
-		int[] array = new int[11];
-		int num = 0;
+		// Magic skills are deduplicated through magicList.
+		int[] skillList = new int[11];
+		int skillNum = 0;
 		if (this.equipSword != null)
 		{
-			array[num] = 1;
-			num++;
+			skillList[skillNum] = 1;
+			skillNum++;
 		}
 		if (this.equipGrove != null)
 		{
-			array[num] = 2;
-			num++;
+			skillList[skillNum] = 2;
+			skillNum++;
 		}
-		int[] array2 = new int[9];
-		int num2 = 0;
+		int[] magicList = new int[9];
+		int magicNum = 0;
 		for (int i = 0; i < this.equipMagic.Length; i++)
 		{
 			if (this.equipMagic[i] != null)
 			{
 				for (int j = 0; j < 3; j++)
 				{
-					int item = this.l.getItem(this.equipMagic[i], 20 + j);
-					if (item > 0)
+					int id = this.l.getItem(this.equipMagic[i], 20 + j);
+					if (id > 0)
 					{
-						bool flag = false;
-						for (int k = 0; k < array2.Length; k++)
+						bool found = false;
+						for (int k = 0; k < magicList.Length; k++)
 						{
-							if (item == array2[k])
+							if (id == magicList[k])
 							{
-								flag = true;
+								found = true;
 								break;
 							}
 						}
-						if (!flag)
+						if (!found)
 						{
-							array[num] = item;
-							num++;
-							array2[num2] = item;
-							num2++;
+							skillList[skillNum] = id;
+							skillNum++;
+							magicList[magicNum] = id;
+							magicNum++;
 						}
 					}
 				}
@@ -355,12 +355,12 @@ public class ShiroMapChara
 		}
 		// With nothing that grants a skill equipped, the previous skill list is kept. skillPos is
 		// clamped when the list shrinks.
-		if (num > 0)
+		if (skillNum > 0)
 		{
-			this.skill = new int[num];
+			this.skill = new int[skillNum];
 			for (int l = 0; l < this.skill.Length; l++)
 			{
-				this.skill[l] = array[l];
+				this.skill[l] = skillList[l];
 			}
 			if (this.skillPos >= this.skill.Length)
 			{
@@ -384,15 +384,15 @@ public class ShiroMapChara
 
 	private void setAGSpeed()
 	{
-		int num = this.skill[this.skillPos];
-		int num2 = 0;
-		if (num == 1)
+		int id = this.skill[this.skillPos];
+		int speed = 0;
+		if (id == 1)
 		{
-			num2 = this.l.getItem(this.equipSword, 21);
+			speed = this.l.getItem(this.equipSword, 21);
 		}
-		else if (num == 2)
+		else if (id == 2)
 		{
-			num2 = this.l.getItem(this.equipGrove, 21);
+			speed = this.l.getItem(this.equipGrove, 21);
 		}
 		else
 		{
@@ -401,15 +401,15 @@ public class ShiroMapChara
 			{
 				if (this.equipMagic[i] != null)
 				{
-					int item = this.l.getItem(this.equipMagic[i], 23);
-					if (item > num2)
+					int magicSpeed = this.l.getItem(this.equipMagic[i], 23);
+					if (magicSpeed > speed)
 					{
-						num2 = item;
+						speed = magicSpeed;
 					}
 				}
 			}
 		}
-		this.acSpeed = num2;
+		this.acSpeed = speed;
 	}
 
 	/// <summary>
@@ -419,31 +419,31 @@ public class ShiroMapChara
 	/// </summary>
 	public void helpMagic(int idd)
 	{
-		int num = 1200;
+		int time = 1200;
 		for (int i = 0; i < 4; i++)
 		{
-			int skill = this.l.getSkill(idd, 10 + i);
-			if (skill > 0)
+			int per = this.l.getSkill(idd, 10 + i);
+			if (per > 0)
 			{
 				if (i == 0)
 				{
-					this.m_power = this.power * skill / 100;
-					this.m_powerTime = num;
+					this.m_power = this.power * per / 100;
+					this.m_powerTime = time;
 				}
 				else if (i == 1)
 				{
-					this.m_gard = this.gard * skill / 100;
-					this.m_gardTime = num;
+					this.m_gard = this.gard * per / 100;
+					this.m_gardTime = time;
 				}
 				else if (i == 2)
 				{
-					this.m_gardm = this.gardm * skill / 100;
-					this.m_gardmTime = num;
+					this.m_gardm = this.gardm * per / 100;
+					this.m_gardmTime = time;
 				}
 				else if (i == 3)
 				{
 					this.m_acSpeedTime = 1200;
-					this.m_acSpeed = skill;
+					this.m_acSpeed = per;
 				}
 			}
 		}
