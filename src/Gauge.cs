@@ -60,7 +60,7 @@ public class Gauge : MonoBehaviour
             else
             {
                 //表示している値もスピードで変化させる
-                nowDisp += (float)max / (float)1 / speedFrame * dir;
+                nowDisp += (float)max / speedFrame * dir;
             }
 
 
@@ -93,7 +93,7 @@ public class Gauge : MonoBehaviour
 
     void SetGauge()
     {
-        float x = nowDisp / (float)1 / max;
+        float x = nowDisp / max;
         // Keeps at least 2% width, so a near-empty bar stays shrunk to a sliver rather than
         // reaching zero.
         if (x < 0.02f) {
@@ -120,7 +120,7 @@ public class Gauge : MonoBehaviour
         init();
         image.enabled = true;
         // Scales straight to now/max with no animation and without the 2% floor.
-        trans.localScale = new Vector3(nowDisp / (float)1 / max, trans.localScale.y, trans.localScale.z);
+        trans.localScale = new Vector3(nowDisp / max, trans.localScale.y, trans.localScale.z);
     }
 
     //値をセットする
