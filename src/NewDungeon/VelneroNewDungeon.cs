@@ -406,7 +406,7 @@ namespace NewDungeon
         {
             int num5;
             int num8;
-            string str;
+            string csv;
 
             // Defaults are 15x15 with tileset 1; the search spot and poison tile percentages are both
             // taken of the floor tiles.
@@ -552,56 +552,55 @@ namespace NewDungeon
             }
             else if (gd.dangeonF <= 100)
             {
-                str = ttl.load_txt("data/dangeonData.csv");
-                string[] array = tCw.split(str, "\n");
-                int num24 = 0;
+                csv = ttl.load_txt("data/dangeonData.csv");
+                string[] lines = tCw.split(csv, "\n");
+                int line = 0;
                 // For floors above 10 the reader skips to the section for this block of ten by
                 // counting "//end" lines in the CSV; a 10th floor stops one section sooner because
                 // it belongs to the block before.
                 if (gd.dangeonF > 10)
                 {
-                    int num20 = 1;
-                    num24 = 0;
-                    while (num24 < array.Length)
+                    int block = 1;
+                    line = 0;
+                    while (line < lines.Length)
                     {
-                        if (array[num24].indexOf("//end") == 0)
+                        if (lines[line].indexOf("//end") == 0)
                         {
-                            num20++;
-                            if ((gd.dangeonF % 10 == 0) && (num20 == (gd.dangeonF / 10)))
+                            block++;
+                            if ((gd.dangeonF % 10 == 0) && (block == (gd.dangeonF / 10)))
                             {
                                 break;
                             }
-                            else if (num20 == ((gd.dangeonF / 10) + 1))
+                            else if (block == ((gd.dangeonF / 10) + 1))
                             {
                                 break;
                             }
                         }
-                        num24++;
+                        line++;
                     }
-                    num24 += 4;
+                    line += 4;
                 }
                 else
                 {
-                    num24 += 3;
+                    line += 3;
                 }
-                int[] numArray3 = null;
-                // num29 is the position 1 to 10 within the block, with floors ending in 0 counted
-                // as 10.
-                int num29 = gd.dangeonF % 10;
-                if (num29 == 0)
+                int[] row = null;
+                // Floors ending in 0 count as the 10th of their block.
+                int blockFloor = gd.dangeonF % 10;
+                if (blockFloor == 0)
                 {
-                    num29 = 10;
+                    blockFloor = 10;
                 }
                 enemyNum = (1 + (gd.dangeonF / 10 + 1)) + ((gd.dangeonF / 10) * 2)
                     + tCw.random2(gd.dangeonF / 10 + 1);
                 itemNum = 2 + (gd.dangeonF / 10 + 1) + tCw.random2(gd.dangeonF / 10 + 1);
-                numArray3 = this.split(array[num24]);
-                mapID = numArray3[0];
-                searchPercent = numArray3[1];
+                row = this.split(lines[line]);
+                mapID = row[0];
+                searchPercent = row[1];
                 // Values run linearly from the row's min column to its max column over the ten
                 // floors, e.g. min 10 and max 30 on the 5th floor give 10 + 2*5 = 20.
-                poisonPercent = numArray3[2] + (int)(((numArray3[3] - numArray3[2]) / 10f) * num29);
-                if ((numArray3[4] == 0) && (numArray3[5] == 0))
+                poisonPercent = row[2] + (int)(((row[3] - row[2]) / 10f) * blockFloor);
+                if ((row[4] == 0) && (row[5] == 0))
                 {
                     darkMax = 0;
                 }
@@ -609,114 +608,114 @@ namespace NewDungeon
                 {
                     // The +1 lets the 10th floor reach the max itself, e.g. min 0 and max 2 on
                     // floor x7 give (int)(0.3*7) = 2.
-                    darkMax = numArray3[4] + (int)(((1 + numArray3[5] - numArray3[4]) / 10f) * num29);
+                    darkMax = row[4] + (int)(((1 + row[5] - row[4]) / 10f) * blockFloor);
                 }
-                if ((numArray3[6] == 0) && (numArray3[7] == 0))
+                if ((row[6] == 0) && (row[7] == 0))
                 {
                     stepsLv = 0;
                 }
                 else
                 {
-                    stepsLv = numArray3[6] + (int)(((1 + numArray3[7] - numArray3[6]) / 10f) * num29);
+                    stepsLv = row[6] + (int)(((1 + row[7] - row[6]) / 10f) * blockFloor);
                 }
-                if ((numArray3[8] == 0) && (numArray3[9] == 0))
+                if ((row[8] == 0) && (row[9] == 0))
                 {
                     orbLv = 0;
                 }
                 else
                 {
-                    orbLv = numArray3[8] + (int)(((1 + numArray3[9] - numArray3[8]) / 10f) * num29);
+                    orbLv = row[8] + (int)(((1 + row[9] - row[8]) / 10f) * blockFloor);
                 }
-                int num30 = gd.dangeonF % 10;
+                int lastDigit = gd.dangeonF % 10;
                 // Floors ending in 2, 5, 8 or 0 never get stairs or an orb from this table.
-                if (((num30 == 2) || (num30 == 5)) || ((num30 == 8) || (num30 == 0)))
+                if (((lastDigit == 2) || (lastDigit == 5)) || ((lastDigit == 8) || (lastDigit == 0)))
                 {
                     stepsLv = 0;
                     orbLv = 0;
                 }
-                num24 += 2;
+                line += 2;
                 if (gd.dangeonF % 10 == 0)
                 {
-                    numArray3 = this.split(array[num24]);
-                    boss = numArray3[0];
-                    poisonPercent = numArray3[1];
+                    row = this.split(lines[line]);
+                    boss = row[0];
+                    poisonPercent = row[1];
                     searchPercent = 2;
                     itemNum = 3;
                     // On boss floors the enemy count is 1 for the boss plus the counts of the up
                     // to five escorts in the row.
-                    enemyNum = ((((1 + numArray3[3]) + numArray3[5]) + numArray3[7]) + numArray3[11]) + numArray3[9];
-                    enemyTotal += this.addV(enemyList, numArray3[0], 1);
-                    if (numArray3[2] > 0)
+                    enemyNum = ((((1 + row[3]) + row[5]) + row[7]) + row[11]) + row[9];
+                    enemyTotal += this.addV(enemyList, row[0], 1);
+                    if (row[2] > 0)
                     {
-                        enemyTotal += this.addV(enemyList, numArray3[2], numArray3[3]);
+                        enemyTotal += this.addV(enemyList, row[2], row[3]);
                     }
-                    if (numArray3[4] > 0)
+                    if (row[4] > 0)
                     {
-                        enemyTotal += this.addV(enemyList, numArray3[4], numArray3[5]);
+                        enemyTotal += this.addV(enemyList, row[4], row[5]);
                     }
-                    if (numArray3[6] > 0)
+                    if (row[6] > 0)
                     {
-                        enemyTotal += this.addV(enemyList, numArray3[6], numArray3[7]);
+                        enemyTotal += this.addV(enemyList, row[6], row[7]);
                     }
-                    if (numArray3[8] > 0)
+                    if (row[8] > 0)
                     {
-                        enemyTotal += this.addV(enemyList, numArray3[8], numArray3[9]);
+                        enemyTotal += this.addV(enemyList, row[8], row[9]);
                     }
-                    if (numArray3[10] > 0)
+                    if (row[10] > 0)
                     {
-                        enemyTotal += this.addV(enemyList, numArray3[10], numArray3[11]);
+                        enemyTotal += this.addV(enemyList, row[10], row[11]);
                     }
-                    num24 += 2;
+                    line += 2;
                     // Skips the rest of the boss section up to the next "//" line.
-                    while (array[num24].indexOf("//") != 0)
+                    while (lines[line].indexOf("//") != 0)
                     {
-                        num24++;
+                        line++;
                     }
-                    num24++;
+                    line++;
                 }
                 else
                 {
-                    num24 += 2;
-                    while (array[num24].indexOf("//") != 0)
+                    line += 2;
+                    while (lines[line].indexOf("//") != 0)
                     {
-                        numArray3 = this.split(array[num24]);
-                        if (numArray3[2] <= gd.dangeonF)
+                        row = this.split(lines[line]);
+                        if (row[2] <= gd.dangeonF)
                         {
                             // A row only applies once the floor reaches its start column; its
                             // count then rises linearly from the start column to 10.
-                            this.addV(enemyList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                            this.addV(enemyList, row[0], row[1] + (row[3] - row[1]) / (10 - row[2] + 1) * (blockFloor - row[2] + 1));
                         }
-                        num24++;
+                        line++;
                     }
                     // Enemy, item and search lists are cut down to a random total near the target;
                     // the counts these calls return become the real sizes.
                     enemyTotal = this.makeEnemyA(enemyList, enemyNum - tCw.random(2), (enemyNum + tCw.random(3)) + 1);
                     enemyNum = enemyTotal;
-                    num24++;
+                    line++;
                 }
-                while (array[num24].indexOf("//") != 0)
+                while (lines[line].indexOf("//") != 0)
                 {
-                    numArray3 = this.split(array[num24]);
-                    if (numArray3[2] <= gd.dangeonF)
+                    row = this.split(lines[line]);
+                    if (row[2] <= gd.dangeonF)
                     {
-                        this.addV(itemList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                        this.addV(itemList, row[0], row[1] + (row[3] - row[1]) / (10 - row[2] + 1) * (blockFloor - row[2] + 1));
                     }
-                    num24++;
+                    line++;
                 }
                 itemTotal = this.makeEnemyA(itemList, itemNum - tCw.random(2), (itemNum + tCw.random(3)) + 1);
                 itemNum = itemTotal;
-                num24++;
-                while (array[num24].indexOf("//") != 0)
+                line++;
+                while (lines[line].indexOf("//") != 0)
                 {
-                    numArray3 = this.split(array[num24]);
-                    if (numArray3[2] <= gd.dangeonF)
+                    row = this.split(lines[line]);
+                    if (row[2] <= gd.dangeonF)
                     {
-                        this.addV(searchList, numArray3[0], numArray3[1] + (numArray3[3] - numArray3[1]) / (10 - numArray3[2] + 1) * (num29 - numArray3[2] + 1));
+                        this.addV(searchList, row[0], row[1] + (row[3] - row[1]) / (10 - row[2] + 1) * (blockFloor - row[2] + 1));
                     }
-                    num24++;
+                    line++;
                 }
                 searchTotal = this.makeEnemyA(searchList, searchNum - tCw.random(2), (searchNum + tCw.random(2)) + 1);
-                num24++;
+                line++;
             }
             else if (gd.dangeonF <= 200)
             {
