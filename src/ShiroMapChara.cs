@@ -474,22 +474,22 @@ public class ShiroMapChara
 			{
 				return;
 			}
-			int num = 0;
-			int num2 = 0;
-			int num4;
-			int num5;
-			string text;
+			int offX = 0;
+			int offY = 0;
+			int drawX;
+			int drawY;
+			string lvText;
 			if (this.on_action_attack)
 			{
 				if (this.action_c < 3)
 				{
-					num = this.mukiX[this.muki] * this.action_c * 2;
-					num2 = this.mukiY[this.muki] * this.action_c * 2;
+					offX = this.mukiX[this.muki] * this.action_c * 2;
+					offY = this.mukiY[this.muki] * this.action_c * 2;
 				}
 				else if (this.action_c < 6)
 				{
-					num = this.mukiX[this.muki] * (20 - this.action_c * 2);
-					num2 = this.mukiY[this.muki] * (20 - this.action_c * 2);
+					offX = this.mukiX[this.muki] * (20 - this.action_c * 2);
+					offY = this.mukiY[this.muki] * (20 - this.action_c * 2);
 				}
 				else
 				{
@@ -505,11 +505,11 @@ public class ShiroMapChara
 			{
 				if (this.action_c < 3)
 				{
-					num2 = -1 * this.action_c * 2;
+					offY = -1 * this.action_c * 2;
 				}
 				else if (this.action_c < 6)
 				{
-					num2 = -1 * (20 - this.action_c * 2);
+					offY = -1 * (20 - this.action_c * 2);
 				}
 				else
 				{
@@ -527,7 +527,7 @@ public class ShiroMapChara
 					this.on_blink = 0;
 				}
 			}
-			int[] array = new int[]
+			int[] walkCycle = new int[]
 			{
 				0,
 				1,
@@ -547,8 +547,8 @@ public class ShiroMapChara
 			{
 				this.anime = 1;
 			}
-			num4 = this.getScreenX() + (int)this.scrollX + (int)this.d.scrollX + num;
-			num5 = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + num2;
+			drawX = this.getScreenX() + (int)this.scrollX + (int)this.d.scrollX + offX;
+			drawY = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + offY;
 			// While blinking, the sprite is drawn only on even counts, and blinking ends after 20.
 			if (this.on_blink == 0 || this.on_blink % 2 == 0)
 			{
@@ -562,11 +562,11 @@ public class ShiroMapChara
 				{
 					if (this.draw_c_size == 32)
 					{
-						this.tDd.drawImage(this.g, this.img, num4 + this.draw_c_shiftX, num5 + this.draw_c_shiftY, array[this.anime] * this.draw_c_size, this.muki * this.draw_c_size, this.draw_c_size, this.draw_c_size);
+						this.tDd.drawImage(this.g, this.img, drawX + this.draw_c_shiftX, drawY + this.draw_c_shiftY, walkCycle[this.anime] * this.draw_c_size, this.muki * this.draw_c_size, this.draw_c_size, this.draw_c_size);
 					}
 					else
 					{
-						this.tDd.drawScaledImage(this.g, this.img, num4 + this.draw_c_shiftX, num5 + this.draw_c_shiftY, this.draw_c_size, this.draw_c_size, array[this.anime] * 32, this.muki * 32, 32, 32);
+						this.tDd.drawScaledImage(this.g, this.img, drawX + this.draw_c_shiftX, drawY + this.draw_c_shiftY, this.draw_c_size, this.draw_c_size, walkCycle[this.anime] * 32, this.muki * 32, 32, 32);
 					}
 				}
 				else
@@ -575,55 +575,55 @@ public class ShiroMapChara
 					this.tDd.flipX(this.g);
 					if (this.draw_c_size == 32)
 					{
-						this.tDd.drawImage(this.g, this.img, num4 + this.draw_c_shiftX, num5 + this.draw_c_shiftY, array[this.anime] * this.draw_c_size, this.draw_c_size, this.draw_c_size, this.draw_c_size);
+						this.tDd.drawImage(this.g, this.img, drawX + this.draw_c_shiftX, drawY + this.draw_c_shiftY, walkCycle[this.anime] * this.draw_c_size, this.draw_c_size, this.draw_c_size, this.draw_c_size);
 					}
 					else
 					{
-						this.tDd.drawScaledImage(this.g, this.img, num4 + this.draw_c_shiftX, num5 + this.draw_c_shiftY, this.draw_c_size, this.draw_c_size, array[this.anime] * 32, 32, 32, 32);
+						this.tDd.drawScaledImage(this.g, this.img, drawX + this.draw_c_shiftX, drawY + this.draw_c_shiftY, this.draw_c_size, this.draw_c_size, walkCycle[this.anime] * 32, 32, 32, 32);
 					}
 					this.tDd.flipReset(this.g);
 				}
 			}
 			if (this.type == ShiroMapChara.T_ENEMY)
 			{
-				text = string.Empty + this.lv;
-				num4 = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + num - (this.img_eLv[0].getWidth() + text.Length * 6) / 2;
+				lvText = string.Empty + this.lv;
+				drawX = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + offX - (this.img_eLv[0].getWidth() + lvText.Length * 6) / 2;
 				// The label is raised by however much taller than 32 px a sprite cell is.
-				num5 = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + num2 - 4 - 6 - (this.img_height / 3 - 32);
-				this.tDd.drawImage(this.g, this.img_eLv[0], num4, num5 + 1);
-				this.tDd.drawImageNum(this.g, this.img_eLv[2], this.lv, num4 + 8, num5);
-				num4 = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + num - this.img_eLv[1].getWidth() / 2;
-				this.tDd.drawImage(this.g, this.img_eLv[1], num4, num5 + 7);
+				drawY = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + offY - 4 - 6 - (this.img_height / 3 - 32);
+				this.tDd.drawImage(this.g, this.img_eLv[0], drawX, drawY + 1);
+				this.tDd.drawImageNum(this.g, this.img_eLv[2], this.lv, drawX + 8, drawY);
+				drawX = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + offX - this.img_eLv[1].getWidth() / 2;
+				this.tDd.drawImage(this.g, this.img_eLv[1], drawX, drawY + 7);
 				this.tDd.setColor(this.g, 0, 255, 0);
 				if (this.hp > 0)
 				{
 					// The 16 px HP bar goes through a percentage first. For example, 30 of 120 HP
 					// gives 25%, which is 4 px.
-					this.tDd.fillRect(this.g, num4 + 1, num5 + 7 + 1, 16 * (this.hp * 100 / this.hpMax) / 100, 2);
+					this.tDd.fillRect(this.g, drawX + 1, drawY + 7 + 1, 16 * (this.hp * 100 / this.hpMax) / 100, 2);
 				}
 				this.tDd.setColor(this.g, 255, 0, 0);
-				this.tDd.fillRect(this.g, num4 + 1, num5 + 7 + 1 + 1 + 1, 16 * this.ac / 100, 2);
+				this.tDd.fillRect(this.g, drawX + 1, drawY + 7 + 1 + 1 + 1, 16 * this.ac / 100, 2);
 			}
 			if (this.huki_c > 0)
 			{
-				int num3;
+				int frame;
 				// The balloon starts at 40 and alternates frames every 4 counts. During its last
 				// 14 counts it holds frame 0.
 				if (this.huki_c < 15)
 				{
-					num3 = 0;
+					frame = 0;
 				}
 				else if (this.fc % 8 < 4)
 				{
-					num3 = 0;
+					frame = 0;
 				}
 				else
 				{
-					num3 = 1;
+					frame = 1;
 				}
-				num4 = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + num - 7;
-				num5 = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + num2 - 7;
-				this.tDd.drawImage(this.g, this.img_huki, num4, num5, 14 * this.huki_m, 13 * num3, 14, 13);
+				drawX = this.getScreenXC() + (int)this.scrollX + (int)this.d.scrollX + offX - 7;
+				drawY = this.getScreenY() + (int)this.scrollY + (int)this.d.scrollY + offY - 7;
+				this.tDd.drawImage(this.g, this.img_huki, drawX, drawY, 14 * this.huki_m, 13 * frame, 14, 13);
 				this.huki_c -= Etc.getFrameIncrement();
 			}
 		}
