@@ -30,7 +30,7 @@ public class GOEffectFadeInThinToNormal : MonoBehaviour
         Vector3 v = tra.localScale;
         // Y grows linearly from 0 toward the original height over time seconds; the 0.1 set in
         // Start lasts only until the first Update.
-        v.y = ((float)timeC / time) * baseScale.y;
+        v.y = (timeC / time) * baseScale.y;
         tra.localScale = v;
 
         //時間経過で終了

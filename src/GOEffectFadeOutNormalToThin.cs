@@ -28,7 +28,7 @@ public class GOEffectFadeOutNormalToThin : MonoBehaviour {
         timeC += Time.deltaTime;
         Vector3 v = tra.localScale;
         // Y shrinks linearly from the original height to 0.1 over time seconds.
-        v.y = baseScale.y - ((float)timeC / time) * (baseScale.y - 0.1f);
+        v.y = baseScale.y - (timeC / time) * (baseScale.y - 0.1f);
         tra.localScale = v;
 
         //時間経過で終了

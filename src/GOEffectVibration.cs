@@ -74,7 +74,7 @@ public class GOEffectVibration : MonoBehaviour
         timeC += Time.deltaTime;
 
         //◇時間を5分割して方向変更　上の動作で一往復する
-        if (timeC >= ((float)time / 5) * (timeC2 + 1))
+        if (timeC >= (time / 5) * (timeC2 + 1))
         {
             timeC2++;
             change();
