@@ -694,24 +694,24 @@ public class ShiroMapChara
 	public void makeE(int id)
 	{
 		this.type = ShiroMapChara.T_ENEMY;
-		float num = 1f;
+		float size = 1f;
 		if (id == this.d.boss)
 		{
 			this.boss = true;
 			if (this.gd.dangeonF == 300)
 			{
-				num = 3f;
+				size = 3f;
 			}
 			else if (this.gd.dangeonF % 100 == 0)
 			{
-				num = 2f;
+				size = 2f;
 			}
 			else
 			{
-				num = 1.5f;
+				size = 1.5f;
 			}
 		}
-		this.bosssize = num;
+		this.bosssize = size;
 		this.e_id = id;
 		this.e_ai = this.l.getEnemy(this.e_id, 18);
 		this.imgID = this.l.getEnemy(this.e_id, 24);
@@ -720,7 +720,7 @@ public class ShiroMapChara
 		int bParaF = this.gd.getBParaF(this.gd.dangeonF);
 		// Enemy column 9 is a divisor here, so it must never be zero.
 		this.power = bParaF + bParaF / this.l.getEnemy(this.e_id, 9) + this.gd.getBParaFEquipPower(this.gd.dangeonF);
-		int[] array = new int[]
+		int[] gardPer = new int[]
 		{
 			0,
 			10,
@@ -736,8 +736,8 @@ public class ShiroMapChara
 		};
 		// Defence percentages come from the table above, indexed by enemy column 10, which must be
 		// 0..10. For example, base 100 with index 5 gives 100*60/100 = 60.
-		this.gard = bParaF * array[this.l.getEnemy(this.e_id, 10)] / 100;
-		this.gardm = bParaF * array[this.l.getEnemy(this.e_id, 11)] / 100;
+		this.gard = bParaF * gardPer[this.l.getEnemy(this.e_id, 10)] / 100;
+		this.gardm = bParaF * gardPer[this.l.getEnemy(this.e_id, 11)] / 100;
 		// Low-defence enemies (index below 7) get HP from base minus guard. Indices 7..9 use guard
 		// minus half the base. For example, base 100 with index 8 gives guard 150, so HP is
 		// (150-100+50)*col7 = 100*col7. Index 10 uses column 7 as flat HP.
@@ -754,22 +754,22 @@ public class ShiroMapChara
 			this.hpMax = this.l.getEnemy(this.e_id, 7);
 		}
 		this.hp = this.hpMax;
-		int num2 = 0;
+		int skillSp = 0;
 		if (this.l.getEnemy(this.e_id, 12) > 0)
 		{
-			num2 += this.l.getSkill(this.l.getEnemy(this.e_id, 12), 4);
+			skillSp += this.l.getSkill(this.l.getEnemy(this.e_id, 12), 4);
 		}
 		if (this.l.getEnemy(this.e_id, 13) > 0)
 		{
-			num2 += this.l.getSkill(this.l.getEnemy(this.e_id, 13), 4);
+			skillSp += this.l.getSkill(this.l.getEnemy(this.e_id, 13), 4);
 		}
 		// Max SP is the summed cost of the enemy's two skills, times column 8.
-		this.spMax = num2 * this.l.getEnemy(this.e_id, 8);
+		this.spMax = skillSp * this.l.getEnemy(this.e_id, 8);
 		this.sp = this.spMax;
 		this.acLv = this.l.getEnemy(this.e_id, 26);
 		this.acSpeed = this.l.getEnemy(this.e_id, 25);
 		this.e_speed = this.l.getEnemy(this.e_id, 27);
-		int[] array2 = new int[]
+		int[] stepFrames = new int[]
 		{
 			8,
 			16,
@@ -780,7 +780,7 @@ public class ShiroMapChara
 		// walkSpeed is pixels per frame, taken from {8,16,12,6,4} by e_speed, so e_speed must be
 		// 0..4. For example, e_speed 0 gives 32/8 = 4 and e_speed 2 gives 32/12 = 2 after integer
 		// division.
-		this.walkSpeed = 32 / array2[this.e_speed];
+		this.walkSpeed = 32 / stepFrames[this.e_speed];
 		if (this.e_ai == 0)
 		{
 			this.e_move = 0;
@@ -950,46 +950,46 @@ public class ShiroMapChara
 					// first with equal odds.
 					if (this.tCw.kakuritu(35))
 					{
-						int num = this.gd.p.mapX - this.mapX;
-						int num2 = this.gd.p.mapY - this.mapY;
+						int dx = this.gd.p.mapX - this.mapX;
+						int dy = this.gd.p.mapY - this.mapY;
 						if (this.tCw.kakuritu(50))
 						{
-							if (num != 0)
+							if (dx != 0)
 							{
-								if (num > 0)
+								if (dx > 0)
 								{
 									this.move(3);
 								}
-								else if (num < 0)
+								else if (dx < 0)
 								{
 									this.move(1);
 								}
 							}
-							else if (num2 > 0)
+							else if (dy > 0)
 							{
 								this.move(0);
 							}
-							else if (num2 < 0)
+							else if (dy < 0)
 							{
 								this.move(2);
 							}
 						}
-						else if (num2 != 0)
+						else if (dy != 0)
 						{
-							if (num2 > 0)
+							if (dy > 0)
 							{
 								this.move(0);
 							}
-							else if (num2 < 0)
+							else if (dy < 0)
 							{
 								this.move(2);
 							}
 						}
-						else if (num > 0)
+						else if (dx > 0)
 						{
 							this.move(3);
 						}
-						else if (num < 0)
+						else if (dx < 0)
 						{
 							this.move(1);
 						}
@@ -1004,18 +1004,18 @@ public class ShiroMapChara
 			{
 				if (this.e_notice)
 				{
-					int num3 = this.gd.p.mapX - this.mapX;
-					int num4 = this.gd.p.mapY - this.mapY;
+					int dx = this.gd.p.mapX - this.mapX;
+					int dy = this.gd.p.mapY - this.mapY;
 					// e_move 2 moves away from the player. If the player is to the right (positive
 					// dx) it moves left (direction 1), and when aligned on that axis it picks a
 					// side at random.
 					if (this.tCw.kakuritu(50))
 					{
-						if (num3 > 0)
+						if (dx > 0)
 						{
 							this.move(1);
 						}
-						else if (num3 < 0)
+						else if (dx < 0)
 						{
 							this.move(3);
 						}
@@ -1028,11 +1028,11 @@ public class ShiroMapChara
 							this.move(3);
 						}
 					}
-					else if (num4 > 0)
+					else if (dy > 0)
 					{
 						this.move(2);
 					}
-					else if (num4 < 0)
+					else if (dy < 0)
 					{
 						this.move(0);
 					}
