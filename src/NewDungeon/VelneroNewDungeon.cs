@@ -405,7 +405,7 @@ namespace NewDungeon
         private void CreateMap()
         {
             int num5;
-            int num8;
+            int searchIndex;
             string csv;
 
             // Defaults are 15x15 with tileset 1; the search spot and poison tile percentages are both
@@ -786,8 +786,8 @@ namespace NewDungeon
                     enemyNum = (15 + ((num5 / 10) + 1) * 2) + tCw.random2(10);
                     if (num5 < 60)
                     {
-                        int num31 = (num5 / 10) + 1;
-                        setEnemyElement(enemyList, enemyNum * 0.7f, num31);
+                        int element = (num5 / 10) + 1;
+                        setEnemyElement(enemyList, enemyNum * 0.7f, element);
                         setEnemyRandom(enemyList, enemyNum * 0.3f);
                     }
                     else if (num5 < 90)
@@ -935,7 +935,7 @@ namespace NewDungeon
             this.mapC = Etc.newInt(mapW, mapH);
             this.mapWalk = Etc.newBool(mapW, mapH);
             this.itemMap = Etc.newInt(mapW, mapH);
-            int num25 = 0;
+            int floorNum = 0;
             // Floor tiles (1) become 2, and a wall (0) with floor just below it becomes 1, so
             // three tile kinds exist before gimmicks are added. The check reads the next cell,
             // which may already have been rewritten to 2, so only unvisited floor counts.
@@ -946,9 +946,8 @@ namespace NewDungeon
                     if (this.map[m][k] == 1)
                     {
                         this.map[m][k] = 2;
-                        // num25 counts floor tiles; the search spot and gimmick counts are
-                        // percentages of it.
-                        num25++;
+                        // The search spot and poison tile counts are percentages of floorNum.
+                        floorNum++;
                     }
                     if ((((k + 1) < this.map[0].Length) && (this.map[m][k] == 0)) && (this.map[m][k + 1] == 1))
                     {
@@ -957,33 +956,33 @@ namespace NewDungeon
                 }
             }
             Vector itemV = new Vector();
-            int num26 = 0;
-            while (num26 < l.item.Length)
+            int i = 0;
+            while (i < l.item.Length)
             {
-                if (Integer.parseInt(l.item[num26][5]) == gd.dangeonF)
+                if (Integer.parseInt(l.item[i][5]) == gd.dangeonF)
                 {
-                    itemV.addElement(new Item(gd, tCw.parse(l.item[num26][0]), 1));
+                    itemV.addElement(new Item(gd, tCw.parse(l.item[i][0]), 1));
                 }
-                num26++;
+                i++;
             }
-            int num27 = 10;
-            int num28 = 15;
+            int nearNum = 10;
+            int nearRange = 15;
             if (gd.dangeonF >= 101)
             {
-                num27 = 20;
-                num28 = 20;
+                nearNum = 20;
+                nearRange = 20;
             }
-            num26 = 0;
+            i = 0;
             int num = 0;
-            // Adds up to 10 items within ±num28 floors of here; the loop gives up after 100 draws.
-            while (num26 < num27)
+            // Adds up to nearNum items within ±nearRange floors of here; the loop gives up after 100 draws.
+            while (i < nearNum)
             {
-                int num12 = tCw.random(l.item.Length);
-                int num13 = tCw.parse(l.item[num12][5]);
-                if ((num13 > 0) && (tCw.abs((gd.dangeonF - num13)) <= num28))
+                int idx = tCw.random(l.item.Length);
+                int itemF = tCw.parse(l.item[idx][5]);
+                if ((itemF > 0) && (tCw.abs((gd.dangeonF - itemF)) <= nearRange))
                 {
-                    itemV.addElement(new Item(gd, tCw.parse(l.item[num12][0]), 1));
-                    num26++;
+                    itemV.addElement(new Item(gd, tCw.parse(l.item[idx][0]), 1));
+                    i++;
                 }
                 num++;
                 if (num > 100)
@@ -992,17 +991,17 @@ namespace NewDungeon
                 }
             }
 
-            num26 = 0;
+            i = 0;
             num = 0;
             // Adds up to 3 items meant for at least 21 floors deeper.
-            while (num26 < 3)
+            while (i < 3)
             {
-                int num12 = tCw.random(l.item.Length);
-                int num13 = tCw.parse(l.item[num12][5]);
-                if (num13 > 0 && (num13 - gd.dangeonF) >= 21)
+                int idx = tCw.random(l.item.Length);
+                int itemF = tCw.parse(l.item[idx][5]);
+                if (itemF > 0 && (itemF - gd.dangeonF) >= 21)
                 {
-                    itemV.addElement(new Item(gd, tCw.parse(l.item[num12][0]), 1));
-                    num26++;
+                    itemV.addElement(new Item(gd, tCw.parse(l.item[idx][0]), 1));
+                    i++;
                 }
                 num++;
                 if (num > 100)
@@ -1014,16 +1013,16 @@ namespace NewDungeon
             // If the pool is still under 10, any item with a floor above 0 is used to fill it.
             if (itemV.size() < 10)
             {
-                num26 = 0;
+                i = 0;
                 num = 0;
-                while (num26 < 10)
+                while (i < 10)
                 {
-                    int num12 = tCw.random(l.item.Length);
-                    int num13 = tCw.parse(l.item[num12][5]);
-                    if (num13 > 0)
+                    int idx = tCw.random(l.item.Length);
+                    int itemF = tCw.parse(l.item[idx][5]);
+                    if (itemF > 0)
                     {
-                        itemV.addElement(new Item(gd, tCw.parse(l.item[num12][0]), 1));
-                        num26++;
+                        itemV.addElement(new Item(gd, tCw.parse(l.item[idx][0]), 1));
+                        i++;
                     }
                     num++;
                     if (num > 100)
@@ -1034,52 +1033,52 @@ namespace NewDungeon
             }
 
             Item[] items = new Item[itemV.size()];
-            num26 = 0;
-            while (num26 < items.Length)
+            i = 0;
+            while (i < items.Length)
             {
-                items[num26] = (Item)itemV.elementAt(num26);
-                num26++;
+                items[i] = (Item)itemV.elementAt(i);
+                i++;
             }
             // searchItems has exactly searchTotal slots, so the counts in searchList must add up to it.
             Item[] searchItems = new Item[searchTotal];
-            num8 = 0;
-            num26 = 0;
+            searchIndex = 0;
+            i = 0;
             num = 0;
-            while (num26 < searchList.size())
+            while (i < searchList.size())
             {
-                int[] numArray8 = (int[])searchList.elementAt(num26);
-                for (num = 0; num < numArray8[1]; num++)
+                int[] entry = (int[])searchList.elementAt(i);
+                for (num = 0; num < entry[1]; num++)
                 {
-                    searchItems[num8] = new Item(gd, numArray8[0], 1);
-                    num8++;
+                    searchItems[searchIndex] = new Item(gd, entry[0], 1);
+                    searchIndex++;
                 }
-                num26++;
+                i++;
             }
             // Spot positions avoid the border; the loop keeps drawing until each spot lands on a
             // floor tile, so it needs enough free floor.
             searchPointStatic = serchPoint
-                = new SerchPoint[(num25 * searchPercent) / 100];
-            num26 = 0;
-            while (num26 < ((num25 * searchPercent) / 100))
+                = new SerchPoint[(floorNum * searchPercent) / 100];
+            i = 0;
+            while (i < ((floorNum * searchPercent) / 100))
             {
                 int posX = tCw.random(mapW - 2) + 1;
                 int posY = tCw.random(mapH - 2) + 1;
                 if (this.map[posX][posY] == 2)
                 {
                     this.map[posX][posY] = 3;
-                    this.serchPoint[num26] = new SerchPoint(gd, searchItems, posX, posY);
-                    num26++;
+                    this.serchPoint[i] = new SerchPoint(gd, searchItems, posX, posY);
+                    i++;
                 }
             }
-            num26 = 0;
-            while (num26 < ((num25 * poisonPercent) / 100))
+            i = 0;
+            while (i < ((floorNum * poisonPercent) / 100))
             {
                 int posX = tCw.random(mapW - 2) + 1;
                 int posY = tCw.random(mapH - 2) + 1;
                 if (this.map[posX][posY] == 2)
                 {
                     this.map[posX][posY] = 4;
-                    num26++;
+                    i++;
                 }
             }
             // Slot 0 is unused and slot 1 is the player, so enemies take slots 2 and up.
@@ -1092,53 +1091,53 @@ namespace NewDungeon
             stepsPos[0] = 0;
             stepsPos[1] = 0;
             boss_killed = false;
-            int num22 = 0;
+            int tip = 0;
             for (int k = 0; k < this.map[0].Length; k++)
             {
                 for (int m = 0; m < this.map.Length; m++)
                 {
                     this.mapTips[m][k] = this.map[m][k];
-                    num22 = this.mapTips[m][k];
+                    tip = this.mapTips[m][k];
                     if (this.mapTips[m][k] == 2)
                     {
                         // Only the tile variant in mapTips changes; map keeps the plain kind for
                         // game logic.
                         if (tCw.kakuritu(20))
                         {
-                            num22 = 11;
+                            tip = 11;
                         }
                         else if (tCw.kakuritu(15))
                         {
-                            num22 = 12;
+                            tip = 12;
                         }
                         else if (tCw.kakuritu(10))
                         {
-                            num22 = 13;
+                            tip = 13;
                         }
                     }
                     else if (this.mapTips[m][k] == 1)
                     {
                         if (tCw.kakuritu(20))
                         {
-                            num22 = 9;
+                            tip = 9;
                         }
                         else if (tCw.kakuritu(20))
                         {
-                            num22 = 10;
+                            tip = 10;
                         }
                     }
                     else if (this.mapTips[m][k] == 0)
                     {
                         if (tCw.kakuritu(20))
                         {
-                            num22 = 7;
+                            tip = 7;
                         }
                         else if (tCw.kakuritu(20))
                         {
-                            num22 = 8;
+                            tip = 8;
                         }
                     }
-                    this.mapTips[m][k] = num22;
+                    this.mapTips[m][k] = tip;
                 }
             }
         }
