@@ -328,8 +328,8 @@ public class Enemy : MonoBehaviour {
 	bool IsPlayerInRange( float range ){
 		if(
 			Vector2.Distance(
-				new Vector2((float)c.cd.x,(float)c.cd.y),
-				new Vector2((float)player.cd.x,(float)player.cd.y)
+				new Vector2(c.cd.x,c.cd.y),
+				new Vector2(player.cd.x,player.cd.y)
 			) <= range
 		) {
 			return true;
