@@ -1118,7 +1118,7 @@ public class ShiroMapChara
 			result = true;
 			this.mc.expN -= expNext;
 			NewDungeon.Map.AddMesWindow(Localize.GetLocalize("レベルが上がった！"));
-			string[] array = new string[]
+			string[] paraName = new string[]
 			{
 				"HP",
 				"SP",
@@ -1127,21 +1127,20 @@ public class ShiroMapChara
 				"魔",
 				"探"
 			};
-			string text = string.Empty;
+			string mes = string.Empty;
 			this.mc.lv++;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < paraName.Length; i++)
 			{
 				// Each stat gains 3..6, and every stat except index 3 has a 5% chance of 10..14
-				// more. The array order must match upPara's cases: 0 HP max, 1 SP max, 2 power, 3
+				// more. The paraName order must match upPara's cases: 0 HP max, 1 SP max, 2 power, 3
 				// gard, 4 gardm, 5 serch.
-				int num = this.tCw.random(4) + 3;
+				int gain = this.tCw.random(4) + 3;
 				if (i != 3 && this.tCw.kakuritu(5))
 				{
-					num += this.tCw.random(5) + 10;
+					gain += this.tCw.random(5) + 10;
 				}
-				this.upPara(num, i);
-				string text2 = text;
-				text = text2 + Localize.GetLocalize(array[i]) + "+" + num + " ";
+				this.upPara(gain, i);
+				mes += Localize.GetLocalize(paraName[i]) + "+" + gain + " ";
 			}
 			// The check comes after the increment, so acLv rises on reaching level 50, 100 and so
 			// on.
@@ -1149,7 +1148,7 @@ public class ShiroMapChara
 			{
 				this.mc.acLv++;
 			}
-			NewDungeon.Map.AddMesWindow(text);
+			NewDungeon.Map.AddMesWindow(mes);
 			this.mc.recover(9999);
 			this.mc.recoverSp(9999);
 		}
@@ -1173,12 +1172,12 @@ public class ShiroMapChara
 			}
 			for (int j = 0; j < 6; j++)
 			{
-				int num = this.tCw.random(4) + 3;
+				int gain = this.tCw.random(4) + 3;
 				if (j != 3 && this.tCw.kakuritu(5))
 				{
-					num += this.tCw.random(5) + 10;
+					gain += this.tCw.random(5) + 10;
 				}
-				this.upPara(num, j);
+				this.upPara(gain, j);
 			}
 			// Unlike lvUp(), this check comes before the increment, so acLv rises when leaving
 			// level 50, 100 and so on.
@@ -1233,21 +1232,21 @@ public class ShiroMapChara
 		// Filling stops while the gauge is full or all acLv charges are already held.
 		if (!NewDungeon.Map.IsAllStop() && this.mc.ac < 100 && this.mc.acNum < this.mc.acLv)
 		{
-			int num = 1;
+			int per = 1;
 			if (this.mc.m_acSpeedTime > 0 && this.mc.m_acSpeed > 0)
 			{
-				num = this.mc.m_acSpeed;
+				per = this.mc.m_acSpeed;
 			}
-			if (num == 0)
+			if (per == 0)
 			{
-				num = 1;
+				per = 1;
 			}
-			if (num > 1)
+			if (per > 1)
 			{
 				// With a speed buff, the multiplier is a percentage. For example, acSpeed 4 at 150
 				// gives 4*150*1/100 = 6 per frame, and any positive result is raised to at least
 				// 1.
-				this.actionGauge_i = this.mc.acSpeed * num * Etc.getFrameIncrement() / 100;
+				this.actionGauge_i = this.mc.acSpeed * per * Etc.getFrameIncrement() / 100;
 				if (this.actionGauge_i < 1)
 				{
 					this.actionGauge_i = 1;
@@ -1324,30 +1323,30 @@ public class ShiroMapChara
 		// Poison deals 10% of the floor base, at least 1, reduced by the shield's column-25
 		// percentage plus poisonP while poisoned. For example, base 200 gives 20, and 25%
 		// resistance gives 15. At 100% or more resistance no damage is dealt.
-		int num = this.gd.getBParaF(this.gd.dangeonF) * 10 / 100;
-		int num2 = 0;
-		if (num == 0)
+		int dmg = this.gd.getBParaF(this.gd.dangeonF) * 10 / 100;
+		int resist = 0;
+		if (dmg == 0)
 		{
-			num = 1;
+			dmg = 1;
 		}
-		int num3 = 0;
+		int shieldResist = 0;
 		if (this.mc.type == ShiroMapChara.T_PLAYER && this.mc.equipShield != null)
 		{
-			num3 = this.l.getItem(this.mc.equipShield, 25);
+			shieldResist = this.l.getItem(this.mc.equipShield, 25);
 		}
-		num2 += num3;
+		resist += shieldResist;
 		if (this.gd.poison > 0 && this.gd.poisonP > 0)
 		{
-			num2 += this.gd.poisonP;
+			resist += this.gd.poisonP;
 		}
-		num = num * (100 - num2) / 100;
-		if (num <= 0)
+		dmg = dmg * (100 - resist) / 100;
+		if (dmg <= 0)
 		{
-			num = 0;
+			dmg = 0;
 		}
-		if (num > 0)
+		if (dmg > 0)
 		{
-			c.Damage(num);
+			c.Damage(dmg);
 		}
 	}
 
@@ -1385,50 +1384,50 @@ public class ShiroMapChara
 			if (this.autoRecover_c >= 400)
 			{
 				this.autoRecover_c = 0;
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
+				int heal = 0;
+				int hpPer = 0;
+				int spPer = 0;
 				if (this.mc.equipSword != null)
 				{
 					if (this.l.getItem(this.mc.equipSword, 25) > 0)
 					{
-						num2 += this.l.getItem(this.mc.equipSword, 25);
+						hpPer += this.l.getItem(this.mc.equipSword, 25);
 					}
 					if (this.l.getItem(this.mc.equipSword, 26) > 0)
 					{
-						num3 += this.l.getItem(this.mc.equipSword, 26);
+						spPer += this.l.getItem(this.mc.equipSword, 26);
 					}
 				}
 				if (this.mc.equipShield != null)
 				{
 					if (this.l.getItem(this.mc.equipShield, 23) > 0)
 					{
-						num2 += this.l.getItem(this.mc.equipShield, 23);
+						hpPer += this.l.getItem(this.mc.equipShield, 23);
 					}
 					if (this.l.getItem(this.mc.equipShield, 24) > 0)
 					{
-						num3 += this.l.getItem(this.mc.equipShield, 24);
+						spPer += this.l.getItem(this.mc.equipShield, 24);
 					}
 				}
-				if (this.hp < this.hpMax && num2 > 0)
+				if (this.hp < this.hpMax && hpPer > 0)
 				{
-					num = this.mc.hpMax * num2 / 100;
-					if (num < 1)
+					heal = this.mc.hpMax * hpPer / 100;
+					if (heal < 1)
 					{
-						num = 1;
+						heal = 1;
 					}
-					this.chara.Recover(num);
-					NewDungeon.Map.AddMesWindow(Localize.GetLocalize("HPが") + num + Localize.GetLocalize("回復した！"));
+					this.chara.Recover(heal);
+					NewDungeon.Map.AddMesWindow(Localize.GetLocalize("HPが") + heal + Localize.GetLocalize("回復した！"));
 				}
-				if (this.sp < this.spMax && num3 > 0)
+				if (this.sp < this.spMax && spPer > 0)
 				{
-					num = this.mc.spMax * num3 / 100;
-					if (num < 1)
+					heal = this.mc.spMax * spPer / 100;
+					if (heal < 1)
 					{
-						num = 1;
+						heal = 1;
 					}
-					this.chara.RecoverSP(num);
-					NewDungeon.Map.AddMesWindow(Localize.GetLocalize("SPが") + num + Localize.GetLocalize("回復した！"));
+					this.chara.RecoverSP(heal);
+					NewDungeon.Map.AddMesWindow(Localize.GetLocalize("SPが") + heal + Localize.GetLocalize("回復した！"));
 				}
 			}
 		}
