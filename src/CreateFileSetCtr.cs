@@ -87,12 +87,12 @@ public class CreateFileSetCtr
         //全体サイズをゲットする
         byte[] all = ((TextAsset)util.loadR(setPath)).bytes;
         //位置確認のための全体の可変領域のサイズを切りとる
-        byte[] temp1 = new byte[FILEINFOSIZE_BYTE];
-        System.Array.Copy(all, 0, temp1, 0, temp1.Length);
+        byte[] temp_size = new byte[FILEINFOSIZE_BYTE];
+        System.Array.Copy(all, 0, temp_size, 0, temp_size.Length);
 
         // The first FILEINFOSIZE_BYTE bytes hold the length of the index as decimal text, e.g.
         // "00000042" gives an index of 42 bytes.
-        fileinfo_size = int.Parse(System.Text.Encoding.UTF8.GetString(temp1));
+        fileinfo_size = int.Parse(System.Text.Encoding.UTF8.GetString(temp_size));
 
 
         //可変位置確認部分を切りとる
