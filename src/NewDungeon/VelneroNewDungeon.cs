@@ -1307,32 +1307,32 @@ namespace NewDungeon
             Vector newData = new Vector();
             // The target lies in min to max-1; on each draw a random entry passes with its weight
             // as a percent, and repeats add to its count.
-            int num2 = min + tCw.random(max - min);
-            int num3 = 0;
+            int target = min + tCw.random(max - min);
+            int total = 0;
             // An entry with weight 0 is never taken, so a list of only such entries loops forever.
-            while (((v.size() > 0) && (num3 < num2)))
+            while (((v.size() > 0) && (total < target)))
             {
                 int index = tCw.random(v.size());
-                int[] numArray = (int[])v.elementAt(index);
-                if (tCw.kakuritu(numArray[1]))
+                int[] entry = (int[])v.elementAt(index);
+                if (tCw.kakuritu(entry[1]))
                 {
-                    bool flag = false;
+                    bool found = false;
                     for (int i = 0; i < newData.size(); i++)
                     {
-                        int[] numArray2 = (int[])newData.elementAt(i);
-                        if (numArray2[0] == numArray[0])
+                        int[] taken = (int[])newData.elementAt(i);
+                        if (taken[0] == entry[0])
                         {
-                            numArray2[1]++;
-                            num3++;
-                            flag = true;
+                            taken[1]++;
+                            total++;
+                            found = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!found)
                     {
-                        int[] numArray3 = { numArray[0], 1 };
-                        newData.addElement(numArray3);
-                        num3++;
+                        int[] pair = { entry[0], 1 };
+                        newData.addElement(pair);
+                        total++;
                     }
                 }
             }
@@ -1344,62 +1344,62 @@ namespace NewDungeon
                 v.addElement(newData.elementAt(j));
             }
 
-            return num3;
+            return total;
         }
 
-        private void setEnemyElement(Vector v, float n, int id)
+        private void setEnemyElement(Vector v, float n, int element)
         {
-            int num = (int)n;
+            int target = (int)n;
             // Spawn weight comes from the enemy's rarity column (0 to 5); boss rows, whose floor
             // is a multiple of 10, are left out.
-            int[] numArray = { 0x28, 0x23, 30, 0x19, 15, 10 };
-            Vector vector = new Vector();
-            int num2 = 0;
-            while (num2 < l.enemy.Length)
+            int[] weights = { 40, 35, 30, 25, 15, 10 };
+            Vector cands = new Vector();
+            int idx = 0;
+            while (idx < l.enemy.Length)
             {
-                if (((tCw.parse(l.enemy[num2][5]) % 10) != 0) && (tCw.parse(l.enemy[num2][5]) <= gd.dangeonF) &&
-                    (tCw.parse(l.enemy[num2][0x15]) == id))
+                if (((tCw.parse(l.enemy[idx][5]) % 10) != 0) && (tCw.parse(l.enemy[idx][5]) <= gd.dangeonF) &&
+                    (tCw.parse(l.enemy[idx][21]) == element))
                 {
-                    int[] numArray2 = { tCw.parse(l.enemy[num2][0]), numArray[tCw.parse(l.enemy[num2][6])], 0 };
-                    vector.addElement(numArray2);
+                    int[] cand = { tCw.parse(l.enemy[idx][0]), weights[tCw.parse(l.enemy[idx][6])], 0 };
+                    cands.addElement(cand);
                 }
-                num2++;
+                idx++;
             }
 
-            int num3 = 0;
+            int total = 0;
             // Walks the candidates in order, and the first to pass its roll gains one enemy; with
             // no candidates this never ends.
-            while (num3 < num)
+            while (total < target)
             {
-                for (int i = 0; i < vector.size(); i++)
+                for (int i = 0; i < cands.size(); i++)
                 {
-                    int[] numArray3 = (int[])vector.elementAt(i);
-                    if (tCw.kakuritu(numArray3[1]))
+                    int[] cand = (int[])cands.elementAt(i);
+                    if (tCw.kakuritu(cand[1]))
                     {
-                        numArray3[2]++;
-                        num3++;
+                        cand[2]++;
+                        total++;
                         break;
                     }
                 }
             }
 
-            for (int j = 0; j < vector.size(); j++)
+            for (int j = 0; j < cands.size(); j++)
             {
-                int[] numArray4 = (int[])vector.elementAt(j);
-                if (numArray4[2] > 0)
+                int[] cand = (int[])cands.elementAt(j);
+                if (cand[2] > 0)
                 {
-                    int[] numArray5 = { numArray4[0], numArray4[2] };
-                    v.addElement(numArray5);
+                    int[] pair = { cand[0], cand[2] };
+                    v.addElement(pair);
                 }
             }
         }
 
         private void setEnemyRandom(Vector v, float n)
         {
-            int num = (int)n;
+            int target = (int)n;
 
             // 敵の出現率
-            int[] numArray = { 0x28, 0x23, 30, 0x19, 15, 10 };
+            int[] weights = { 40, 35, 30, 25, 15, 10 };
 
             Vector randomData = new Vector();
 
@@ -1413,7 +1413,7 @@ namespace NewDungeon
                 {
                     int[] randomPoint = {
                         tCw.parse(l.enemy[index][0]),
-                        numArray[tCw.parse(l.enemy[index][6])],
+                        weights[tCw.parse(l.enemy[index][6])],
                         0
                     };
                     randomData.addElement(randomPoint);
@@ -1421,8 +1421,8 @@ namespace NewDungeon
                 }
             }
 
-            // ここで作った候補に合計 num 体分を割り振る。
-            while (num3 < num)
+            // ここで作った候補に合計 target 体分を割り振る。
+            while (num3 < target)
             {
                 for (int i = 0; i < randomData.size(); i++)
                 {
@@ -1438,22 +1438,22 @@ namespace NewDungeon
 
             for (int j = 0; j < randomData.size(); j++)
             {
-                int[] numArray4 = (int[])randomData.elementAt(j);
-                if (numArray4[2] > 0)
+                int[] cand = (int[])randomData.elementAt(j);
+                if (cand[2] > 0)
                 {
-                    int[] numArray5 = { numArray4[0], numArray4[2] };
-                    v.addElement(numArray5);
+                    int[] pair = { cand[0], cand[2] };
+                    v.addElement(pair);
                 }
             }
         }
 
-        private int setItemRandom(Vector v, int num, int mode)
+        private int setItemRandom(Vector v, int target, int mode)
         {
-            Vector vector = new Vector();
+            Vector cands = new Vector();
             int num2 = 15;
             // Search mode has a 35% chance to seed kind-4 items of weight 200 within ±10 floors,
             // limited to floors 101 to 300.
-            if ((mode == 1) && tCw.kakuritu(0x23))
+            if ((mode == 1) && tCw.kakuritu(35))
             {
                 for (int i = 0; i < l.item.Length; i++)
                 {
@@ -1461,21 +1461,21 @@ namespace NewDungeon
                     {
                         if (tCw.kakuritu(50))
                         {
-                            int cz = gd.dangeonF + 10;
-                            int da = gd.dangeonF - 10;
-                            if (cz > 300)
+                            int maxF = gd.dangeonF + 10;
+                            int minF = gd.dangeonF - 10;
+                            if (maxF > 300)
                             {
-                                cz = 300;
+                                maxF = 300;
                             }
-                            if (da < 0x65)
+                            if (minF < 101)
                             {
-                                da = 0x65;
+                                minF = 101;
                             }
-                            int num4 = tCw.parse(l.item[i][5]);
-                            if ((num4 >= da) && (num4 <= cz))
+                            int itemF = tCw.parse(l.item[i][5]);
+                            if ((itemF >= minF) && (itemF <= maxF))
                             {
-                                int[] numArray = { tCw.parse(l.item[i][0]), 100, 0 };
-                                vector.addElement(numArray);
+                                int[] cand = { tCw.parse(l.item[i][0]), 100, 0 };
+                                cands.addElement(cand);
                                 num2--;
                             }
                         }
@@ -1484,75 +1484,75 @@ namespace NewDungeon
             }
             while (num2 > 0)
             {
-                int num6 = tCw.random(l.item.Length);
+                int idx = tCw.random(l.item.Length);
                 int dangeonF = VelneroNewDungeon.gd.dangeonF;
-                if ((dangeonF >= 0xc9) && (dangeonF <= 220))
+                if ((dangeonF >= 201) && (dangeonF <= 220))
                 {
                     // On floors 201 to 230 the depth limit is rescaled, e.g. floor 210 gives 50
                     // and floor 225 gives 150.
-                    dangeonF = 5 * (dangeonF - 0xc8);
+                    dangeonF = 5 * (dangeonF - 200);
                 }
-                else if ((dangeonF >= 0xdd) && (dangeonF <= 230))
+                else if ((dangeonF >= 221) && (dangeonF <= 230))
                 {
                     dangeonF = (10 * (dangeonF - 220)) + 100;
                 }
-                if ((tCw.parse(l.item[num6][5]) <= 0) || (tCw.parse(l.item[num6][5]) > dangeonF))
+                if ((tCw.parse(l.item[idx][5]) <= 0) || (tCw.parse(l.item[idx][5]) > dangeonF))
                 {
                     continue;
                 }
                 // Mode 0 takes items other than kind 4, and mode 1 takes only kind 4.
-                if (((mode == 0) && (tCw.parse(l.item[num6][10]) != 4)) || ((mode == 1) && (tCw.parse(l.item[num6][10]) == 4)))
+                if (((mode == 0) && (tCw.parse(l.item[idx][10]) != 4)) || ((mode == 1) && (tCw.parse(l.item[idx][10]) == 4)))
                 {
-                    bool flag = false;
-                    int num7 = 0x23;
-                    if ((tCw.parse(l.item[num6][6]) > 0) && (tCw.parse(l.item[num6][11]) > 0))
+                    bool drop = false;
+                    int weight = 35;
+                    if ((tCw.parse(l.item[idx][6]) > 0) && (tCw.parse(l.item[idx][11]) > 0))
                     {
-                        num7 = tCw.parse(l.item[num6][11]);
+                        weight = tCw.parse(l.item[idx][11]);
                     }
-                    else if ((tCw.parse(l.item[num6][6]) == 0) && (tCw.parse(l.item[num6][11]) > 0))
+                    else if ((tCw.parse(l.item[idx][6]) == 0) && (tCw.parse(l.item[idx][11]) > 0))
                     {
                         // Weight grows by 5 for each floor past the item's floor, and items going
                         // above 45 are dropped.
-                        num7 = tCw.parse(l.item[num6][11]) + (5 * (gd.dangeonF - tCw.parse(l.item[num6][5])));
-                        if (num7 > 0x2d)
+                        weight = tCw.parse(l.item[idx][11]) + (5 * (gd.dangeonF - tCw.parse(l.item[idx][5])));
+                        if (weight > 45)
                         {
-                            flag = true;
+                            drop = true;
                         }
                     }
-                    if (!flag)
+                    if (!drop)
                     {
-                        int[] numArray2 = { tCw.parse(l.item[num6][0]), num7, 0 };
-                        vector.addElement(numArray2);
+                        int[] cand = { tCw.parse(l.item[idx][0]), weight, 0 };
+                        cands.addElement(cand);
                         num2--;
                     }
                 }
             }
-            while (num2 < num)
+            while (num2 < target)
             {
-                int num8 = tCw.random(vector.size());
-                int[] numArray3 = (int[])vector.elementAt(num8);
-                if (tCw.kakuritu(numArray3[1]))
+                int idx = tCw.random(cands.size());
+                int[] cand = (int[])cands.elementAt(idx);
+                if (tCw.kakuritu(cand[1]))
                 {
-                    numArray3[2]++;
+                    cand[2]++;
                     num2++;
                 }
             }
-            for (int j = 0; j < vector.size(); j++)
+            for (int j = 0; j < cands.size(); j++)
             {
-                int[] numArray4 = (int[])vector.elementAt(j);
-                if (numArray4[2] > 0)
+                int[] cand = (int[])cands.elementAt(j);
+                if (cand[2] > 0)
                 {
-                    int[] numArray5 = { numArray4[0], numArray4[2] };
-                    v.addElement(numArray5);
+                    int[] pair = { cand[0], cand[2] };
+                    v.addElement(pair);
                 }
             }
             // The requested count is returned, matching how many pieces were handed out.
-            return num;
+            return target;
         }
 
-        private int setItemRandom(Vector v, int num)
+        private int setItemRandom(Vector v, int target)
         {
-            return this.setItemRandom(v, num, 0);
+            return this.setItemRandom(v, target, 0);
         }
 
         private int setSerchRandom(Vector v)
