@@ -86,8 +86,8 @@ public class MySound : MonoBehaviour {
 	public void setVolumeSe( float v ){
 		volumeSe = v;
 		audioSe.volume = v;
-		foreach(AudioSource audioSe3 in audioSe2){
-			audioSe3.volume = v;
+		foreach(AudioSource source in audioSe2){
+			source.volume = v;
 		}
 	}
 	public void upVolume(){

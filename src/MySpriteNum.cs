@@ -88,13 +88,13 @@ public class MySpriteNum : MonoBehaviour {
 			// own digit.
 			baseSpriteR.sprite = sprites[ int.Parse( xs.Substring(i,1) ) ];
 			baseSpriteR.color = color;
-			GameObject obj = (GameObject)Instantiate( baseSprite );
-			obj.transform.parent = baseSprite.transform.parent;
-			obj.transform.localPosition = new Vector3(i*w,0,0);
-			obj.transform.localScale = Vector3.one;
-			obj.GetComponent<Renderer>().enabled=true;
-			obj.transform.name = "base"+i;
-			obj.SetActive( true );			
+			GameObject digit = (GameObject)Instantiate( baseSprite );
+			digit.transform.parent = baseSprite.transform.parent;
+			digit.transform.localPosition = new Vector3(i*w,0,0);
+			digit.transform.localScale = Vector3.one;
+			digit.GetComponent<Renderer>().enabled=true;
+			digit.transform.name = "base"+i;
+			digit.SetActive( true );			
 		}
 	}
 
