@@ -125,9 +125,9 @@ namespace NewDungeon
             Vector3 localScale = this.sRend.transform.localScale;
             // Keep the sprite's feet where they are when it grows. The pivot offset is
             // localPosition.y / scale.y, and y rises by that offset times the scale gain. Example:
-            // y=0.5, scale=1, bosssize=2 gives num=0.5, and y becomes 0.5+0.5*(2-1)=1.0.
-            float num = localPosition.y / localScale.y;
-            localPosition.y += num * (this.cd.shiroMapChara.mc.bosssize * localScale.y - localScale.y);
+            // y=0.5, scale=1, bosssize=2 gives pivot=0.5, and y becomes 0.5+0.5*(2-1)=1.0.
+            float pivot = localPosition.y / localScale.y;
+            localPosition.y += pivot * (this.cd.shiroMapChara.mc.bosssize * localScale.y - localScale.y);
             localScale *= this.cd.shiroMapChara.mc.bosssize;
             this.sRend.transform.localPosition = localPosition;
             this.sRend.transform.localScale = localScale;
@@ -230,7 +230,7 @@ namespace NewDungeon
             // The destination is reserved in the map right away, before the slide ends. That lets
             // other characters see the tile as taken while this one is moving.
             this.movemasu_on = true;
-            this.movemasu_next = new Vector3((float)tilePos.x, 0f, (float)(-(float)tilePos.y));
+            this.movemasu_next = new Vector3(tilePos.x, 0f, -(float)tilePos.y);
             this.SetDir(dir);
 
             Map.UpMapChara(cd, this.cd.x, this.cd.y, tilePos.x, tilePos.y);
@@ -241,14 +241,14 @@ namespace NewDungeon
             {
                 return;
             }
-            float num = this.move_speed;
+            float speed = this.move_speed;
             if (this.movemasu_dash_on)
             {
-                num += this.movemasu_dash_speed;
+                speed += this.movemasu_dash_speed;
             }
             // The speed is in tiles per second. A normal speed of 7 plus a dash of 7 gives 14
             // tiles/s, so one tile takes about 0.07 s.
-            this.tra.localPosition = Vector3.MoveTowards(this.tra.localPosition, this.movemasu_next, num * Time.deltaTime);
+            this.tra.localPosition = Vector3.MoveTowards(this.tra.localPosition, this.movemasu_next, speed * Time.deltaTime);
             // Snap to the exact target once within 0.01, so float drift never builds up across
             // steps.
             if (Vector3.Distance(this.tra.localPosition, this.movemasu_next) < 0.01f)
@@ -374,22 +374,22 @@ namespace NewDungeon
             {
                 return;
             }
-            int num = (int)this.tra.localPosition.x;
-            int num2 = (int)(-this.tra.localPosition.z);
+            int x = (int)this.tra.localPosition.x;
+            int y = (int)(-this.tra.localPosition.z);
             // A truncated coordinate of 0 on either axis is treated as not yet placed, and the map
             // is left unchanged.
-            if (num == 0 || num2 == 0)
+            if (x == 0 || y == 0)
             {
                 return;
             }
             // Nothing happens if the tile is unchanged, so calling this every step does not
             // re-register the character.
-            if (num == this.cd.x && num2 == this.cd.y)
+            if (x == this.cd.x && y == this.cd.y)
             {
                 return;
             }
-            Map.UpMapChara(cd, this.cd.x, this.cd.y, num, num2);
-            this.cd.UpPos(num, num2);
+            Map.UpMapChara(cd, this.cd.x, this.cd.y, x, y);
+            this.cd.UpPos(x, y);
         }
         private void SetDir(MyWork.Direction d)
         {
@@ -412,16 +412,16 @@ namespace NewDungeon
         }
         private void SetHPABGauge()
         {
-            GameObject gameObject = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "EnemyGauge", this.tra, new Vector3(0f, this.GetGaugeHeight(), 0f));
+            GameObject gaugeOb = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "EnemyGauge", this.tra, new Vector3(0f, this.GetGaugeHeight(), 0f));
             // The gauge is only created for enemies, so hpGauge stays null for the player. Attack
             // uses it without a check on the enemy path only.
-            NewDungeon.Battle.EnemyGauge component = gameObject.GetComponent<NewDungeon.Battle.EnemyGauge>();
-            component.Init(this.cd.shiroMapChara.mc.lv, this.cd.shiroMapChara.mc.hp, this.cd.shiroMapChara.mc.hpMax, this.cd.test_abSpeed);
-            this.hpGauge = component;
+            NewDungeon.Battle.EnemyGauge gauge = gaugeOb.GetComponent<NewDungeon.Battle.EnemyGauge>();
+            gauge.Init(this.cd.shiroMapChara.mc.lv, this.cd.shiroMapChara.mc.hp, this.cd.shiroMapChara.mc.hpMax, this.cd.test_abSpeed);
+            this.hpGauge = gauge;
             if (this.cd.shiroMapChara.mc.boss)
             {
-                GameObject gameObject2 = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "BossRing", gameObject.transform, Vector3.zero);
-                gameObject2.transform.localScale = new Vector3(0.5f, 0.5f, 1.25f);
+                GameObject ringOb = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "BossRing", gaugeOb.transform, Vector3.zero);
+                ringOb.transform.localScale = new Vector3(0.5f, 0.5f, 1.25f);
             }
         }
         public bool Attack(CharaData cd)
@@ -482,11 +482,11 @@ namespace NewDungeon
             }
             if (this.cd.group == CharaData.Group.ENEMY)
             {
-                GameObject gameObject = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "EnemyIcon_Attack", this.tra, new Vector3(0f, this.GetIconHeight(), 0f));
+                MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "EnemyIcon_Attack", this.tra, new Vector3(0f, this.GetIconHeight(), 0f));
                 if (targets.Length == 1)
                 {
                     // The z argument is negated because map rows grow toward -z.
-                    this.SetDir((float)(targets[0].x - this.cd.x), (float)(-targets[0].y + this.cd.y));
+                    this.SetDir(targets[0].x - this.cd.x, -targets[0].y + this.cd.y);
                 }
             }
             NewDungeon.BattleBar.Ctr.Mode mode = NewDungeon.BattleBar.Ctr.Mode.ATTACK;
@@ -510,7 +510,7 @@ namespace NewDungeon
             {
                 // The lunge moves at most 0.7 units toward a single target on each axis. With
                 // several targets, the character hops straight up 2 units instead.
-                this.atttackMotion_targetPos = new Vector3((float)Mathf.Clamp(targets[0].x - this.cd.x, -1, 1) * 0.7f, 0f, (float)Mathf.Clamp(-(targets[0].y - this.cd.y), -1, 1) * 0.7f);
+                this.atttackMotion_targetPos = new Vector3(Mathf.Clamp(targets[0].x - this.cd.x, -1, 1) * 0.7f, 0f, Mathf.Clamp(-(targets[0].y - this.cd.y), -1, 1) * 0.7f);
             }
             else
             {
@@ -522,8 +522,8 @@ namespace NewDungeon
         private void AttackMotionLoop()
         {
             this.attackMotion_c += Time.deltaTime;
-            float num = 0.3f;
-            if (this.attackMotion_c >= num)
+            float duration = 0.3f;
+            if (this.attackMotion_c >= duration)
             {
                 // Removing a newly built delegate works because delegate equality compares the
                 // target and the method.
@@ -531,14 +531,14 @@ namespace NewDungeon
                 this.charaSet.localPosition = Vector3.zero;
                 return;
             }
-            float t = this.attackMotion_c / num;
+            float t = this.attackMotion_c / duration;
             // Sin over one full period out of 0.3 s pushes out, comes back, then swings past
             // toward the opposite side before ending at zero.
             this.charaSet.localPosition = Vector3.Lerp(Vector3.zero, this.atttackMotion_targetPos, Mathf.Sin(6.28318548f * t));
         }
         public void Damage(int point)
         {
-            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)point, Chara.EfPointMode.DAMAGE);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData(point, Chara.EfPointMode.DAMAGE);
             this.Damage(dd);
         }
         public void Damage(VelneroNewDungeon.DamageData dd)
@@ -612,18 +612,18 @@ namespace NewDungeon
             Map.AddMesWindow(cd.shiroMapChara.mc.name + Localize.GetLocalize("を撃破！"));
             // The experience goes to the object named PlayerChara, not to whoever landed the
             // killing blow.
-            Chara component = GameObject.Find("PlayerChara").GetComponent<Chara>();
+            Chara player = GameObject.Find("PlayerChara").GetComponent<Chara>();
             GameData gameData = tempQVGA3_Canvas.gdStatic;
             Library l = gameData.l;
-            int num = cd.shiroMapChara.mc.e_id;
-            int num2 = l.getExpEnemy(l.getEnemy(num, 6), gameData.dangeonF);
-            Map.AddMesWindow(Localize.GetLocalize("経験値を") + num2 + Localize.GetLocalize("入手！"));
-            component.cd.shiroMapChara.addExp(num2);
+            int enemyId = cd.shiroMapChara.mc.e_id;
+            int exp = l.getExpEnemy(l.getEnemy(enemyId, 6), gameData.dangeonF);
+            Map.AddMesWindow(Localize.GetLocalize("経験値を") + exp + Localize.GetLocalize("入手！"));
+            player.cd.shiroMapChara.addExp(exp);
             // A drop is only rolled if e_steel is 0, with chance from table value 15. The drop is
             // announced even when the bag is full.
-            if (cd.shiroMapChara.mc.e_steel == 0 && MyWork.kakurituStatic(l.getEnemy(num, 15)))
+            if (cd.shiroMapChara.mc.e_steel == 0 && MyWork.kakurituStatic(l.getEnemy(enemyId, 15)))
             {
-                Item item = new Item(gameData, l.getEnemy(num, 14), gameData.getItemLvF(gameData.dangeonF, 10));
+                Item item = new Item(gameData, l.getEnemy(enemyId, 14), gameData.getItemLvF(gameData.dangeonF, 10));
                 Map.AddMesWindow(l.getItemS(item, 1) + "Lv" + item.lv + Localize.GetLocalize("を入手！"));
                 if (gameData.addItem(item))
                 {
@@ -637,13 +637,13 @@ namespace NewDungeon
             }
             // upBookEnemy is true only the first time, so the score bonus from table value 17 is
             // given once per enemy kind.
-            if (gameData.upBookEnemy(num))
+            if (gameData.upBookEnemy(enemyId))
             {
-                int enemy = l.getEnemy(num, 17);
+                int score = l.getEnemy(enemyId, 17);
                 Map.AddMesWindow(cd.shiroMapChara.mc.name + Localize.GetLocalize(Localize.GetLocalize("を初めて撃破！")));
                 Map.AddMesWindow(Localize.GetLocalize("図鑑に記述した！"));
-                Map.AddMesWindow(Localize.GetLocalize("スコア+") + enemy);
-                gameData.addScore(enemy);
+                Map.AddMesWindow(Localize.GetLocalize("スコア+") + score);
+                gameData.addScore(score);
             }
             if (cd.shiroMapChara.mc.boss)
             {
@@ -658,13 +658,13 @@ namespace NewDungeon
         public void Recover(int x)
         {
             this.cd.Recover(x);
-            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVER);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData(x, Chara.EfPointMode.RECOVER);
             this.EfPoint(dd);
         }
         public void RecoverSP(int x)
         {
             this.cd.RecoverSP(x);
-            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData((float)x, Chara.EfPointMode.RECOVERSP);
+            VelneroNewDungeon.DamageData dd = new VelneroNewDungeon.DamageData(x, Chara.EfPointMode.RECOVERSP);
             this.EfPoint(dd);
         }
         public static void EnemyDead(Chara c, CharaData cd)
@@ -712,7 +712,7 @@ namespace NewDungeon
         private void EfDeadForPlayer()
         {
             this.sRend.gameObject.SetActive(false);
-            GameObject gameObject = MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "ShiroDead", this.tra, Vector3.zero);
+            MyWork.loadInstantiateLocalStatic(Map.PATH_BATTLE + "ShiroDead", this.tra, Vector3.zero);
         }
         private void Blink()
         {
@@ -736,12 +736,12 @@ namespace NewDungeon
         {
             Vector3 position = this.tra.position;
             position.y += 1f;
-            GameObject gameObject = MyWork.loadInstantiateStatic(Map.PATH_BATTLE + "BouncePoint", null, position);
-            BouncePoint component = gameObject.GetComponent<BouncePoint>();
-            VelneroNewDungeon.DamageData damageData = new VelneroNewDungeon.DamageData((float)point, mode);
+            GameObject pointOb = MyWork.loadInstantiateStatic(Map.PATH_BATTLE + "BouncePoint", null, position);
+            BouncePoint bounce = pointOb.GetComponent<BouncePoint>();
+            VelneroNewDungeon.DamageData damageData = new VelneroNewDungeon.DamageData(point, mode);
             // The mode indexes efPointColor, so the order of the EfPointMode enum must match the
             // order of the colors.
-            component.Init((int)damageData.damage, this.efPointColor[(int)damageData.mode], 200f);
+            bounce.Init((int)damageData.damage, this.efPointColor[(int)damageData.mode], 200f);
         }
         public void EfPoint(VelneroNewDungeon.DamageData dd)
         {
@@ -750,31 +750,31 @@ namespace NewDungeon
         private void BoxBurst()
         {
             GameObject original = (GameObject)MyWork.loadRStatic(Map.PATH_BATTLE + "BoxBurst");
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-            gameObject.transform.position = this.tra.position;
-            gameObject.transform.localScale = Vector3.one;
-            BoxBurst component = gameObject.GetComponent<BoxBurst>();
-            component.Init(this.sRend.sprite.texture, 30, 10);
-            gameObject.SetActive(true);
+            GameObject burstOb = UnityEngine.Object.Instantiate(original);
+            burstOb.transform.position = this.tra.position;
+            burstOb.transform.localScale = Vector3.one;
+            BoxBurst burst = burstOb.GetComponent<BoxBurst>();
+            burst.Init(this.sRend.sprite.texture, 30, 10);
+            burstOb.SetActive(true);
         }
         public void EfStolen(bool get)
         {
             Vector3 position = this.tra.position;
             position.y += 0.5f;
-            GameObject gameObject = MyWork.loadInstantiateStatic(Map.PATH_EF + "Stolen", null, position);
+            MyWork.loadInstantiateStatic(Map.PATH_EF + "Stolen", null, position);
             position.y = this.GetIconHeight();
-            string text = "Get";
+            string efName = "Get";
             if (!get)
             {
-                text = "Miss";
+                efName = "Miss";
             }
-            GameObject gameObject2 = MyWork.loadInstantiateStatic(Map.PATH_EF + text, null, position);
+            MyWork.loadInstantiateStatic(Map.PATH_EF + efName, null, position);
         }
         public void EfLvup()
         {
             Vector3 position = this.tra.position;
             position.y += 1.5f;
-            GameObject gameObject = MyWork.loadInstantiateStatic(Map.PATH_EF + "LevelUp", this.tra, position);
+            MyWork.loadInstantiateStatic(Map.PATH_EF + "LevelUp", this.tra, position);
         }
     }
 }
