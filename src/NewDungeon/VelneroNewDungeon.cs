@@ -1724,81 +1724,81 @@ namespace NewDungeon
         public static DamageData calcDamagePlayerToEnemy(ShiroMapChara mc, ShiroMapChara target, bool barOn, int bar_point)
         {
             DamageData damageData = new DamageData();
-            int num = 100;
+            int barRate = 100;
             if (barOn)
             {
                 // Bar multiplier in percent: 100 gives 500, 90-99 give 200-245, 80-89 give
                 // 100-145, 0 gives 0, and others follow 100-(80-bar)/2, e.g. 50 gives 85.
                 if (bar_point == 100)
                 {
-                    num = 500;
+                    barRate = 500;
                 }
                 else if (bar_point >= 90)
                 {
-                    num = 200 + ((bar_point - 90) * 5);
+                    barRate = 200 + ((bar_point - 90) * 5);
                 }
                 else if (bar_point >= 80)
                 {
-                    num = 100 + ((bar_point - 80) * 5);
+                    barRate = 100 + ((bar_point - 80) * 5);
                 }
                 else if (bar_point == 0)
                 {
-                    num = 0;
+                    barRate = 0;
                 }
                 else
                 {
-                    num = 100 - ((100 - (bar_point + 20)) / 2);
+                    barRate = 100 - ((100 - (bar_point + 20)) / 2);
                 }
             }
 
-            int num2 = 100;
+            int elemRate = 100;
             // The weapon element against the enemy's weak, resist and absorb columns gives 200%,
             // 50% or -100%.
             if ((mc.equipSword != null) && (VelneroNewDungeon.l.getItem(mc.equipSword, 24) > 0))
             {
                 if (VelneroNewDungeon.l.getEnemy(target.e_id, 19) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = 200;
+                    elemRate = 200;
                     damageData.mode = Chara.EfPointMode.CRITICAL;
                 }
                 else if (VelneroNewDungeon.l.getEnemy(target.e_id, 20) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = 50;
+                    elemRate = 50;
                     damageData.mode = Chara.EfPointMode.RESIST;
                 }
                 else if (VelneroNewDungeon.l.getEnemy(target.e_id, 22) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = -100;
+                    elemRate = -100;
                     damageData.mode = Chara.EfPointMode.RECOVER;
                 }
             }
 
-            int num3 = 0;
-            if (num2 >= 0)
+            int damage = 0;
+            if (elemRate >= 0)
             {
                 // Guard is taken off only when the hit is not absorbed, and a normal hit is
                 // clamped to at least 0.
-                num3 = (((mc.getPower() * num) / 100) * num2) / 100 - target.getGard();
-                if (num3 < 0)
+                damage = (((mc.getPower() * barRate) / 100) * elemRate) / 100 - target.getGard();
+                if (damage < 0)
                 {
-                    num3 = 0;
+                    damage = 0;
                 }
             }
             else
             {
-                num3 = ((mc.getPower() * num) / 100) * num2 / 100;
+                damage = ((mc.getPower() * barRate) / 100) * elemRate / 100;
             }
 
-            if (num3 < 0)
+            if (damage < 0)
             {
             }
-            else if (num3 <= 0)
+            else if (damage <= 0)
             {
                 // Zero damage becomes a small random amount so a hit still shows something.
-                num3 = MyWork.randomStatic(2);
+                damage = MyWork.randomStatic(2);
             }
-            damageData.damage = (float)num3;
-            if (num3 < 0)
+            damageData.damage = damage;
+            if (damage < 0)
             {
                 damageData.mode = Chara.EfPointMode.RECOVER;
             }
@@ -1813,78 +1813,78 @@ namespace NewDungeon
         {
             DamageData damageData = new DamageData();
 
-            int num = 100;
+            int barRate = 100;
             if (barOn)
             {
                 if (bar_point == 100)
                 {
-                    num = 500;
+                    barRate = 500;
                 }
                 else if (bar_point >= 90)
                 {
-                    num = 200 + ((bar_point - 90) * 5);
+                    barRate = 200 + ((bar_point - 90) * 5);
                 }
                 else if (bar_point >= 80)
                 {
-                    num = 100 + ((bar_point - 80) * 5);
+                    barRate = 100 + ((bar_point - 80) * 5);
                 }
                 else if (bar_point == 0)
                 {
-                    num = 0;
+                    barRate = 0;
                 }
                 else
                 {
-                    num = 100 - ((100 - (bar_point + 20)) / 2);
+                    barRate = 100 - ((100 - (bar_point + 20)) / 2);
                 }
             }
 
             // ボス以外はダメージ倍率アップ
             if (target.e_id != bossMonsterID)
             {
-                num = (int)(num * 2f);
+                barRate = (int)(barRate * 2f);
             }
 
-            int num2 = 100;
+            int elemRate = 100;
             if ((mc.equipSword != null) && (VelneroNewDungeon.l.getItem(mc.equipSword, 24) > 0))
             {
                 if (VelneroNewDungeon.l.getEnemy(target.e_id, 19) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = 200;
+                    elemRate = 200;
                     damageData.mode = Chara.EfPointMode.CRITICAL;
                 }
                 else if (VelneroNewDungeon.l.getEnemy(target.e_id, 20) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = 50;
+                    elemRate = 50;
                     damageData.mode = Chara.EfPointMode.RESIST;
                 }
                 else if (VelneroNewDungeon.l.getEnemy(target.e_id, 22) == VelneroNewDungeon.l.getItem(mc.equipSword, 24))
                 {
-                    num2 = -100;
+                    elemRate = -100;
                     damageData.mode = Chara.EfPointMode.RECOVER;
                 }
             }
-            int num3 = 0;
-            if (num2 >= 0)
+            int damage = 0;
+            if (elemRate >= 0)
             {
-                num3 = (((VelneroNewDungeon.l.getSkill(mc.skillID, 8) * num) / 100) * num2) / 100 - target.getGardm();
-                if (num3 < 0)
+                damage = (((VelneroNewDungeon.l.getSkill(mc.skillID, 8) * barRate) / 100) * elemRate) / 100 - target.getGardm();
+                if (damage < 0)
                 {
-                    num3 = 0;
+                    damage = 0;
                 }
             }
             else
             {
-                num3 = ((VelneroNewDungeon.l.getSkill(mc.skillID, 8) * num) / 100) * num2 / 100;
+                damage = ((VelneroNewDungeon.l.getSkill(mc.skillID, 8) * barRate) / 100) * elemRate / 100;
             }
-            if (num3 < 0)
+            if (damage < 0)
             {
             }
-            else if (num3 <= 0)
+            else if (damage <= 0)
             {
-                num3 = MyWork.randomStatic(2);
+                damage = MyWork.randomStatic(2);
             }
-            damageData.damage = (float)num3;
-            if (num3 < 0)
+            damageData.damage = damage;
+            if (damage < 0)
             {
                 damageData.mode = Chara.EfPointMode.RECOVER;
             }
@@ -1902,53 +1902,53 @@ namespace NewDungeon
         {
             DamageData damageData = new DamageData();
 
-            int num = 100;
+            int barRate = 100;
             if (barOn)
             {
                 if (bar_point == 100)
                 {
-                    num = 500;
+                    barRate = 500;
                 }
                 else if (bar_point >= 90)
                 {
-                    num = 200 + ((bar_point - 90) * 5);
+                    barRate = 200 + ((bar_point - 90) * 5);
                 }
                 else if (bar_point >= 80)
                 {
-                    num = 100 + ((bar_point - 80) * 5);
+                    barRate = 100 + ((bar_point - 80) * 5);
                 }
                 else if (bar_point == 0)
                 {
-                    num = 0;
+                    barRate = 0;
                 }
                 else
                 {
-                    num = 100 - ((100 - (bar_point + 20)) / 2);
+                    barRate = 100 - ((100 - (bar_point + 20)) / 2);
                 }
             }
             // Guard is scaled by the bar only when the target is the player; against anything else
             // it is ignored.
             if (target.type != ShiroMapChara.T_PLAYER)
             {
-                num = 0;
+                barRate = 0;
             }
 
-            int num2 = 100;
+            int elemRate = 100;
             // A shield matching the enemy's element halves its power.
             if (((target.equipShield != null) && (VelneroNewDungeon.l.getItem(target.equipShield, 22) > 0))
                 && (VelneroNewDungeon.l.getEnemy(mc.e_id, 21) == VelneroNewDungeon.l.getItem(target.equipShield, 22)))
             {
-                num2 = 50;
+                elemRate = 50;
                 damageData.mode = Chara.EfPointMode.RESIST;
             }
 
-            int num3 = ((mc.getPower() * num2) / 100) - (((target.getGard() * num) / 100));
-            if (num3 <= 0)
+            int damage = ((mc.getPower() * elemRate) / 100) - (((target.getGard() * barRate) / 100));
+            if (damage <= 0)
             {
-                num3 = MyWork.randomStatic(2);
+                damage = MyWork.randomStatic(2);
             }
-            damageData.damage = (float)num3;
-            if (num3 < 0)
+            damageData.damage = damage;
+            if (damage < 0)
             {
                 damageData.mode = Chara.EfPointMode.RECOVER;
             }
@@ -1963,39 +1963,39 @@ namespace NewDungeon
         {
             DamageData damageData = new DamageData();
 
-            int num = 100;
+            int barRate = 100;
             if (barOn)
             {
                 if (bar_point == 100)
                 {
-                    num = 500;
+                    barRate = 500;
                 }
                 else if (bar_point >= 90)
                 {
-                    num = 200 + ((bar_point - 90) * 5);
+                    barRate = 200 + ((bar_point - 90) * 5);
                 }
                 else if (bar_point >= 80)
                 {
-                    num = 100 + ((bar_point - 80) * 5);
+                    barRate = 100 + ((bar_point - 80) * 5);
                 }
                 else if (bar_point == 0)
                 {
-                    num = 0;
+                    barRate = 0;
                 }
                 else
                 {
-                    num = 100 - ((100 - (bar_point + 20)) / 2);
+                    barRate = 100 - ((100 - (bar_point + 20)) / 2);
                 }
             }
             if (target.type != ShiroMapChara.T_PLAYER)
             {
-                num = 0;
+                barRate = 0;
             }
-            int num2 = 100;
+            int elemRate = 100;
             if (((target.equipShield != null) && (VelneroNewDungeon.l.getItem(target.equipShield, 22) > 0))
                 && (VelneroNewDungeon.l.getEnemy(mc.e_id, 21) == VelneroNewDungeon.l.getItem(target.equipShield, 22)))
             {
-                num2 = 50;
+                elemRate = 50;
                 damageData.mode = Chara.EfPointMode.RESIST;
             }
 
@@ -2007,13 +2007,13 @@ namespace NewDungeon
                 magicPowerPvE = mc.power;
             }
 
-            int num3 = ((magicPowerPvE * num2) / 100) - (((target.getGardm() * num) / 100));
-            if (num3 <= 0)
+            int damage = ((magicPowerPvE * elemRate) / 100) - (((target.getGardm() * barRate) / 100));
+            if (damage <= 0)
             {
-                num3 = MyWork.randomStatic(2);
+                damage = MyWork.randomStatic(2);
             }
-            damageData.damage = (float)num3;
-            if (num3 < 0)
+            damageData.damage = damage;
+            if (damage < 0)
             {
                 damageData.mode = Chara.EfPointMode.RECOVER;
             }
