@@ -406,21 +406,21 @@ class PikaPika {
 		init(g,tdd,120,120,60,15,10);
 	}
 
-	public PikaPika(Graphics g,tips_Doja5_draw tdd,int x,int y,int rangee,int noarea,int num){
-		init (g,tdd,x,y,rangee,noarea,num);
+	public PikaPika(Graphics g,tips_Doja5_draw tdd,int x,int y,int rangee,int noarea,int pikaNum){
+		init (g,tdd,x,y,rangee,noarea,pikaNum);
 	}
 
-	private void init(Graphics g,tips_Doja5_draw tdd,int x,int y,int rangee,int noarea,int num){
+	private void init(Graphics g,tips_Doja5_draw tdd,int x,int y,int rangee,int noarea,int pikaNum){
 		this.g = g;
 		tDd = tdd;
 
 		img = tdd.load_image("img/home/pika.png");
 
-		makePikas (x,y,rangee,noarea,num);
+		makePikas (x,y,rangee,noarea,pikaNum);
 	}
 
-	private void makePikas(int x,int y,int rangee,int noarea,int num){
-		for (int i = 0; i < num; i++) {
+	private void makePikas(int x,int y,int rangee,int noarea,int pikaNum){
+		for (int i = 0; i < pikaNum; i++) {
 			Pika p = new Pika(img,x + range(rangee,noarea),y + range(rangee,noarea), Random.Range (0f, 0.5f));
 			list.Add(p);
 		}

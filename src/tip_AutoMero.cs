@@ -20,15 +20,15 @@ public class tip_AutoMero {
 		int x = w / 2;
 		int y = h / 2;
 		int muki = tCw.random(4);
-		int num = dig(map, x, y);
-		while(num < max){
+		int floorNum = dig(map, x, y);
+		while(floorNum < max){
 			if(!tCw.kakuritu(straight)){
 				muki = tCw.random(4);
 				if(tCw.kakuritu(room)){
 					int r = tCw.random(2) + 1;
 					for(int i=-r;i<=r;i++){
 						for(int j=-r;j<=r;j++){
-							num += dig(map, x + i, y + j);
+							floorNum += dig(map, x + i, y + j);
 						}
 					}
 				}
@@ -40,7 +40,7 @@ public class tip_AutoMero {
 			}
 			x += mukiX[muki];
 			y += mukiY[muki];
-			num += dig(map, x, y);
+			floorNum += dig(map, x, y);
 		}
 		return map;
 	}
