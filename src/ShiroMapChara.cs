@@ -262,20 +262,20 @@ public class ShiroMapChara
 		return this.equip(it, 0);
 	}
 
-	public Item equip(Item it, int gardmm)
+	public Item equip(Item it, int slot)
 	{
 		Item oldItem = null;
 		// Magic slots add to or subtract from a shared w_gardm, so bonuses from all slots
 		// accumulate. Other equipment replaces its single bonus.
 		if (it.group2 == Item.GE_GARDM)
 		{
-			if (this.equipMagic[gardmm] != null)
+			if (this.equipMagic[slot] != null)
 			{
-				this.w_gardm -= this.equipMagic[gardmm].getP();
+				this.w_gardm -= this.equipMagic[slot].getP();
 			}
 			this.w_gardm += it.getP();
-			oldItem = this.equipMagic[gardmm];
-			this.equipMagic[gardmm] = new Item(this.gd, it);
+			oldItem = this.equipMagic[slot];
+			this.equipMagic[slot] = new Item(this.gd, it);
 		}
 		else if (it.group2 == Item.GE_POWER)
 		{
@@ -358,9 +358,9 @@ public class ShiroMapChara
 		if (skillNum > 0)
 		{
 			this.skill = new int[skillNum];
-			for (int l = 0; l < this.skill.Length; l++)
+			for (int i = 0; i < this.skill.Length; i++)
 			{
-				this.skill[l] = skillList[l];
+				this.skill[i] = skillList[i];
 			}
 			if (this.skillPos >= this.skill.Length)
 			{
@@ -417,12 +417,12 @@ public class ShiroMapChara
 	/// multiplier, each lasting 1200 counts. For example, power 200 at 30 gives m_power 60. Buffs
 	/// are based on the base stat and replace rather than stack.
 	/// </summary>
-	public void helpMagic(int idd)
+	public void helpMagic(int id)
 	{
 		int time = 1200;
 		for (int i = 0; i < 4; i++)
 		{
-			int per = this.l.getSkill(idd, 10 + i);
+			int per = this.l.getSkill(id, 10 + i);
 			if (per > 0)
 			{
 				if (i == 0)
@@ -1203,11 +1203,11 @@ public class ShiroMapChara
 			if (mapItem.type == MapItem.T_ITEM)
 			{
 				Item item = new Item(this.gd, mapItem.item);
-				string text = string.Empty;
-				text = "Lv" + item.lv;
+				string lvText = string.Empty;
+				lvText = "Lv" + item.lv;
 				// The pickup message is shown before the bag check, so a full bag shows it
 				// followed by the bag-full message. The item stays on the map in that case.
-				NewDungeon.Map.AddMesWindow(this.l.getItemS(item, 1) + text + Localize.GetLocalize("を入手！"));
+				NewDungeon.Map.AddMesWindow(this.l.getItemS(item, 1) + lvText + Localize.GetLocalize("を入手！"));
 				if (this.gd.addItem(item))
 				{
 					NewDungeon.Map.RemoveMapItem(mapItem, mapX, mapY);
@@ -1444,16 +1444,16 @@ public class ShiroMapChara
 				if (!this.encount)
 				{
 					this.e_notice = true;
-					string text = string.Empty;
+					string prefix = string.Empty;
 					if (this.d.boss > 0 && this.d.boss == this.e_id)
 					{
-						text = Localize.GetLocalize("ボス");
+						prefix = Localize.GetLocalize("ボス");
 					}
 					// The encounter message appears only the first time, though notice is raised
 					// on every entry.
 					if (!this.encountComp)
 					{
-						this.d.mes(text + this.name + Localize.GetLocalize("に遭遇！"));
+						this.d.mes(prefix + this.name + Localize.GetLocalize("に遭遇！"));
 					}
 					this.encountComp = true;
 					// gd.encount counts enemies currently in that zone. offEncount decrements it
