@@ -357,7 +357,7 @@ namespace NewDungeon
             }
 
             //storyComp_steps
-            bool flag = false;
+            bool story = false;
             // Every 10th floor above 1 shows its story once, and storyToDangeon is true only when
             // the run goes on to the dungeon and not home.
             if (gd.dangeonF > 1 && gd.dangeonF % 10 == 0)
@@ -376,7 +376,7 @@ namespace NewDungeon
                     {
                         gd.storyToDangeon = false;
                     }
-                    flag = true;
+                    story = true;
                 }
             }
             else if (gd.dangeonF < 5)
@@ -387,7 +387,7 @@ namespace NewDungeon
                     gd.storyID = 500 + gd.dangeonF;
                     ns = Map.NextScene.STORY;
                     gd.storyToDangeon = true;
-                    flag = true;
+                    story = true;
                 }
             }
 
@@ -1175,7 +1175,7 @@ namespace NewDungeon
         {
             ShiroMapChara velneroMapChara;
             ShiroMapChara mapChara;
-            int num = 2;
+            int index = 2;
             for (int i = 0; i < this.vEnemy.size(); i++)
             {
                 int[] entry = (int[])this.vEnemy.elementAt(i);
@@ -1187,13 +1187,13 @@ namespace NewDungeon
                     velneroMapChara = velneroMapChara2;
                     mapChara = mapChara2;
                     mapChara.makeE(entry[0]);
-                    velneroMapChara.setIndex(num);
+                    velneroMapChara.setIndex(index);
                     velneroMapChara.setPos(makeMapPosC());
                     mapChara.mapX = velneroMapChara.mapX;
                     mapChara.mapY = velneroMapChara.mapY;
-                    this.mapChara[num] = velneroMapChara;
+                    this.mapChara[index] = velneroMapChara;
                     mapCtr.FirstMakeEnemy(velneroMapChara2);
-                    num = num + 1;
+                    index = index + 1;
                 }
             }
         }
@@ -1599,16 +1599,16 @@ namespace NewDungeon
         {
             while (true)
             {
-                int num = tCw.random(map.Length);
-                int num2 = tCw.random(map[0].Length);
+                int x = tCw.random(map.Length);
+                int y = tCw.random(map[0].Length);
 
                 // キャラ配置場所
                 if (
-                    (map[num][num2] >= 2) &&
-                    (mapC[num][num2] == 0) &&
-                    (Map.GetMapItem(num, num2) == null))
+                    (map[x][y] >= 2) &&
+                    (mapC[x][y] == 0) &&
+                    (Map.GetMapItem(x, y) == null))
                 {
-                    int[] point = { num, num2 };
+                    int[] point = { x, y };
                     return point;
                 }
             }
@@ -1618,16 +1618,16 @@ namespace NewDungeon
         {
             while (true)
             {
-                int num = tCw.random(this.map.Length);
-                int num2 = tCw.random(this.map[0].Length);
+                int x = tCw.random(this.map.Length);
+                int y = tCw.random(this.map[0].Length);
                 // Mode 1 takes only plain floor (2); mode 0 also takes search spots and gimmick
                 // tiles.
-                if (((mode == 1) && (this.map[num][num2] == 2)) ||
-                    ((mode == 0) && (this.map[num][num2] >= 2)))
+                if (((mode == 1) && (this.map[x][y] == 2)) ||
+                    ((mode == 0) && (this.map[x][y] >= 2)))
                 {
-                    if (Map.GetMapItem(num, num2) == null)
+                    if (Map.GetMapItem(x, y) == null)
                     {
-                        int[] point = { num, num2 };
+                        int[] point = { x, y };
                         return point;
                     }
                 }
@@ -2044,11 +2044,11 @@ namespace NewDungeon
             {
                 for (int i = 0; i < a.Length; i++)
                 {
-                    int num2 = l.getItem(a[i], 7);
+                    int score = l.getItem(a[i], 7);
                     Map.AddMesWindow(Localize.GetLocalize("初めて") + l.getItemS(a[i], 1) + Localize.GetLocalize("を入手！"));
                     Map.AddMesWindow(Localize.GetLocalize("図鑑に記述した！"));
-                    Map.AddMesWindow(Localize.GetLocalize("スコア+") + num2);
-                    gd.addScore(num2);
+                    Map.AddMesWindow(Localize.GetLocalize("スコア+") + score);
+                    gd.addScore(score);
                 }
             }
         }
@@ -2083,19 +2083,19 @@ namespace NewDungeon
                 Map.AddMesWindow(gd.p.name + Localize.GetLocalize("は") + s + Localize.GetLocalize("を使った！"));
                 if (item.group2 == 0)
                 {
-                    int num = item.getP();
-                    Map.AddMesWindow(Localize.GetLocalize("HPが") + num + Localize.GetLocalize("回復した！"));
+                    int amount = item.getP();
+                    Map.AddMesWindow(Localize.GetLocalize("HPが") + amount + Localize.GetLocalize("回復した！"));
                     Chara chr = GameObject.Find("PlayerChara").GetComponent<Chara>();
-                    chr.Recover(num);
+                    chr.Recover(amount);
                     // SE
                     Map.SE(Map.PATH_SHIRO_SOUND_SE + "recover");
                 }
                 else if (item.group2 == 1)
                 {
-                    int num = item.getP();
-                    Map.AddMesWindow(Localize.GetLocalize("SPが") + num + Localize.GetLocalize("回復した！"));
+                    int amount = item.getP();
+                    Map.AddMesWindow(Localize.GetLocalize("SPが") + amount + Localize.GetLocalize("回復した！"));
                     Chara chr = GameObject.Find("PlayerChara").GetComponent<Chara>();
-                    chr.RecoverSP(num);
+                    chr.RecoverSP(amount);
                 }
                 else if (item.group2 == 2)
                 {
@@ -2122,12 +2122,12 @@ namespace NewDungeon
                     string[] paraNames = { "HP", "SP", "力", "守", "魔", "探" };
                     for (int i = 0; i < 6; i++)
                     {
-                        int num3 = l.getItem(item, 0x13 + i);
-                        num3 = item.getP(num3);
-                        if (num3 > 0)
+                        int amount = l.getItem(item, 19 + i);
+                        amount = item.getP(amount);
+                        if (amount > 0)
                         {
-                            Map.AddMesWindow(Localize.GetLocalize(paraNames[i]) + Localize.GetLocalize("が") + num3 + Localize.GetLocalize("上がった！"));
-                            gd.p.upPara(num3, i);
+                            Map.AddMesWindow(Localize.GetLocalize(paraNames[i]) + Localize.GetLocalize("が") + amount + Localize.GetLocalize("上がった！"));
+                            gd.p.upPara(amount, i);
                         }
                     }
                 }
@@ -2152,23 +2152,22 @@ namespace NewDungeon
 
         public static SkillPlate.SkillType GetSkillType(int skillID)
         {
-            int num2 = 0;
+            int type = 0;
             // Type is 1 for skill 2 and the skill's column 7 plus 2 for magic; out of range values
             // go to 0. The parameter is not used, gd.p.skillID is read.
             if (gd.p.skillID == 2)
             {
-                num2 = 1;
+                type = 1;
             }
             else if (gd.p.skillID >= 10)
             {
-                int num = l.getSkill(gd.p.skillID, 7);
-                num2 = num + 2;
+                type = l.getSkill(gd.p.skillID, 7) + 2;
             }
-            if (num2 >= System.Enum.GetNames(typeof(SkillPlate.SkillType)).Length)
+            if (type >= System.Enum.GetNames(typeof(SkillPlate.SkillType)).Length)
             {
-                num2 = 0;
+                type = 0;
             }
-            SkillPlate.SkillType skillType = (SkillPlate.SkillType)num2;
+            SkillPlate.SkillType skillType = (SkillPlate.SkillType)type;
             return skillType;
         }
 
@@ -2177,20 +2176,19 @@ namespace NewDungeon
         /// </summary>
         public static int getSkillSp(ShiroMapChara mc)
         {
-            int num2 = 0;
+            int sp = 0;
             int skillID = mc.skillID;
             if (skillID >= 10)
             {
                 // 魔法
-                num2 = l.getSkill(skillID, 4);
+                sp = l.getSkill(skillID, 4);
             }
             else if (skillID == 2)
             {
                 // Skill 2 costs the SP value in column 22 of the equipped glove.
-                int empID = l.getItem(gd.p.equipGrove, 22);
-                num2 = empID;
+                sp = l.getItem(gd.p.equipGrove, 22);
             }
-            return num2;
+            return sp;
         }
 
         public static bool isUseSkillSp(ShiroMapChara mc)
@@ -2587,12 +2585,12 @@ namespace NewDungeon
         public static CharaData[] makeTarget(ShiroMapChara mc, int[][] buttle_targetMap)
         {
             int i, j;
-            int[][] num = buttle_targetMap;
+            int[][] targetMap = buttle_targetMap;
             List<CharaData> data = new List<CharaData>();
 
-            if (num != null)
+            if (targetMap != null)
             {
-                for (i = 0; i < num.Length; i++)
+                for (i = 0; i < targetMap.Length; i++)
                 {
                     for (j = 0; j < Map.l_chara.Count; j++)
                     {
@@ -2609,7 +2607,7 @@ namespace NewDungeon
                                 {
                                     continue;
                                 }
-                                if (mapChara.mapX == num[i][0] && mapChara.mapY == num[i][1])
+                                if (mapChara.mapX == targetMap[i][0] && mapChara.mapY == targetMap[i][1])
                                 {
                                     data.Add(Map.l_chara[j]);
                                     // Each tile adds at most one character, the first in l_chara
@@ -2623,7 +2621,7 @@ namespace NewDungeon
                                 {
                                     continue;
                                 }
-                                if (mapChara.mapX == num[i][0] && mapChara.mapY == num[i][1])
+                                if (mapChara.mapX == targetMap[i][0] && mapChara.mapY == targetMap[i][1])
                                 {
                                     data.Add(Map.l_chara[j]);
                                     break;
