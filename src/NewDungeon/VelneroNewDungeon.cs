@@ -2348,8 +2348,8 @@ namespace NewDungeon
 
         private static bool isMapSize(int x, int y)
         {
-            int[] numArray = { x, y };
-            return isMapSize(numArray);
+            int[] cell = { x, y };
+            return isMapSize(cell);
         }
 
         private static int[][] makeAttackMap(ShiroMapChara mc, int id)
@@ -2367,21 +2367,21 @@ namespace NewDungeon
             }
             else if (id == 1)
             {
-                int[] numArray4 = { mc.mapX + mukiX[mc.muki], mc.mapY + mukiY[mc.muki] };
-                if (isMapSize(numArray4))
+                int[] front = { mc.mapX + mukiX[mc.muki], mc.mapY + mukiY[mc.muki] };
+                if (isMapSize(front))
                 {
-                    v.addElement(numArray4);
+                    v.addElement(front);
                 }
                 // Shape 1 is the front tile plus its two side neighbours across the facing
                 // direction.
                 if ((mc.muki == 0) || (mc.muki == 2))
                 {
-                    int[] numArray8 = { numArray4[0] - 1, numArray4[1] };
+                    int[] numArray8 = { front[0] - 1, front[1] };
                     if (isMapSize(numArray8))
                     {
                         v.addElement(numArray8);
                     }
-                    int[] numArray9 = { numArray4[0] + 1, numArray4[1] };
+                    int[] numArray9 = { front[0] + 1, front[1] };
                     if (isMapSize(numArray9))
                     {
                         v.addElement(numArray9);
@@ -2389,12 +2389,12 @@ namespace NewDungeon
                 }
                 else
                 {
-                    int[] numArray10 = { numArray4[0], numArray4[1] - 1 };
+                    int[] numArray10 = { front[0], front[1] - 1 };
                     if (isMapSize(numArray10))
                     {
                         v.addElement(numArray10);
                     }
-                    int[] numArray11 = { numArray4[0], numArray4[1] + 1 };
+                    int[] numArray11 = { front[0], front[1] + 1 };
                     if (isMapSize(numArray11))
                     {
                         v.addElement(numArray11);
@@ -2456,7 +2456,7 @@ namespace NewDungeon
 
         private static int[][] makeMagicMap(ShiroMapChara mc, int id)
         {
-            int num3, num4;
+            int k, step;
             int[][] arrays = null;
             // Area 3 is the whole map and returns null, which makeTarget treats as every enemy;
             // area 4 is the caster's own tile.
@@ -2474,29 +2474,29 @@ namespace NewDungeon
             if ((id == 1) || (id == 2))
             {
                 Vector v = new Vector();
-                int num5 = 3;
+                int radius = 3;
                 if (id == 2)
                 {
-                    num5 = 5;
+                    radius = 5;
                 }
 
-                for (int i = 0; i < ((num5 * 2) + 1); i++)
+                for (int i = 0; i < ((radius * 2) + 1); i++)
                 {
-                    for (int j = 0; j < ((num5 * 2) + 1); j++)
+                    for (int j = 0; j < ((radius * 2) + 1); j++)
                     {
                         // Areas 1 and 2 are diamonds of radius 3 and 5, e.g. radius 3 covers 24
                         // cells before clipping.
-                        int num7 = Mathf.Abs(num5 - i) + Mathf.Abs(num5 - j);
-                        if (num7 <= num5)
+                        int dist = Mathf.Abs(radius - i) + Mathf.Abs(radius - j);
+                        if (dist <= radius)
                         {
-                            int[] numArray = { (i + mc.mapX) - num5, (j + mc.mapY) - num5 };
-                            if (numArray[0] >= 0 && numArray[0] < mapW && numArray[1] >= 0 && numArray[1] < mapH)
+                            int[] cell = { (i + mc.mapX) - radius, (j + mc.mapY) - radius };
+                            if (cell[0] >= 0 && cell[0] < mapW && cell[1] >= 0 && cell[1] < mapH)
                             {
-                                if ((numArray[0] != mc.mapX) || (numArray[1] != mc.mapY))
+                                if ((cell[0] != mc.mapX) || (cell[1] != mc.mapY))
                                 {
-                                    if (mapStatic[numArray[0]][numArray[1]] >= 2)
+                                    if (mapStatic[cell[0]][cell[1]] >= 2)
                                     {
-                                        v.addElement(numArray);
+                                        v.addElement(cell);
                                     }
                                 }
                             }
@@ -2505,38 +2505,38 @@ namespace NewDungeon
                 }
 
                 arrays = Etc.newInt(v.size(), 2);
-                for (num3 = 0; num3 < v.size(); num3++)
+                for (k = 0; k < v.size(); k++)
                 {
-                    arrays[num3] = (int[])v.elementAt(num3);
+                    arrays[k] = (int[])v.elementAt(k);
                 }
             }
 
             if (id == 0)
             {
                 Vector v = new Vector();
-                num4 = 1;
+                step = 1;
                 while (true)
                 {
-                    if (num4 >= 6)
+                    if (step >= 6)
                     {
                         break;
                     }
                     // Area 0 is a beam of up to 5 tiles forward that stops at the first wall or
                     // the map edge.
-                    int[] numArray = { mc.mapX + (mukiX[mc.muki] * num4), mc.mapY + (mukiY[mc.muki] * num4) };
-                    if (numArray[0] >= 0 && numArray[0] < mapW && numArray[1] >= 0 && numArray[1] < mapH)
+                    int[] cell = { mc.mapX + (mukiX[mc.muki] * step), mc.mapY + (mukiY[mc.muki] * step) };
+                    if (cell[0] >= 0 && cell[0] < mapW && cell[1] >= 0 && cell[1] < mapH)
                     {
-                        if (mapStatic[numArray[0]][numArray[1]] < 2)
+                        if (mapStatic[cell[0]][cell[1]] < 2)
                         {
                             break;
                         }
-                        v.addElement(numArray);
+                        v.addElement(cell);
                     }
                     else
                     {
                         break;
                     }
-                    num4++;
+                    step++;
                 }
                 arrays = Etc.newInt(v.size(), 2);
                 for (int i = 0; i < v.size(); i++)
@@ -2553,18 +2553,18 @@ namespace NewDungeon
         /// </summary>
         public static int[][] MakeMagicMapOfAll()
         {
-            List<int[]> numArray = new List<int[]>();
+            List<int[]> cells = new List<int[]>();
             for (int x = 0; x < Map.map.Length; x++)
             {
                 for (int y = 0; y < Map.map[0].Length; y++)
                 {
                     if (Map.IsMapAlive(x, y))
                     {
-                        numArray.Add(new int[] { x, y });
+                        cells.Add(new int[] { x, y });
                     }
                 }
             }
-            return numArray.ToArray();
+            return cells.ToArray();
         }
 
         public static bool IsAllArea(int skillID)
