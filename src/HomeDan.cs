@@ -286,7 +286,6 @@ public class HomeDan : HomeSubBase {
 	}
 
 	public void draw(){
-		string work = "";
 		string[] sar = new string[2]{"",""};
 
 		for(int j=0;j<5;j++){

@@ -102,7 +102,7 @@ namespace NewDungeon
 						}else{
 			
 							// Integer division: lamp 25 gives 5 - 2 = 3.
-							lampLevel=5- gd.lamp/10-0;
+							lampLevel=5- gd.lamp/10;
 						}
 
 					}

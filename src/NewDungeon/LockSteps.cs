@@ -56,7 +56,7 @@ namespace NewDungeon
                 {
                     g.SetActive(false);
                 }
-                GameObject o = MyWork.loadInstantiateLocalStatic(Map.PATH_MAP + "Common/KeyUnlock", transform, new Vector3(0, 0.2f, 0));
+                MyWork.loadInstantiateLocalStatic(Map.PATH_MAP + "Common/KeyUnlock", transform, new Vector3(0, 0.2f, 0));
                 Steps s = gameObject.AddComponent<Steps>();
                 // Level 0 marks the stairs as unlocked, and mapItem.mapObject is repointed so
                 // later lookups reach the new Steps rather than this destroyed component.

@@ -924,8 +924,7 @@ namespace NewDungeon
             {
                 this.dark2 = 2;
                 this.darkMax = 2;
-                GameData gdStatic = tempQVGA3_Canvas.gdStatic;
-                gdStatic.lamp = 100;
+                tempQVGA3_Canvas.gdStatic.lamp = 100;
             }
             this.mapID = mapID;
             this.map = this.ta.make2(mapW, mapH, 40, room, 90);
@@ -1571,20 +1570,17 @@ namespace NewDungeon
             {
                 this.dark--;
             }
-            GameData gdStatic = tempQVGA3_Canvas.gdStatic;
-            if (gdStatic.lamp > 0)
+            if (tempQVGA3_Canvas.gdStatic.lamp > 0)
             {
-                GameData gdStatic2 = tempQVGA3_Canvas.gdStatic;
-                if (gdStatic2.lamp > 50)
+                if (tempQVGA3_Canvas.gdStatic.lamp > 50)
                 {
                     this.dark2 = 0;
                 }
                 else
                 {
-                    GameData gdStatic3 = tempQVGA3_Canvas.gdStatic;
                     // Above 50 lamp fully clears darkness; below that each 10 lamp takes one level
                     // off, e.g. 25 gives 3.
-                    this.dark2 = 5 - (gdStatic3.lamp / 10);
+                    this.dark2 = 5 - (tempQVGA3_Canvas.gdStatic.lamp / 10);
                 }
             }
         }

@@ -46,7 +46,7 @@ namespace NewDungeon.Battle
 				//--
 				float[] perPath = { 0.7f, 0.5f, 0.4f, 0.25f, 0.1f };
 				//--
-				trail.startWidth = 1f*perPath[(int)scoreType];
+				trail.startWidth = perPath[(int)scoreType];
 				Color col = BattleBar.ScoreEf.GetScoreColor (scoreType);
 				col.a=0.7f;
 				trail.endColor=trail.startColor=col;
