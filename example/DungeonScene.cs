@@ -130,6 +130,8 @@ public static class DungeonScene
         c.charaSet = Child(g, "CharaSet").transform;
         c.sRend = Child(c.charaSet.gameObject, "Sprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         c.sRend.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        // the sprite the character is made from, as an editor prefab carries it before DotAnime's first frame
+        c.sRend.sprite = Sprite.Create(Resources.Load<Texture2D>("ShiroMini/res_fix/img/dangeon/c" + charaID), new Rect(0, 0, 32, 32), Vector2.one / 2);
         DotAnime anime = g.AddComponent<DotAnime>();
         anime.charaID = charaID;
         anime.sr = c.sRend;

@@ -90,6 +90,22 @@ namespace Tests
             Assert.InRange(GameObject.Find("PlayerPara").GetComponent<NewDungeon.UI.PlayerPara>().ab.getNowNum(), 0, 10);   // AB spent
         }
 
+        // The slime at 11,7 comes into sight as the player steps down beside it and falls to a bump before its first walk frame.
+        [Fact]
+        public void AnEnemyKilledAsItComesIntoSightBurstsAndPlayGoesOn()
+        {
+            Start(3, 1, 0, 125);
+            CharaData slime = Map.l_chara.First(c => c.x == 11 && c.y == 7);
+            Press("DownArrow", 1);
+            Until(() => slime.chara != null);
+            slime.shiroMapChara.mc.hp = 1;
+            Press("LeftArrow", 60);
+            Assert.DoesNotContain(slime, Map.l_chara);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<BoxBurst>());
+            Press("RightArrow", 20);
+            Assert.Contains("player 13,7", Show("player"));
+        }
+
         [Fact]
         public void TheBarStopsOnOkAndItsPointScalesTheHitAndAddsMastery()
         {
