@@ -12,6 +12,7 @@ namespace Tests
     public class FloorActionTests
     {
         Runner r;
+        int opening = 70;   // frames waited after the start
 
         static GameData Gd { get { return tempQVGA3_Canvas.gdStatic; } }
         static ShiroMapChara P { get { return Gd.p; } }
@@ -28,7 +29,7 @@ namespace Tests
             CharaCtr.SkillChangeOff(false);
             Host.Start("dungeon", seed);
             r = new Runner(DungeonScene.Show);
-            r.Wait(70);
+            r.Wait(opening);
         }
 
         string Show()
@@ -269,7 +270,15 @@ namespace Tests
         [Fact]
         public void TheMenuUsesAndShowsTheGameDataAndEscapesHome()
         {
+            opening = 60;
             Start(1, 1, 1, 2, 3, 4, 5, 6, 8);
+            // opened as the floor's opening ends, the map takes no keys under it, and a quick cancel closes it
+            Keys("X");
+            r.Wait(20);
+            Keys("DownArrow");
+            Assert.Equal((7, 3), (P.mapX, P.mapY));
+            Keys("X");
+            Assert.DoesNotContain("menu ", Show());
             // a quick cancel opens it, a held one or one in a fight does not
             r.Do("press X 20", TextWriter.Null);
             r.Wait(5);

@@ -161,7 +161,7 @@ namespace NewDungeon
             yield return new WaitForSeconds(0.5f);
             QualitySettings.EnableData();
             AllStop(false);
-            CharaCtr.AllOff(false);
+            CharaCtr.AllOff(IsMenu());     // a menu list opened in the opening keeps the map's keys off
             ChangeActiveSkill();
             yield return new WaitForSeconds(0.5f + 1f);
             Poison.NoDamage(false);
