@@ -130,6 +130,21 @@ namespace Tests
             Assert.DoesNotContain("探索した", Show());
         }
 
+        // Floor 101, seed 3: the spot at 5,28, taken down as MapTip takes a far tile down, is built again on the next step.
+        [Fact]
+        public void ASearchSpotBuiltAgainHasTheDataOfItsCell()
+        {
+            Start(101, 3);
+            r.Wait(80);     // the floor is still being built
+            NewDungeon.MapObject.SearchPoint spot = Map.GetSearchPoint(5, 28);
+            Map.mapDead(5, 28);
+            UnityEngine.Object.Destroy(spot.gameObject);
+            Keys("RightArrow");
+            r.Wait(60);
+            Assert.NotSame(spot, Map.GetSearchPoint(5, 28));
+            Assert.Equal((5, 28), (Map.GetSearchPoint(5, 28).serchPoint.mapX, Map.GetSearchPoint(5, 28).serchPoint.mapY));
+        }
+
         [Fact]
         public void WalkingIntoAnEnemyWithTheGloveStealsItsItemOnce()
         {

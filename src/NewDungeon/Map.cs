@@ -804,18 +804,15 @@ namespace NewDungeon
             {
                 SearchPoint sp = ob.GetComponent<SearchPoint>();
                 SerchPoint serchPoint = null;
-                // Each Search tile takes the first non-null SerchPoint left in the list and
-                // removes it. Points are therefore handed out in build order, which is random, not
-                // by cell. The loop breaks right after Remove, so the list is not changed while it
-                // is still being iterated. If none are left, the tile gets null.
+                // Each Search tile takes the SerchPoint made for its cell. The list keeps it, so a
+                // tile taken down and built again gets the same data.
                 foreach(SerchPoint p in l_serchpoint)
                 {
-                    if(p == null)
+                    if(p == null || p.mapX != x || p.mapY != y)
                     {
                         continue;
                     }
                     serchPoint = p;
-                    l_serchpoint.Remove(p);
                     break;
                 }
                 sp.serchPoint = serchPoint;
